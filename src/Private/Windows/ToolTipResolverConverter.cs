@@ -1,0 +1,10 @@
+namespace Autodesk.Private.Windows
+{
+    class ToolTipResolverConverter : UriResolverConverter
+    {
+        protected override UriResolver CreateUriResolver()
+        {
+            return new ToolTipResolver();
+        }
+    }
+}

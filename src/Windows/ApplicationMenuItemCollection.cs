@@ -1,0 +1,9 @@
+using System.Collections.ObjectModel;
+
+namespace Autodesk.Windows
+{
+    [PublicApi]
+    public class ApplicationMenuItemCollection : ObservableCollection<ApplicationMenuItem>
+    {
+    }
+}
