@@ -556,7 +556,7 @@ public class RibbonControl : Control, INotifyPropertyChanged, ICommandTarget, IP
         
         SetParentRibbonControl(this, this);
         RibbonPanelControl.SetPanelOrientation(this, RibbonOrientation);
-        EmptyRibbonBanner = new Autodesk.Private.Windows.EmptyRibbonBanner();
+        EmptyRibbonBanner = new Autodesk.Windows.EmptyRibbonBanner();
         Tabs = new RibbonTabCollection();
         
 		// The filter predicate reads IsContextualTab and IsMergedContextualTab, so the views

@@ -14,7 +14,7 @@ namespace Autodesk.Private.Windows
 	/// <summary>
     /// Represents the collection of panels in a RibbonTab that behaves in a special way when dragged.
     /// </summary>
-    internal class RibbonPanelDraggableCollection : RibbonPanelCollection
+    internal partial class RibbonPanelDraggableCollection : RibbonPanelCollection
     {
         #region Constructors
 
@@ -32,21 +32,10 @@ namespace Autodesk.Private.Windows
             }
 
             Ribbon = ribbon;
+            Tab = tab;
         }
 
         #endregion Constructors
-        #region Properties
-
-        /// <summary>
-        /// Gets the RibbonPanelFrame that belongs to this collection, if any.
-        /// </summary>
-        /// <value>null if none exists.</value>
-        public RibbonPanelFrame FloatingFrame
-        {
-            get { return mFloatingFrame; }
-        }
-
-        #endregion
         #region Overrides
         /// <summary>
         /// Updates this collection so that it contains all the panels in the corresponding tab
@@ -86,11 +75,6 @@ namespace Autodesk.Private.Windows
             RibbonUtil.CopyCollectionIf(this.Ribbon.Panels, this, pred);
         }
 
-
-        #endregion
-        #region Privates
-
-        private RibbonPanelFrame mFloatingFrame;
 
         #endregion
 

@@ -4,7 +4,7 @@ using Autodesk.Windows;
 
 namespace Autodesk.Private.Windows
 {
-    class RibbonPanelDraggableCollection : RibbonPanelCollection
+    partial class RibbonPanelDraggableCollection : RibbonPanelCollection
     {
         private RibbonTab mTab = null;
         private RibbonPanelFrame mFloatingFrame = null;
