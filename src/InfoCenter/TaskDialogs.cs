@@ -29,7 +29,7 @@ namespace Autodesk.InfoCenter
                 owner = HostApplicationWindow.Window.Handle;
             }
 
-            return task != null ? task.Show(owner) : (int)TaskDialog.Result.Cancel;
+            return task != null ? task.Show(owner) : (int)TaskDialogResult.Cancel;
         }
     
 		public const string CanNotFindFile = "InfoCenter.CanNotFindFile";

@@ -53,17 +53,17 @@ namespace Autodesk.Windows
             mRelatedResults = new SearchResultCollection();
             // Create footer(but not really a footer, docked to bottom now) menus
             mRecentFileMenu = new MenuBrowserMenuItem();
-            mRecentFileMenu.Header = (string)Module.Resources["MbRecentFiles"];
+            mRecentFileMenu.Header = (string)ComponentManager.Resources["MbRecentFiles"];
             SetIsFooterMenu(mRecentFileMenu, true);
             Items.Add(mRecentFileMenu);
 
             mOpenedFileMenu = new MenuBrowserMenuItem();
-            mOpenedFileMenu.Header = (string)Module.Resources["MbOpenedFiles"];
+            mOpenedFileMenu.Header = (string)ComponentManager.Resources["MbOpenedFiles"];
             SetIsFooterMenu(mOpenedFileMenu, true);
             Items.Add(mOpenedFileMenu);
 
             mRecentActionMenu = new MenuBrowserMenuItem();
-            mRecentActionMenu.Header = (string)Module.Resources["MbRecentActions"];
+            mRecentActionMenu.Header = (string)ComponentManager.Resources["MbRecentActions"];
             SetIsFooterMenu(mRecentActionMenu, true);
             Items.Add(mRecentActionMenu);
         }
@@ -360,8 +360,8 @@ namespace Autodesk.Windows
 
         private void SearchInSubMenu(string strText, string header, MenuBrowserMenuItem submenu)
         {
-            string sRelatedSearchResult = (string)Module.Resources["MbRelatedSearchResult"];
-            string sSubmenu = (string)Module.Resources["MbSubmenu"];
+            string sRelatedSearchResult = (string)ComponentManager.Resources["MbRelatedSearchResult"];
+            string sSubmenu = (string)ComponentManager.Resources["MbSubmenu"];
 
             if (submenu.HasExpression)
               CommandTarget.Evaluate(submenu);
@@ -417,7 +417,7 @@ namespace Autodesk.Windows
             mTempSearchResults.Clear();
             mRelatedResults.Clear();
 
-            string sRelatedSearchResult = (string)Module.Resources["MbRelatedSearchResult"];
+            string sRelatedSearchResult = (string)ComponentManager.Resources["MbRelatedSearchResult"];
 
             string[] words = strText.Trim().Split(' ');
             bool bSearchInAllNodes = true;
@@ -566,7 +566,7 @@ namespace Autodesk.Windows
                     if (!bMatch)
                     {
                         SearchResult newItem = new SearchResult(foundResult);
-                        newItem.Header = (string)Module.Resources["MbBestMatchSearchResult"];
+                        newItem.Header = (string)ComponentManager.Resources["MbBestMatchSearchResult"];
                         mSearchResults.Add(newItem);
                     }
                 }
@@ -642,16 +642,16 @@ namespace Autodesk.Windows
             {
                 return null;
             }
-            DocumentToolTip tip = new DocumentToolTip();
+            PreviewToolTip tip = new PreviewToolTip();
             tip.Title = title;
             foreach (string key in col.Keys)
             {
                 if (!string.IsNullOrEmpty(col[key]))
                 {
-                    tip.Properties.Add(new NameValue(key, col[key]));
+                    tip.Items.Add(new PropertyValuePair(key, col[key]));
                 }
             }
-            return tip.Save();
+            return System.Windows.Markup.XamlWriter.Save(tip);
         }
 
         internal class UserProfileData

@@ -104,6 +104,24 @@ namespace Autodesk.Windows
 
         private delegate void NoArgDelegate();
 
+        /// <summary>
+        /// Setting carries the tooltip settings of the components (ComponentManager.ToolTipSettings)
+        /// as the attached properties of System.Windows.Controls.ToolTipService.
+        /// </summary>
+        private static class ToolTipService
+        {
+            internal static DependencyObject Setting
+            {
+                get
+                {
+                    DependencyObject setting = new DependencyObject();
+                    System.Windows.Controls.ToolTipService.SetIsEnabled(setting, ComponentManager.ToolTipSettings.IsEnabled);
+                    System.Windows.Controls.ToolTipService.SetInitialShowDelay(setting, ComponentManager.ToolTipSettings.InitialShowDelay);
+                    return setting;
+                }
+            }
+        }
+
         private const string dwgExt = ".DWG";
         private static readonly string[] auxExt = new string[] { ".DWS", ".DWT", ".DXF" };
         private static Hashtable CheckedCommands = new Hashtable();
@@ -127,6 +145,10 @@ namespace Autodesk.Windows
         private ListCollectionView mMainMenuView;
         private double mWindowMaxHeight;
         private MenuBrowserThemeDictionary mThemes;
+        // The tooltip of the recent pane's documents, and the PreviewToolTip it shows unless the
+        // host gives its own tooltip XAML.
+        private static readonly Autodesk.Internal.Windows.ToolTip mDocumentToolTip = new Autodesk.Internal.Windows.ToolTip();
+        private static readonly PreviewToolTip mDocumentToolTipContent = new PreviewToolTip();
 
         public static readonly DependencyProperty MenuBrowserModeProperty =
             DependencyProperty.Register("BrowserMode",
@@ -317,10 +339,10 @@ namespace Autodesk.Windows
             MenuBrowserView.FooterModeEnum newMode =
                 (MenuBrowserView.FooterModeEnum)args.NewValue;
             mbv.mRecentListTitle.Text = newMode == FooterModeEnum.OpenFilesList ?
-                (string)Module.Resources["MbOpenedFiles"] :
+                (string)ComponentManager.Resources["MbOpenedFiles"] :
                     newMode == MenuBrowserView.FooterModeEnum.RecentFilesList ?
-                (string)Module.Resources["MbRecentFiles"] :
-                (string)Module.Resources["MbRecentActions"];
+                (string)ComponentManager.Resources["MbRecentFiles"] :
+                (string)ComponentManager.Resources["MbRecentActions"];
             mbv.mRecentListTitle.Text = mbv.mRecentListTitle.Text.Replace("_", "");
             mbv.mRecentListTitle.Visibility = (newMode == MenuBrowserView.FooterModeEnum.RecentFilesList) ?
                 Visibility.Collapsed : Visibility.Visible;
@@ -533,18 +555,18 @@ namespace Autodesk.Windows
             for (int i = 0; i < (int)GroupMode.GroupModeCount; i++)
             {
                 ComboBoxItem cbi = new ComboBoxItem();
-                cbi.Content = (string)Module.Resources["MbGroupByItem" + i];
+                cbi.Content = (string)ComponentManager.Resources["MbGroupByItem" + i];
                 mcmbGroupBy.Items.Add(cbi);
             }
             for (int i = 0; i < (int)ThumbnailSize.ThumbnailSizeCount; i++)
             {
                 ComboBoxItem cbi = new ComboBoxItem();
-                cbi.Content = (string)Module.Resources["MbThumbnailSizeItem" + i];
+                cbi.Content = (string)ComponentManager.Resources["MbThumbnailSizeItem" + i];
                 mcmbThumbnailSize.Items.Add(cbi);
             }
             // Insert the buttons text
-            mButtonOptions.Content = (string)Module.Resources["MbOptions"];
-            mButtonExit.Content = (string)Module.Resources["MbExitAutoCAD"];
+            mButtonOptions.Content = (string)ComponentManager.Resources["MbOptions"];
+            mButtonExit.Content = (string)ComponentManager.Resources["MbExitAutoCAD"];
             if (Menu.ExitButtonCaption.Length > 0)
             {
                 mButtonExit.Content = Menu.ExitButtonCaption;
@@ -577,8 +599,8 @@ namespace Autodesk.Windows
             {
                 MoreMenusButtonMode = MoreMenusButtonModeEnum.ShowMoreMenusButton;
 
-                mButtonPreviousPage.Content = (string)Module.Resources["MbBack"];
-                mButtonNextPage.Content = (string)Module.Resources["MbMoreMenus"];
+                mButtonPreviousPage.Content = (string)ComponentManager.Resources["MbBack"];
+                mButtonNextPage.Content = (string)ComponentManager.Resources["MbMoreMenus"];
             }
 
             mMainMenuList.ItemsSource = MainMenuView;
@@ -611,7 +633,7 @@ namespace Autodesk.Windows
             mSearchResultsList.PreviewKeyDown += new System.Windows.Input.KeyEventHandler(SearchResultList_PreviewKeyDown);
 
             // Insert defaults - NEEDS to be done after XAML is Initialized
-            mSearchText.Text = (string)Module.Resources["MbSearch"];
+            mSearchText.Text = (string)ComponentManager.Resources["MbSearch"];
             mSearchText.IsHitTestVisible = false;
             MenuBrowserMode = MenuBrowserModeEnum.Menu;
             MenuMode = Menu.UserProfile.IsFooter ? MenuModeEnum.FooterTraversed : MenuModeEnum.MenuTraversed;
@@ -679,8 +701,8 @@ namespace Autodesk.Windows
             {
                 mButtonOptions.IsEnabled = false;
             }
-            mIsSearching.Text = (string)Module.Resources["MbSearching"];
-            mNothingFound.Text = (string)Module.Resources["MbNothingFound"];
+            mIsSearching.Text = (string)ComponentManager.Resources["MbSearching"];
+            mNothingFound.Text = (string)ComponentManager.Resources["MbNothingFound"];
 
             Menu.SearchResults.SearchString = "";
             mSearchButton.Click += new RoutedEventHandler(SearchButton_Click);
@@ -729,7 +751,7 @@ namespace Autodesk.Windows
 
         private void MenuBrowserView_Unloaded(object sender, RoutedEventArgs e)
         {
-            DocumentToolTip.ToolTipInstance.Close(true);
+            mDocumentToolTip.Close(true);
             if (Menu.CommandTarget != null)
             {
                 Menu.CommandTarget.CloseCommandToolTip(true);
@@ -985,7 +1007,7 @@ namespace Autodesk.Windows
                         {
                             return;
                         }
-                        DocumentToolTip.ToolTipInstance.Visibility = Visibility.Hidden;
+                        mDocumentToolTip.Visibility = Visibility.Hidden;
                         if (mExecuteTimer == null)
                         {
                             mExecuteTimer = new DispatcherTimer();
@@ -1387,7 +1409,7 @@ namespace Autodesk.Windows
                 return;
             }
 
-            DocumentToolTip.ToolTipInstance.Visibility = Visibility.Hidden;
+            mDocumentToolTip.Visibility = Visibility.Hidden;
             FrameworkElement element = sender as FrameworkElement;
             if (element == null)
             {
@@ -1498,21 +1520,20 @@ namespace Autodesk.Windows
                 return;
             }
 
-            DocumentToolTip.ToolTipInstance.Visibility = Visibility.Visible;
+            mDocumentToolTip.Visibility = Visibility.Visible;
             string strToolTipXaml = null;
 
             if (Menu.CommandTarget.GetExtendedDocumentToolTipXaml(item.PathName, ref strToolTipXaml) == true)
             {
                 if (strToolTipXaml != null && strToolTipXaml.Length > 0)
                 {
-                    DocumentToolTip.ToolTipInstance.Content = strToolTipXaml;
-                    DocumentToolTip.ToolTipInstance.Show();
+                    mDocumentToolTip.Content = strToolTipXaml;
+                    mDocumentToolTip.Show();
                 }
             }
             else
             {
-                DocumentToolTip.ToolTipInstance.Content = DocumentToolTip.ContentInstance;
-                DocumentToolTip.ContentInstance.FileItemData = item;
+                mDocumentToolTip.Content = mDocumentToolTipContent;
                 if (item.IsToolTipInfoLoaded == false)
                 {
                     string versionInfo = string.Empty;
@@ -1528,39 +1549,36 @@ namespace Autodesk.Windows
                     item.CurrentlyOpenBy = currentlyOpenBy;
                     item.IsToolTipInfoLoaded = true;
                 }
-                DocumentToolTip.ContentInstance.Title = item.PathName;
-                DocumentToolTip.ContentInstance.Properties.Clear();
-                DocumentToolTip.ContentInstance.Properties.Add(
-                    new NameValue((string)Module.Resources["MbDateModified"], item.ModifiedDate.ToString()));
+                mDocumentToolTipContent.Title = item.PathName;
+                mDocumentToolTipContent.Items.Clear();
+                mDocumentToolTipContent.Items.Add(
+                    new PropertyValuePair((string)ComponentManager.Resources["MbDateModified"], item.ModifiedDate.ToString()));
                 if (!String.IsNullOrEmpty(item.VersionInfo))
                 {
-                    DocumentToolTip.ContentInstance.Properties.Add(
-                        new NameValue((string)Module.Resources["MbVersionInfo"], item.VersionInfo));
+                    mDocumentToolTipContent.Items.Add(
+                        new PropertyValuePair((string)ComponentManager.Resources["MbVersionInfo"], item.VersionInfo));
                 }
                 if (!String.IsNullOrEmpty(item.LastSaveBy))
                 {
-                    DocumentToolTip.ContentInstance.Properties.Add(
-                        new NameValue((string)Module.Resources["MbLastSaveBy"], item.LastSaveBy));
+                    mDocumentToolTipContent.Items.Add(
+                        new PropertyValuePair((string)ComponentManager.Resources["MbLastSaveBy"], item.LastSaveBy));
                 }
                 if (!String.IsNullOrEmpty(item.CurrentlyOpenBy))
                 {
-                    DocumentToolTip.ContentInstance.Properties.Add(
-                        new NameValue((string)Module.Resources["MbCurrentlyOpenBy"], item.CurrentlyOpenBy));
+                    mDocumentToolTipContent.Items.Add(
+                        new PropertyValuePair((string)ComponentManager.Resources["MbCurrentlyOpenBy"], item.CurrentlyOpenBy));
                 }
-                DocumentToolTip.ContentInstance.Preview = GetFilePreview(item);
-                DocumentToolTip.ContentInstance.PreviewSize = new Size(256.0, 256.0);
-                if (DocumentToolTip.ContentInstance.Preview == this.Resources["NoPreview"] as BitmapSource)
-                {
-                    DocumentToolTip.ContentInstance.PreviewSize = new Size(96.0, 96.0);
-                }
-                
-                DocumentToolTip.ToolTipInstance.Show();
+                // The PreviewToolTip template shows the image at most 256 wide and never enlarges
+                // it, so the 96-pixel "no preview" image keeps its size.
+                mDocumentToolTipContent.Image = GetFilePreview(item);
+
+                mDocumentToolTip.Show();
             }
         }
 
         private void RecentListItem_MouseLeave(object sender, MouseEventArgs e)
         {
-            DocumentToolTip.ToolTipInstance.Close();
+            mDocumentToolTip.Close();
         }
 
         private void MenuTreeItem_MouseEnter(object sender, MouseEventArgs e)
@@ -2722,7 +2740,7 @@ namespace Autodesk.Windows
         {
             System.Windows.Controls.MenuItem currentItem = new System.Windows.Controls.MenuItem();
             currentItem.Name = itemName;
-            currentItem.Header = (string)Module.Resources[resKey] + strAppendToHeader;
+            currentItem.Header = (string)ComponentManager.Resources[resKey] + strAppendToHeader;
             currentItem.Tag = Tag;
             currentItem.IsEnabled = IsEnabled;
             currentItem.Click += new RoutedEventHandler(handler);
@@ -2807,7 +2825,7 @@ namespace Autodesk.Windows
                 if (IsRecentFileMode())
                 {
                     System.Windows.Controls.MenuItem groupByItem = new System.Windows.Controls.MenuItem();
-                    groupByItem.Header = (string)Module.Resources["MbArrangeDocumentsBy"];
+                    groupByItem.Header = (string)ComponentManager.Resources["MbArrangeDocumentsBy"];
                     for (int i = 0; i < (int)GroupMode.GroupModeCount; i++)
                     {
                         System.Windows.Controls.MenuItem loitem = 
@@ -2821,7 +2839,7 @@ namespace Autodesk.Windows
                 }
                 
                 System.Windows.Controls.MenuItem thumbnailSizeItem = new System.Windows.Controls.MenuItem();
-                thumbnailSizeItem.Header = (string)Module.Resources["MbThumbnails"];
+                thumbnailSizeItem.Header = (string)ComponentManager.Resources["MbThumbnails"];
                 for (int i = 0; i < (int)ThumbnailSize.ThumbnailSizeCount; i++)
                 {
                     System.Windows.Controls.MenuItem item = AddContextMenuItem(thumbnailSizeItem.Items,
@@ -2990,7 +3008,7 @@ namespace Autodesk.Windows
         {
             mContextMenu.Items.Clear();
             MenuBrowserMenuItem menuItem = new MenuBrowserMenuItem();
-            menuItem.Header = (string)Module.Resources["MbOptions"] + "...";
+            menuItem.Header = (string)ComponentManager.Resources["MbOptions"] + "...";
             menuItem.Macro = "\x3\x3_options ";
             menuItem.UID = "ID_Preferenc";
 
@@ -3113,8 +3131,8 @@ namespace Autodesk.Windows
                     first.BringIntoView();
                     first.UpdateLayout();
                     Point pt = Mouse.GetPosition(first);
-                    pt.X = (pt.X / 96) * Autodesk.Windows.ToolTip.DPI;
-                    pt.Y = (pt.Y / 96) * Autodesk.Windows.ToolTip.DPI;
+                    pt.X = (pt.X / 96) * Autodesk.Internal.Windows.ToolTip.DPI;
+                    pt.Y = (pt.Y / 96) * Autodesk.Internal.Windows.ToolTip.DPI;
                     OffsetCursor(-Convert.ToInt32(pt.X), -Convert.ToInt32(pt.Y));
                 }
             }
@@ -3529,36 +3547,36 @@ namespace Autodesk.Windows
             TimeSpan ts = curDate - fileDate;
             if (ts.TotalDays == 0)
             {
-                return (string)Module.Resources["MbToday"];
+                return (string)ComponentManager.Resources["MbToday"];
             }
             else if (ts.TotalDays == 1)
             {
-                return (string)Module.Resources["MbYesterday"];
+                return (string)ComponentManager.Resources["MbYesterday"];
             }
             else if (ts.TotalDays < nDayOfWeek)
             {
-                return (string)Module.Resources["Mb" + dt.DayOfWeek];
+                return (string)ComponentManager.Resources["Mb" + dt.DayOfWeek];
             }
             else if (ts.TotalDays < nDayOfWeek + 7)
             {
-                return (string)Module.Resources["MbLastWeek"];
+                return (string)ComponentManager.Resources["MbLastWeek"];
             }
             else if (ts.TotalDays < nDayOfWeek + 14)
             {
-                return (string)Module.Resources["MbTwoWeeksAgo"];
+                return (string)ComponentManager.Resources["MbTwoWeeksAgo"];
             }
             else if (ts.TotalDays < nDayOfWeek + 21)
             {
-                return (string)Module.Resources["MbThreeWeeksAgo"];
+                return (string)ComponentManager.Resources["MbThreeWeeksAgo"];
             }
             else if ((dt.Month == (DateTime.Today.Month - 1) && dt.Year == DateTime.Today.Year)
                 || (dt.Month == 12 && DateTime.Today.Month == 1 && dt.Year == DateTime.Today.Year - 1))
             {
-                return (string)Module.Resources["MbLastMonth"];
+                return (string)ComponentManager.Resources["MbLastMonth"];
             }
             else
             {
-                return (string)Module.Resources["MbOlder"];
+                return (string)ComponentManager.Resources["MbOlder"];
             }
         }
 

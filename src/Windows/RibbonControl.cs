@@ -2412,6 +2412,29 @@ public class RibbonControl : Control, INotifyPropertyChanged, ICommandTarget, IP
 	}
 
 	internal bool NeedToResetHeight { get { return mbNeedToResetHeight; } set { mbNeedToResetHeight = value; } }
+
+	/// <summary>
+	/// The stack panel of the template that lays out the tabs' panel sets, and the smallest panel bar
+	/// height the older RibbonPanelTray has measured so far (NaN until it measures).
+	/// </summary>
+	internal StackPanel MainTabPanelContainer { get { return RibbonUtil.GetDescendantByType(this, typeof(PanelSetListView)) as StackPanel; } }
+	internal double MinPanelBarHeight { get { return mfMinPanelBarHeight; } set { mfMinPanelBarHeight = value; } }
+	double mfMinPanelBarHeight = double.NaN;
+
+	/// <summary>
+	/// The panels of every tab, in tab order.
+	/// </summary>
+	internal RibbonPanelCollection Panels
+	{
+		get
+		{
+			RibbonPanelCollection panels = new RibbonPanelCollection();
+			foreach (RibbonTab tab in Tabs)
+				foreach (RibbonPanel panel in tab.Panels)
+					panels.Add(panel);
+			return panels;
+		}
+	}
 	
 	/// <summary>
 	/// Clears unmatched quick access toolbar items first, then reads the ribbon settings that are
@@ -2522,7 +2545,7 @@ public class RibbonControl : Control, INotifyPropertyChanged, ICommandTarget, IP
 			return;
 			
 		mState.PushCurrentNode();
-		if (!mState.MoveToNode("Tab", tab.Cookie))
+		if (!mState.MoveToNode("Tabs", null) || !mState.MoveToNode("Tab", tab.Cookie))
 			return;
 		
 		tab.ApplyState(mState); 

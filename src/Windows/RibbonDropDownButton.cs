@@ -1024,7 +1024,7 @@ namespace Autodesk.Windows
     private void OnButtonStyleChanged(DependencyPropertyChangedEventArgs args)
     {
       // Combo uses ContractedDropDown; Flyout, Menu and any other style use DropDown.
-      this.ResizeStyleInternal = (this.ButtonStyle == RibbonDropDownButtonStyle.Combo) ? RibbonItemResizeStyle.ContractedDropDown : RibbonItemResizeStyle.DropDown;
+      this.ResizeStyleInternal = (this.ButtonStyle == RibbonDropDownButtonStyle.Combo) ? RibbonItemResizeStyles.ContractedDropDown : RibbonItemResizeStyles.DropDown;
       // The refresh is needed because the style can change the synchronization default: Flyout
       // synchronizes by default and other styles do not.
       this.UpdateCurrentProperties();

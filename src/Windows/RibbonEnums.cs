@@ -60,6 +60,10 @@ namespace Autodesk.Windows
         /// Specifies that an item's title never trim.
         /// </summary>
         NeverTrimTitle = 0x20,
+        /// <summary>
+        /// Specifies that the panel collapses only in the last collapse pass of the older panel tray.
+        /// </summary>
+        CollapseLast = 0x40,
     }
 
     /// <summary>

@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
+using Autodesk.Private.Windows;
 
 namespace Autodesk.Windows
 {

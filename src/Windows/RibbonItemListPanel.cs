@@ -37,7 +37,7 @@ namespace Autodesk.Windows
         #endregion // Public Properties
 
         #region Public Methods
-        static double mfOverflowButtonWidth = (double)Module.Resources["OverflowButtonWidth"];
+        static double mfOverflowButtonWidth = (double)ComponentManager.Resources["OverflowButtonWidth"];
 
         #endregion // Public Methods
 

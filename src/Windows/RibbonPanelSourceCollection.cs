@@ -89,11 +89,14 @@ namespace Autodesk.Windows
     public class RibbonRowPanel : RibbonItem
     {
 		private RibbonItemCollection mItems;
+		private RibbonRowCollection mRows;
 
 		[PublicApi]
         public RibbonRowPanel()
         {
             mItems = new RibbonItemCollection();
+            // The rows are split again from the items after each change.
+            mItems.CollectionChanged += delegate { mRows = null; NotifyPropertyChanged("Rows"); };
         }
 
 		[PublicApi]
@@ -149,6 +152,17 @@ namespace Autodesk.Windows
 		internal RibbonItemEnumerator ItemsRecursive
 		{
 			get { return GetItemEnumerator(); }
+		}
+
+		internal RibbonRowCollection Rows
+		{
+			get
+			{
+				if (mRows == null)
+					mRows = new RibbonRowCollection(mItems);
+
+				return mRows;
+			}
 		}
 		#endregion
 	}

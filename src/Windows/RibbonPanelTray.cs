@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Collections.Generic;
+using Autodesk.Private.Windows;
 
 namespace Autodesk.Windows
 {
@@ -11,7 +12,7 @@ namespace Autodesk.Windows
     /// </summary>
     internal class RibbonPanelTray : StackPanel
     {
-        private static double mfShowAsButtonModePanelWidth = (double)Module.Resources["ShowAsButtonModePanelWidth"];
+        private static double mfShowAsButtonModePanelWidth = (double)ComponentManager.Resources["ShowAsButtonModePanelWidth"];
         private double mfLastWidth = 0.0;
 
         #region MeasureOverride
@@ -38,7 +39,7 @@ namespace Autodesk.Windows
             //
             // Ensure cache is cleared if layout changes
             //
-            if (mfLastWidth != constraint.Width || RibbonControl.NeedsPanelLayoutUpdate)
+            if (mfLastWidth != constraint.Width || RibbonControl.NeedToResetHeight)
             {
                 // logging needed for Bug 370062
                 if (ClearOverrides())
@@ -47,7 +48,7 @@ namespace Autodesk.Windows
                     Mutter.TraceMessage("Overrides not found");
 
                 mfLastWidth = constraint.Width;
-                RibbonControl.NeedsPanelLayoutUpdate = false;
+                RibbonControl.NeedToResetHeight = false;
             }
 
             //
@@ -248,7 +249,7 @@ namespace Autodesk.Windows
         {
             if(RibbonControl != null)
             {
-                if (RibbonControl.CurrentAutoHideMode != RibbonAutoHideMode.None)
+                if (RibbonControl.CurrentAutoHideMode != Autodesk.Internal.Windows.RibbonAutoHideMode.None)
                     return;
                 if (RibbonControl.RibbonOrientation != Orientation.Horizontal)
                     return;
@@ -532,8 +533,8 @@ namespace Autodesk.Windows
                             {
                                 // Compress panel by hiding text
 
-                                if ((item.ResizeStyle & RibbonItemResizeStyle.HideText) ==
-                                    RibbonItemResizeStyle.HideText && item.ShowText)
+                                if ((item.ResizeStyle & RibbonItemResizeStyles.HideText) ==
+                                    RibbonItemResizeStyles.HideText && item.ShowText)
                                 {
                                     // Only do it if not already collapsed by someone else
                                     if (!item.ShowTextOverride.HasValue)
@@ -556,8 +557,8 @@ namespace Autodesk.Windows
                             else
                             {
                                 // Compress button to the next smaller size.
-                                if ((item.ResizeStyle & RibbonItemResizeStyle.ChangeSize) ==
-                                    RibbonItemResizeStyle.ChangeSize &&
+                                if ((item.ResizeStyle & RibbonItemResizeStyles.ChangeSize) ==
+                                    RibbonItemResizeStyles.ChangeSize &&
                                     item.Size != RibbonItemSize.Standard)
                                 {
                                     // Only do it if not already collapsed by someone else
@@ -597,11 +598,11 @@ namespace Autodesk.Windows
             fActualCompressed = 0.0;
 
             if (panel.ShowAsButton || panel.ShowAsButtonOverride.HasValue ||
-                (panel.ResizeStyle & RibbonPanelResizeStyle.NoCollapse) ==
-                    RibbonPanelResizeStyle.NoCollapse ||
+                (panel.ResizeStyle & RibbonResizeStyles.NeverCollapsePanel) ==
+                    RibbonResizeStyles.NeverCollapsePanel ||
                 (nPass == RibbonResizePass.CompressPanelsFirstPass && 
-                    (panel.ResizeStyle & RibbonPanelResizeStyle.CollapseLast) ==
-                    RibbonPanelResizeStyle.CollapseLast))
+                    (panel.ResizeStyle & RibbonResizeStyles.CollapseLast) ==
+                    RibbonResizeStyles.CollapseLast))
             {
                 // This panel is not available for shrinking
                 return false;

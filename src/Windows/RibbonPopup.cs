@@ -5,6 +5,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Interop;
 using System.Windows.Input;
 using System.Windows.Threading;
+using Autodesk.Private.Windows;
 
 namespace Autodesk.Windows
 {
@@ -118,7 +119,7 @@ namespace Autodesk.Windows
 
         #region Private members
 
-        private RibbonPanel RibbonPanel
+        protected RibbonPanel RibbonPanel
         {
             get
             {
@@ -128,7 +129,7 @@ namespace Autodesk.Windows
 
         private void BeginClose()
         {
-            if (Win32.GetCapture() != IntPtr.Zero)
+            if (NativeMethods.GetCapture() != IntPtr.Zero || this.KeepOpen)
                 return;
 
             RibbonPanel panel = this.RibbonPanel;
@@ -189,7 +190,7 @@ namespace Autodesk.Windows
         {
             if (!this.IsCursorInside())
             {
-                if (Win32.GetCapture() == IntPtr.Zero)
+                if (NativeMethods.GetCapture() == IntPtr.Zero)
                 {
                     bool cancel = false;
                     RibbonPopupServices.FirePopupClosingEvent(this, out cancel);
@@ -208,14 +209,14 @@ namespace Autodesk.Windows
         {
             Point mousePos = RibbonUtil.GetCursorPosition();
 
-            Win32.RECT rect;
+            NativeMethods.RECT rect;
             bool bInRect = false;
             
             HwndSource hwndSrc = PresentationSource.FromVisual(Child) as HwndSource;
 
             if (hwndSrc != null)
             {
-                Win32.GetWindowRect(hwndSrc.Handle, out rect);
+                NativeMethods.GetWindowRect(hwndSrc.Handle, out rect);
                 bInRect = (mousePos.X >= rect.Left && mousePos.X <= rect.Right && mousePos.Y >= rect.Top && mousePos.Y <= rect.Bottom);
 
                 // keep it opened if the mouse is above the PlacementTarget, so that
@@ -254,6 +255,15 @@ namespace Autodesk.Windows
             }
         }
 
+        /// <summary>
+        /// While true, the popup does not close by itself (mouse leaving, focus or activation lost).
+        /// </summary>
+        public bool KeepOpen
+        {
+            get { return mbKeepOpen; }
+            set { mbKeepOpen = value; }
+        }
+
         #endregion
 
         #region Internal methods
@@ -273,6 +283,7 @@ namespace Autodesk.Windows
         #region Private fields
 
         private bool mbSetzorder = false;
+        private bool mbKeepOpen = false;
         private DispatcherTimer mCloseTimer = null;
 
         #endregion

@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using Autodesk.Private.Windows;
 
 namespace Autodesk.Windows
 {

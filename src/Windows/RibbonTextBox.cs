@@ -9,8 +9,6 @@
  */
 using Autodesk.Internal; 
 using Autodesk.Internal.Windows; 
-using Autodesk.Windows.Automation;
-using Autodesk.Windows.Automation.Peers;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Data;

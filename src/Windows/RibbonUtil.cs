@@ -10,8 +10,13 @@ using System.Collections;
 using System.Windows.Threading;
 using System.Runtime.InteropServices;
 using System.Windows.Interop;
+using System.Windows.Data;
+using System.Windows.Input;
+using System.Windows.Media.Imaging;
+using System.Reflection;
+using Autodesk.Windows;
 
-namespace Autodesk.Windows
+namespace Autodesk.Private.Windows
 {
     internal static class RibbonUtil
     {
@@ -51,6 +56,21 @@ namespace Autodesk.Windows
             }
         }
 
+        // Copy the items that match the predicate
+        internal static void CopyCollectionIf<T>(Collection<T> srcCol, Collection<T> destCol, Predicate<T> match)
+        {
+            if (destCol == null)
+            {
+                throw new ArgumentNullException("destCol");
+            }
+
+            foreach (T item in srcCol)
+            {
+                if (match(item))
+                    destCol.Add(item);
+            }
+        }
+
         #endregion
 
 
@@ -68,6 +88,12 @@ namespace Autodesk.Windows
         // pt needs to be in device coordinates.
         internal static bool Contains(FrameworkElement elem, Point pt)
         {
+            return Contains(elem, pt, 0, 0);
+        }
+
+        // As above, with the element's bounds inflated by dx and dy (negative values shrink them).
+        internal static bool Contains(FrameworkElement elem, Point pt, double dx, double dy)
+        {
             if (elem == null)
             {
                 return false;
@@ -81,11 +107,18 @@ namespace Autodesk.Windows
 
             Point elemPt = elem.PointToScreen(new Point(0, 0));
             Rect r = new Rect(elemPt.X, elemPt.Y, elem.ActualWidth, elem.ActualHeight);
+            r.Inflate(dx, dy);
             return r.Contains(pt);
         }
 
         // Create the Drag and Drop Window
         internal static Window CreateDragDropWindow(FrameworkElement dragElem)
+        {
+            return CreateDragDropWindow(dragElem, false);
+        }
+
+        // A vertical drag image is turned like the tabs of a vertical ribbon.
+        internal static Window CreateDragDropWindow(FrameworkElement dragElem, bool vertical)
         {
             Window dragDropWindow = new Window();
             dragDropWindow.WindowStyle = WindowStyle.None;
@@ -104,13 +137,15 @@ namespace Autodesk.Windows
                 IntPtr windowHandle = ((HwndSource)source).Handle;
 
                 int windowExStyle = Win32.GetWindowLong(windowHandle, Win32.GWL_EXSTYLE);
-                Win32.SetWindowLong(windowHandle, Win32.GWL_EXSTYLE, windowExStyle | Win32.WS_EX_LAYERED | Win32.WS_EX_TRANSPARENT);
+                Win32.SetWindowLong(windowHandle, Win32.GWL_EXSTYLE, windowExStyle | Win32.WS_EX_LAYERED | NativeMethods.WS_EX_TRANSPARENT);
             });
 
             System.Windows.Shapes.Rectangle rect = new System.Windows.Shapes.Rectangle();
             rect.Width = dragElem.ActualWidth;
             rect.Height = dragElem.ActualHeight;
             rect.Fill = new VisualBrush(dragElem);
+            if (vertical)
+                rect.LayoutTransform = new RotateTransform(-90);
             dragDropWindow.Content = rect;
 
             return dragDropWindow;
@@ -207,19 +242,71 @@ namespace Autodesk.Windows
 
 
 
-        // Get the ancestor of a given type, or null
+        // Get the ancestor of a given type (or of a type derived from it), or null
         public static Visual GetAncestor(Visual element, Type type)
+        {
+            return GetAncestor(element, type, false);
+        }
+
+        // With crossPopups, the root of a popup (it has no visual parent) goes on to its logical
+        // parent, so elements in a popup find the popup and its owner.
+        public static Visual GetAncestor(Visual element, Type type, bool crossPopups)
         {
             FrameworkElement fe = element as FrameworkElement;
             while (fe != null)
             {
-                if (fe.GetType() == type)
+                if (type.IsInstanceOfType(fe))
                 {
                     return fe;
                 }
-                fe = VisualTreeHelper.GetParent(fe) as FrameworkElement;
+                DependencyObject parent = VisualTreeHelper.GetParent(fe);
+                if (parent == null && crossPopups)
+                {
+                    parent = fe.Parent;
+                }
+                fe = parent as FrameworkElement;
             }
             return null;
+        }
+
+        // Returns the first element (depth first) of a given type or of a type derived from it
+        public static Visual GetDescendantByType(Visual element, Type type)
+        {
+            if (element == null)
+                return null;
+
+            if (type.IsInstanceOfType(element))
+                return element;
+
+            if (element is FrameworkElement)
+            {
+                (element as FrameworkElement).ApplyTemplate();
+            }
+            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(element); i++)
+            {
+                Visual resultElement = GetDescendantByType(VisualTreeHelper.GetChild(element, i) as Visual, type);
+                if (resultElement != null)
+                    return resultElement;
+            }
+            return null;
+        }
+
+        // The DataContext of the element or of its nearest ancestor whose DataContext is of the type
+        public static object FindDataContext(FrameworkElement element, Type type)
+        {
+            for (FrameworkElement fe = element; fe != null; fe = VisualTreeHelper.GetParent(fe) as FrameworkElement)
+            {
+                if (type.IsInstanceOfType(fe.DataContext))
+                    return fe.DataContext;
+            }
+            return null;
+        }
+
+        // The list box item under the mouse, or null
+        internal static ListBoxItem GetListBoxHitItem(ListBox listBox)
+        {
+            Visual hit = listBox.InputHitTest(Mouse.GetPosition(listBox)) as Visual;
+            return GetAncestor(hit, typeof(ListBoxItem)) as ListBoxItem;
         }
 
         #endregion VisualTree Helpers
@@ -358,6 +445,142 @@ namespace Autodesk.Windows
         internal static bool FuzzyEqual(double f1, double f2)
         {
             return FuzzyZero(f1 - f2);
+        }
+
+        // Marks a parameter as used on purpose
+        internal static void UnreferencedParameter(object param)
+        {
+        }
+
+        // Clicks the button as the user does: a toggle button toggles, Click is raised and the
+        // button's command runs. A missing or disabled button is not clicked.
+        internal static void ActivateButton(ButtonBase button)
+        {
+            if (button == null || !button.IsEnabled)
+                return;
+
+            typeof(ButtonBase).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, null);
+        }
+
+        // All frames of the image (an icon has one per size), or null when it cannot be loaded
+        internal static ReadOnlyCollection<BitmapFrame> LoadImage(Uri uri)
+        {
+            try
+            {
+                return BitmapDecoder.Create(uri, BitmapCreateOptions.None, BitmapCacheOption.OnLoad).Frames;
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        // The first RibbonItem whose Id equals id (ordinal); an empty id finds nothing
+        internal static RibbonItem FindItem(string id, IEnumerable items)
+        {
+            if (string.IsNullOrEmpty(id) || items == null)
+                return null;
+
+            foreach (object obj in items)
+            {
+                RibbonItem item = obj as RibbonItem;
+                if (item != null && string.CompareOrdinal(item.Id, id) == 0)
+                    return item;
+            }
+            return null;
+        }
+
+        // Copies the settings of src to dest, except its source, which the caller sets
+        internal static void CopyBinding(Binding src, Binding dest)
+        {
+            dest.Path = src.Path;
+            dest.XPath = src.XPath;
+            dest.Mode = src.Mode;
+            dest.UpdateSourceTrigger = src.UpdateSourceTrigger;
+            dest.Converter = src.Converter;
+            dest.ConverterParameter = src.ConverterParameter;
+            dest.ConverterCulture = src.ConverterCulture;
+            dest.StringFormat = src.StringFormat;
+            dest.FallbackValue = src.FallbackValue;
+            dest.TargetNullValue = src.TargetNullValue;
+        }
+
+        // The DataTemplate for the type, from the application's resources or else from the
+        // generic theme dictionary of the assembly that defines the type; null if neither has one.
+        internal static DataTemplate FindDataTemplate(Type type, Assembly assembly)
+        {
+            DataTemplateKey key = new DataTemplateKey(type);
+            if (Application.Current != null)
+            {
+                DataTemplate template = Application.Current.TryFindResource(key) as DataTemplate;
+                if (template != null)
+                    return template;
+            }
+
+            try
+            {
+                Uri uri = new Uri("/" + assembly.GetName().Name + ";component/Themes/generic.xaml", UriKind.Relative);
+                ResourceDictionary dictionary = Application.LoadComponent(uri) as ResourceDictionary;
+                return (dictionary != null) ? dictionary[key] as DataTemplate : null;
+            }
+            catch (System.IO.IOException)
+            {
+                return null;
+            }
+        }
+
+        // The date group of a document: today, yesterday, a day of this week, last week, two or
+        // three weeks ago, last month or older
+        internal static string GetTimeGroup(DateTime dt)
+        {
+            int nDayOfWeek = (int)DateTime.Today.DayOfWeek;
+            TimeSpan ts = DateTime.Today - dt.Date;
+            string key;
+            if (ts.TotalDays == 0)
+                key = "MbToday";
+            else if (ts.TotalDays == 1)
+                key = "MbYesterday";
+            else if (ts.TotalDays < nDayOfWeek)
+                key = "Mb" + dt.DayOfWeek;
+            else if (ts.TotalDays < nDayOfWeek + 7)
+                key = "MbLastWeek";
+            else if (ts.TotalDays < nDayOfWeek + 14)
+                key = "MbTwoWeeksAgo";
+            else if (ts.TotalDays < nDayOfWeek + 21)
+                key = "MbThreeWeeksAgo";
+            else if ((dt.Month == (DateTime.Today.Month - 1) && dt.Year == DateTime.Today.Year)
+                || (dt.Month == 12 && DateTime.Today.Month == 1 && dt.Year == DateTime.Today.Year - 1))
+                key = "MbLastMonth";
+            else
+                key = "MbOlder";
+            return (string)ComponentManager.Resources[key];
+        }
+
+        private static Dictionary<string, string> mFileTypeGroups = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        // The type group of a document: the description the system registers for its extension
+        // (e.g. "Text Document" for .txt), or an empty string
+        internal static string GetFileTypeGroup(string ext)
+        {
+            string group;
+            if (!mFileTypeGroups.TryGetValue(ext, out group))
+            {
+                group = "";
+                using (Microsoft.Win32.RegistryKey extKey = ext.Length > 0 ? Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(ext) : null)
+                {
+                    string progId = (extKey != null) ? extKey.GetValue("") as string : null;
+                    if (!string.IsNullOrEmpty(progId))
+                    {
+                        using (Microsoft.Win32.RegistryKey typeKey = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(progId))
+                        {
+                            if (typeKey != null && typeKey.GetValue("") != null)
+                                group = typeKey.GetValue("").ToString();
+                        }
+                    }
+                }
+                mFileTypeGroups.Add(ext, group);
+            }
+            return group;
         }
         #endregion
 
@@ -513,7 +736,11 @@ namespace Autodesk.Windows
             return null;
         }
     }
+}
 
+namespace Autodesk.Windows
+{
+    using Autodesk.Private.Windows;
 
     // UID Generator
     public static class UidGenerator

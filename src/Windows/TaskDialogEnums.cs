@@ -146,6 +146,7 @@ namespace Autodesk.Windows
         ExpandChanged = 7,
     }
 
+#if false // TaskDialogButton is the struct in TaskDialog.cs; for button results see TaskDialogResult
     /// <summary>
     /// Provides information about which buttons to show and their ID to return to the caller.
     /// </summary>
@@ -181,4 +182,5 @@ namespace Autodesk.Windows
         /// </summary>
         Retry = 4,
     }
+#endif
 }

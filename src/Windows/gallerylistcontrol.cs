@@ -19,7 +19,7 @@ namespace Autodesk.Windows
     {
 
         public static readonly DependencyProperty SelectedItemsProperty =
-               DependencyProperty.Register("SelectedItems", typeof(IList), typeof(GalleryControl),
+               DependencyProperty.Register("SelectedItems", typeof(IList), typeof(GalleryListControl),
                new FrameworkPropertyMetadata((IList)null, FrameworkPropertyMetadataOptions.AffectsMeasure | FrameworkPropertyMetadataOptions.AffectsArrange | FrameworkPropertyMetadataOptions.AffectsRender));
 
 

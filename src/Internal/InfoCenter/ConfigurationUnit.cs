@@ -16,6 +16,14 @@ namespace Autodesk.Internal.InfoCenter
     [Autodesk.Windows.InternalUseOnly]
     public class ConfigurationUnit : INotifyPropertyChanged
     {
+        /// <summary>
+        /// Kinds of unit, given as the display number of units that have none of their own.
+        /// </summary>
+        public enum ConfigurationUnitType
+        {
+            Channel = 1,
+        }
+
         private string mName = "";
         public string Name
         {

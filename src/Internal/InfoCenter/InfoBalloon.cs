@@ -88,7 +88,7 @@ namespace Autodesk.Internal.InfoCenter
             ri.Title = title;
             ri.TooltipText = targetUrl.AbsoluteUri;
             ri.Uri = targetUrl;
-            ri.Type = targetUrl.IsFile ? ResultType.Local : ResultType.Web;
+            ri.Type = targetUrl.IsFile ? ResultType.LocalFile : ResultType.WebUrl;
             if (ri != null)
                 mItem = new LinkItemNode(ri, null);
             else

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Autodesk.Internal.InfoCenter;
-using Autodesk.Internal.Framework;
 
 namespace Autodesk.Private.InfoCenter
 {

@@ -205,7 +205,7 @@ namespace Autodesk.Private.InfoCenter
 			return null;
         }
 
-		void IDisposable.Dispose()
+		public void Dispose()
 		{
 			Dispose(true);
 		}

@@ -204,7 +204,7 @@ namespace Autodesk.Private.InfoCenter {
             Autodesk.Internal.InfoCenter.PaletteMgr.InvokeHelp(null, "SpecifyInfoCenterSettings");
         }
 
-        private void InfoCenterSettingsDlg_HelpRequested(object sender, HelpEventArgs hlpevent) {
+        private void InfoCenterSettingsDlg_HelpRequested(object sender, System.Windows.Forms.HelpEventArgs hlpevent) {
             Autodesk.Internal.InfoCenter.PaletteMgr.InvokeHelp(null, "SpecifyInfoCenterSettings");
         }
 

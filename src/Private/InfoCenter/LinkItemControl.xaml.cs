@@ -12,7 +12,7 @@ using System.Windows.Media.Imaging;
 
 namespace Autodesk.Private.InfoCenter
 {
-    [Windows.PrivateUseOnly]
+    [Autodesk.Windows.PrivateUseOnly]
     public partial class LinkItemControl : UserControl
     {
         #region Private Member

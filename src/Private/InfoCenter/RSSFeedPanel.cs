@@ -493,7 +493,7 @@ namespace Autodesk.Private.InfoCenter
         {
             Dictionary<string, string> dictionary = new Dictionary<string, string>();
             dictionary.Add("InfoCenterListItems",  InfoCenterSettingsDlg.PanelRSSFeedsName);
-            if (TaskDialogs.ShowTaskDialog("InfoCenter.RemoveListItem", dictionary, this.Handle) != TaskDialogResult.Yes)
+            if (TaskDialogs.ShowTaskDialog("InfoCenter.RemoveListItem", dictionary, this.Handle) != (int)Autodesk.Windows.TaskDialogResult.Yes)
                     return false;
           
             for (int i = mRSSSubscriptionGridView.SelectedRows.Count-1 ; i >= 0; i--)

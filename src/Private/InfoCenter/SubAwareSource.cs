@@ -1048,7 +1048,7 @@ namespace Autodesk.Private.InfoCenter
             if (mCommCtrConn != null)
             {
                 IcLaunchEventArgs eLog = new IcLaunchEventArgs();
-                eLog.mIcType = IcLaunchEventArgs.IcType.eSubAware;
+                eLog.mIcType = (int)IcType.kSubAware;
                 eLog.mGroup = item.Group;
                 eLog.mCategory = item.Category;
                 eLog.mTitle = item.Title;

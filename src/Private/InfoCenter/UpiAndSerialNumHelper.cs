@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;
-using SubAwareSource;
+using ClientInfo = Autodesk.Private.InfoCenter.SubAwareSource.ClientInfo;
 using System.IO;
 
 namespace Autodesk.Private.InfoCenter

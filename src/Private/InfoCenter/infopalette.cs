@@ -659,7 +659,7 @@ namespace Autodesk.Private.InfoCenter
 
 			// Spelling suggestions are taken only on result palettes, and never from a collection
 			// whose group name contains "Online".
-			if (mType == PaletteType.Result && !ric.Group.Contains("Online") && !string.IsNullOrEmpty(ric.DidYouMeanStr))
+			if (mType == PaletteType.Search && !ric.Group.Contains("Online") && !string.IsNullOrEmpty(ric.DidYouMeanStr))
 				SpellingSuggestion(ric.DidYouMeanStr);
 
 			// Reloads the stored settings from mRootKey before merging, so saved groups and

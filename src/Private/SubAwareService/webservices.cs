@@ -11,7 +11,7 @@ namespace Autodesk.Private.SubAwareService
     using System.Xml.Serialization;
     using Autodesk.Windows;
 
-    [GeneratedCode("wsdl", "2.0.50727.42"), DebuggerStepThrough, DesignerCategory("code"), WebServiceBinding(Name="webservicesPort", Namespace="http://subaware.example:7001/SubAwareService"), PrivateUseOnly, XmlSerializerAssembly("AdWindows")]
+    [GeneratedCode("wsdl", "2.0.50727.42"), DebuggerStepThrough, DesignerCategory("code"), WebServiceBinding(Name="webservicesPort", Namespace="http://subaware.example:7001/SubAwareService"), PrivateUseOnly, XmlSerializerAssembly("AlneRa")]
     public class webservices : SoapHttpClientProtocol
     {
         private getSubAwareStatusCompletedEventHandler getSubAwareStatusCompletedEvent;

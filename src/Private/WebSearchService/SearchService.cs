@@ -13,7 +13,7 @@ namespace Autodesk.Private.WebSearchService
     using System.Xml.Serialization;
     using Autodesk.Windows;
 
-    [GeneratedCode("wsdl", "2.0.50727.42"), DebuggerStepThrough, DesignerCategory("code"), WebServiceBinding(Name="SearchPortTypeBinding", Namespace="http://search.example/product/search/1"), PrivateUseOnly, XmlSerializerAssembly("AdWindows")]
+    [GeneratedCode("wsdl", "2.0.50727.42"), DebuggerStepThrough, DesignerCategory("code"), WebServiceBinding(Name="SearchPortTypeBinding", Namespace="http://search.example/product/search/1"), PrivateUseOnly, XmlSerializerAssembly("AlneRa")]
     public class SearchService : SoapHttpClientProtocol
     {
         private searchContentCompletedEventHandler searchContentCompletedEvent;

@@ -96,7 +96,7 @@ namespace Autodesk.Private.Windows
 		}
 
 
-		void ISearchResults.Add(SearchResult result)
+		void ISearchResults.Add(Autodesk.Internal.Windows.SearchResult result)
 		{
 			if (this.SearchResults == null)
 			{

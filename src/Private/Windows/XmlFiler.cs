@@ -60,6 +60,11 @@ namespace Autodesk.Private.Windows
             CreateXmlDocument();
         }
 
+        public void CreateNode(string name)
+        {
+            CreateNode(name, null);
+        }
+
         public void CreateNode(string name, string cookie)
         {
             CreateNode(name, cookie, false);
@@ -81,6 +86,11 @@ namespace Autodesk.Private.Windows
         public void MoveToRoot()
         {
             mCurrentNode = mXmlDocument.DocumentElement;
+        }
+
+        public bool MoveToNode(string name)
+        {
+            return MoveToNode(name, null);
         }
 
         public bool MoveToNode(string name, string cookie)

@@ -38,4 +38,23 @@ namespace Autodesk.Windows.ToolBars
         AboveRibbon,
         BelowRibbon
     }
+
+    /// <summary>
+    /// Specifies the kind of toolbar tray, which decides the toolbar control that shows each source.
+    /// </summary>
+    [InternalUseOnly]
+    public enum ToolBarTrayType
+    {
+        QuickAccessToolBar,
+        StatusBarTray,
+    }
+
+    /// <summary>
+    /// Specifies how the toolbars of a tray are laid out in rows.
+    /// </summary>
+    [InternalUseOnly]
+    public enum ToolBarTrayRowType
+    {
+        SingleRow,
+    }
 }

@@ -13,7 +13,6 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Autodesk.Internal;
 using Autodesk.Internal.Windows.ToolBars;
-using Autodesk.Internal.Windows.ToolBars.Collections;
 using Autodesk.Private.Windows;
 
 namespace Autodesk.Windows.ToolBars
@@ -46,6 +45,7 @@ namespace Autodesk.Windows.ToolBars
 		ToolBarSourceCollection mItems = new ToolBarSourceCollection();
 		ResizeStyle mResizeStyle;
 		ToolBarTheme mTheme = ToolBarThemes.Default;
+		ToolBarTrayType mTrayType;
 		#endregion 
 
 		#region Constructors.
@@ -70,6 +70,14 @@ namespace Autodesk.Windows.ToolBars
 			MaximumToolBarCount = maximumToolBarCount;
 			MinimumToolBarCount = minimumToolBarCount;
 		}
+
+        [InternalUseOnly]
+        protected ToolBarTraySource(ToolBarTrayType trayType, ToolBarTrayRowType rowType)
+            : this()
+        {
+            // The tray control lays the toolbars out in one row, the only row type.
+            mTrayType = trayType;
+        }
         #endregion
 
         #region INotifyPropertyChanged Member
@@ -299,6 +307,13 @@ namespace Autodesk.Windows.ToolBars
         }
 
         #region ToolBarTraySource Members
+        // Set once by the constructor of the tray kind; the tray control picks its toolbar
+        // control from it.
+        internal ToolBarTrayType TrayType
+        {
+            get { return mTrayType; }
+        }
+
         [InternalUseOnly]
         public ToolBarSourceCollection Items
         {

@@ -1,0 +1,234 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using Autodesk.Internal.InfoCenter;
+using Microsoft.Win32;
+using Xunit;
+
+namespace AlneRa.Tests
+{
+    // InfoCenter jobs that run without WPF: settings persistence, favorites, the log, RSS feeds,
+    // the comm-center filter and LiveUpdate page, and local search without its engine.
+    [Collection("InfoCenter")]
+    public class InfoCenterTests
+    {
+        const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+
+        class Connector : ICommunicationCenterConnector
+        {
+            public string UserData;
+            public System.Globalization.CultureInfo CurrentUICulture() => System.Globalization.CultureInfo.InvariantCulture;
+            public ProductProfile GetProductProfile() => new ProductProfile { UserDataFilePath = UserData, ProductPath = UserData };
+            public event EventHandler<EventArgs> CurrentProfileChanged { add { } remove { } }
+            public void LaunchSubAwareModule(short resReqId, string courseId, string moduleId) { }
+            public string ProductRootKey => null;
+            public string CurrentProfileKey => null;
+            public string SubAwareClientInfo => "DISABLED";
+            public string SubAwareServiceUrl => null;
+            public string SearchServiceUrl => null;
+        }
+
+        static string NewDir()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "alnera-ic-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        static string NewKey() => @"Software\AlneRaTests\" + Guid.NewGuid().ToString("N");
+
+        // The log goes to <user data>\InfoCenter.log of the host's product profile.
+        static string LogTo(string dir)
+        {
+            Internals.Type("Autodesk.Internal.InfoCenter.PaletteMgr").GetField("mICommCenterConnector", Any).SetValue(null, new Connector { UserData = dir });
+            Type log = Internals.Type("Autodesk.Private.InfoCenter.InfoLog");
+            Internals.Call(log, "DisposeWriter");
+            log.GetField("mInstance", Any).SetValue(null, null);
+            return Path.Combine(dir, "InfoCenter.log");
+        }
+
+        static string ReadShared(string path)
+        {
+            using (var s = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                return new StreamReader(s).ReadToEnd();
+        }
+
+        // I18: a message is appended, with its time, to the log in the user data folder.
+        [Fact]
+        public void LogLineIsWritten()
+        {
+            string log = LogTo(NewDir());
+            Internals.Call(Internals.Type("Autodesk.Private.InfoCenter.InfoLog"), "AppendMessage", "polling started");
+            Assert.EndsWith(": polling started", ReadShared(log).Trim());
+        }
+
+        // I7: a starred result is stored in the registry and found again, by value, after a reload.
+        [Fact]
+        public void FavoriteIsStoredAndLoaded()
+        {
+            string root = NewKey();
+            var item = new ResultItem { Title = "Layers", Group = "Help", Category = "Guide", Uri = new Uri("http://example.com/layers.htm"), Timestamp = new DateTime(2020, 5, 1) };
+            object favorites = Internals.New("Autodesk.Private.InfoCenter.FavoritesSource", root);
+            Internals.Call(favorites, "AddFavoriteItem", item);
+            Internals.Call(favorites, "StoreFavorites");
+
+            object reloaded = Internals.New("Autodesk.Private.InfoCenter.FavoritesSource", root);
+            var results = (IEnumerable<ResultItem>)Internals.Get(reloaded, "mResults");
+            ResultItem loaded = results.Single();
+            Assert.Equal(item, loaded);
+            Assert.Equal(item.Timestamp, loaded.Timestamp);
+            Assert.True(loaded.IsFavorite);
+
+            var search = Internals.New("Autodesk.Private.InfoCenter.ResultItemCollection", "Help", "Guide");
+            var fresh = new ResultItem { Title = "Layers", Group = "Help", Category = "Guide", Uri = new Uri("http://example.com/layers.htm") };
+            Internals.Call(search, "Add", fresh);
+            Internals.Type("Autodesk.Private.InfoCenter.FavoritesSource").GetMethod("CheckFavorites", Any).Invoke(reloaded, new[] { search });
+            Assert.True(fresh.IsFavorite);
+        }
+
+        // I17: settings are saved under the profile key and read back by a new configuration; the CAD
+        // manager's machine-wide channel overrides what the user entered.
+        [Fact]
+        public void SettingsAreSavedAndCadManagerLocksTheChannel()
+        {
+            string product = NewKey();
+            string profile = product + @"\Profile";
+            using (RegistryKey cad = Registry.LocalMachine.CreateSubKey(product + @"\CadManagerControl\InfoCenter"))
+            {
+                cad.SetValue("CadMgrLocation", "http://cad.example/feed.xml");
+                cad.SetValue("CadMgrDisplayName", "Office news");
+            }
+            var config = new Configuration(profile, NewDir());
+            config.LoadFromRegistry();
+            object commCenter = Internals.Get(config, "mCommCenterConfiguration");
+            commCenter.GetType().GetProperty("OldDays").SetValue(commCenter, 30);
+            commCenter.GetType().GetProperty("CadMgrDisplayName").SetValue(commCenter, "Mine");
+            config.SaveToRegistry();
+
+            var again = new Configuration(profile, NewDir());
+            again.LoadFromRegistry();
+            object read = Internals.Get(again, "mCommCenterConfiguration");
+            Assert.Equal(30, Internals.Get(read, "OldDays"));
+            Assert.Equal("Office news", Internals.Get(read, "CadMgrDisplayName"));
+            Assert.Equal("http://cad.example/feed.xml", Internals.Get(read, "CadMgrLocation"));
+        }
+
+        // The country table maps every localized name to its ISO code, both ways unique.
+        [Fact]
+        public void CountryHashMapsNamesToCodes()
+        {
+            var countries = (Dictionary<string, string>)Internals.Get(Internals.Type("Autodesk.InfoCenter.CountryHash"), "Countries");
+            Assert.Equal(232, countries.Count);
+            Assert.Equal("DE", countries["Germany"]);
+            Assert.Equal(countries.Count, countries.Values.Distinct().Count());
+        }
+
+        // The comm-center filter drops results older than the set number of days, keeps undated and
+        // error items, and puts a "no new content" line in a category left empty.
+        [Fact]
+        public void CommCenterFilterDropsOldResults()
+        {
+            Type filter = Internals.Type("Autodesk.Internal.InfoCenter.CommCenterResultFilter");
+            object all = Internals.New("Autodesk.Private.InfoCenter.ResultItemCollection", "", "");
+            var fresh = new ResultItem { Title = "fresh", Group = "G", Category = "A", Timestamp = DateTime.Now.AddDays(-2) };
+            var old = new ResultItem { Title = "old", Group = "G", Category = "B", Timestamp = DateTime.Now.AddDays(-20) };
+            var undated = new ResultItem { Title = "undated", Group = "G", Category = "A" };
+            foreach (var r in new[] { fresh, old, undated }) Internals.Call(all, "Add", r);
+            filter.GetField("mFullResults", Any).SetValue(null, all);
+            filter.GetField("mOldDays", Any).SetValue(null, 14);
+            filter.GetField("mFilt", Any).SetValue(null, true);
+            try
+            {
+                var kept = ((IEnumerable<ResultItem>)Internals.Call(filter, "FilterResults")).ToList();
+                Assert.Contains(fresh, kept);
+                Assert.Contains(undated, kept);
+                Assert.DoesNotContain(old, kept);
+                ResultItem none = kept.Single(r => r.Category == "B");
+                Assert.Equal(ResultType.Error, none.Type);
+                Assert.Equal("There is no new content.", none.Title);
+            }
+            finally
+            {
+                filter.GetField("mFilt", Any).SetValue(null, false);
+            }
+        }
+
+        // I15: the feed address typed in the add dialog is fetched, validated and taken with its title.
+        [Fact]
+        public void RssFeedIsValidatedAndAdded()
+        {
+            const string rss = "<?xml version=\"1.0\"?><rss version=\"2.0\"><channel><title>Office news</title><description>What is new</description>"
+                + "<item><title>Plotter moved</title><link>http://example.com/1</link></item></channel></rss>";
+            var listener = new HttpListener();
+            int port = 18000 + new Random().Next(2000);
+            string url = "http://127.0.0.1:" + port + "/feed.xml";
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            var server = new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        var ctx = listener.GetContext();
+                        byte[] body = Encoding.UTF8.GetBytes(rss);
+                        ctx.Response.ContentType = "application/rss+xml";
+                        ctx.Response.OutputStream.Write(body, 0, body.Length);
+                        ctx.Response.Close();
+                    }
+                }
+                catch (Exception) { }
+            }) { IsBackground = true };
+            server.Start();
+            try
+            {
+                var dlg = (System.Windows.Forms.Form)Internals.New("Autodesk.Private.InfoCenter.AddRSSSubscriptionDlg");
+                dlg.Controls.Find("txtRssLocation", true)[0].Text = url;
+                Internals.Call(dlg, "btnAdd_Click", null, EventArgs.Empty);
+                Assert.Equal(System.Windows.Forms.DialogResult.OK, dlg.DialogResult);
+                Assert.Equal("Office news", Internals.Get(dlg, "RSSName"));
+                Assert.Equal("What is new", Internals.Get(dlg, "RSSDescription"));
+                Assert.Equal(url, Internals.Get(dlg, "RSSLocation"));
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        // I8: clicking a patch item writes the LiveUpdate pages that send the browser to the item's
+        // landing page through the patch script (the COM server itself is absent here).
+        [Fact]
+        public void LiveUpdatePageIsWrittenFromTheContent()
+        {
+            string dir = NewDir();
+            LogTo(dir);
+            object cc = Internals.New("Autodesk.Private.InfoCenter.CommunicationCenter", new ProductProfile { ProductPath = dir, UserDataFilePath = dir });
+            var patch = new ResultItem { Title = "Update 2", Uri = new Uri("http://updates.example/landing?id=7&lang=en") };
+            Internals.Call(cc, "ClickLiveUpdate", patch, new ResultClickEventArgs());
+
+            string folder = System.Windows.Forms.Application.LocalUserAppDataPath;
+            string page = File.ReadAllText(Path.Combine(folder, "LiveUpdate.htm"), Encoding.Unicode);
+            Assert.Contains("parent.WSLiveUpdate.location = 'http://updates.example/landing?id=7&lang=en';", page);
+            Assert.Contains("WSLiveUpdate.xsl", page);
+            Assert.Contains("src = 'LiveUpdate.htm'", File.ReadAllText(Path.Combine(folder, "LiveUpdateFrame.htm"), Encoding.Unicode));
+        }
+
+        // I2: without the search engine a local search gives no results and says why in the log.
+        [Fact]
+        public void LocalSearchWithoutEngineEndsWithNoResults()
+        {
+            string dir = NewDir();
+            string log = LogTo(dir);
+            object source = Internals.New("Autodesk.Private.InfoCenter.IsysSource", dir, dir);
+            Internals.Type("Autodesk.Private.InfoCenter.SourceBase").GetProperty("QueryString", Any).SetValue(source, "layer");
+            Assert.Null(Internals.Call(source, "ExecuteQuery"));
+            Assert.NotEmpty(ReadShared(log).Trim());
+        }
+    }
+}

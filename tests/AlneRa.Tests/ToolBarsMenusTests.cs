@@ -1,0 +1,39 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Xunit;
+
+namespace AlneRa.Tests
+{
+    public class ToolBarsMenusTests
+    {
+        readonly List<object> mChanges = new List<object>();
+
+        void Record(object sender, EventArgs args) { mChanges.Add(args); }
+
+        // R2 (gallery selection): the selected-item collection tells its listener which single item
+        // was added or removed, and a clear comes as a reset with neither, so the gallery can
+        // update only the containers concerned.
+        [Fact]
+        public void SelectedItemCollectionReportsAddRemoveAndReset()
+        {
+            IList items = (IList)Internals.New("Autodesk.Windows.SelectedItemCollection");
+            var ev = items.GetType().GetEvent("CollectionChangedEvent");
+            ev.AddEventHandler(items, Delegate.CreateDelegate(ev.EventHandlerType, this, GetType().GetMethod("Record", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)));
+
+            items.Add("a");
+            items.Add("b");
+            items.RemoveAt(0);
+            items.Clear();
+
+            Assert.Equal(4, mChanges.Count);
+            Assert.Equal("b", Internals.Get(mChanges[1], "ItemAdded"));
+            Assert.Null(Internals.Get(mChanges[1], "ItemRemoved"));
+            Assert.Equal("a", Internals.Get(mChanges[2], "ItemRemoved"));
+            Assert.False((bool)Internals.Get(mChanges[2], "IsReset"));
+            Assert.True((bool)Internals.Get(mChanges[3], "IsReset"));
+            Assert.Null(Internals.Get(mChanges[3], "ItemAdded"));
+            Assert.Equal(0, items.Count);
+        }
+    }
+}
