@@ -12,26 +12,14 @@ using Xunit;
 
 namespace AlneRa.Tests
 {
-    // InfoCenter jobs that run without WPF: settings persistence, favorites, the log, RSS feeds,
-    // the comm-center filter and LiveUpdate page, and local search without its engine.
+    // InfoCenter jobs that run without WPF. Not here: the log (I18) and everything that writes to it
+    // on its way (local search without its engine, the comm center without its server), because the
+    // log finds its folder through PaletteMgr, a WPF class; the settings dialog itself, whose Comm
+    // Center, RSS and channel panels carry a WPF tooltip; and the TaskDialog prompts.
     [Collection("InfoCenter")]
     public class InfoCenterTests
     {
         const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
-
-        class Connector : ICommunicationCenterConnector
-        {
-            public string UserData;
-            public System.Globalization.CultureInfo CurrentUICulture() => System.Globalization.CultureInfo.InvariantCulture;
-            public ProductProfile GetProductProfile() => new ProductProfile { UserDataFilePath = UserData, ProductPath = UserData };
-            public event EventHandler<EventArgs> CurrentProfileChanged { add { } remove { } }
-            public void LaunchSubAwareModule(short resReqId, string courseId, string moduleId) { }
-            public string ProductRootKey => null;
-            public string CurrentProfileKey => null;
-            public string SubAwareClientInfo => "DISABLED";
-            public string SubAwareServiceUrl => null;
-            public string SearchServiceUrl => null;
-        }
 
         static string NewDir()
         {
@@ -41,31 +29,6 @@ namespace AlneRa.Tests
         }
 
         static string NewKey() => @"Software\AlneRaTests\" + Guid.NewGuid().ToString("N");
-
-        // The log goes to <user data>\InfoCenter.log of the host's product profile.
-        static string LogTo(string dir)
-        {
-            Internals.Type("Autodesk.Internal.InfoCenter.PaletteMgr").GetField("mICommCenterConnector", Any).SetValue(null, new Connector { UserData = dir });
-            Type log = Internals.Type("Autodesk.Private.InfoCenter.InfoLog");
-            Internals.Call(log, "DisposeWriter");
-            log.GetField("mInstance", Any).SetValue(null, null);
-            return Path.Combine(dir, "InfoCenter.log");
-        }
-
-        static string ReadShared(string path)
-        {
-            using (var s = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-                return new StreamReader(s).ReadToEnd();
-        }
-
-        // I18: a message is appended, with its time, to the log in the user data folder.
-        [Fact]
-        public void LogLineIsWritten()
-        {
-            string log = LogTo(NewDir());
-            Internals.Call(Internals.Type("Autodesk.Private.InfoCenter.InfoLog"), "AppendMessage", "polling started");
-            Assert.EndsWith(": polling started", ReadShared(log).Trim());
-        }
 
         // I7: a starred result is stored in the registry and found again, by value, after a reload.
         [Fact]
@@ -202,33 +165,67 @@ namespace AlneRa.Tests
         }
 
         // I8: clicking a patch item writes the LiveUpdate pages that send the browser to the item's
-        // landing page through the patch script (the COM server itself is absent here).
+        // landing page. The COM server is absent, so the object is made without its constructor, which
+        // only connects to it; the browser launch after the pages fails here and its log entry needs
+        // WPF, which ends the click with TypeInitializationException under Mono.
         [Fact]
         public void LiveUpdatePageIsWrittenFromTheContent()
         {
             string dir = NewDir();
-            LogTo(dir);
-            object cc = Internals.New("Autodesk.Private.InfoCenter.CommunicationCenter", new ProductProfile { ProductPath = dir, UserDataFilePath = dir });
+            Type type = Internals.Type("Autodesk.Private.InfoCenter.CommunicationCenter");
+            object cc = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(type);
+            type.GetField("mProductProfile", Any).SetValue(cc, new ProductProfile { ProductPath = dir, UserDataFilePath = dir });
             var patch = new ResultItem { Title = "Update 2", Uri = new Uri("http://updates.example/landing?id=7&lang=en") };
-            Internals.Call(cc, "ClickLiveUpdate", patch, new ResultClickEventArgs());
+            try { Internals.Call(cc, "ClickLiveUpdate", patch, new ResultClickEventArgs()); }
+            catch (TypeInitializationException) { }
 
-            string folder = System.Windows.Forms.Application.LocalUserAppDataPath;
-            string page = File.ReadAllText(Path.Combine(folder, "LiveUpdate.htm"), Encoding.Unicode);
+            // The pages go to the per-user application data folder, named as the code names them.
+            string folder = System.Windows.Forms.Application.LocalUserAppDataPath + @"\";
+            string page = File.ReadAllText(folder + "LiveUpdate.htm", Encoding.Unicode);
             Assert.Contains("parent.WSLiveUpdate.location = 'http://updates.example/landing?id=7&lang=en';", page);
-            Assert.Contains("WSLiveUpdate.xsl", page);
-            Assert.Contains("src = 'LiveUpdate.htm'", File.ReadAllText(Path.Combine(folder, "LiveUpdateFrame.htm"), Encoding.Unicode));
+            Assert.Contains(System.Text.RegularExpressions.Regex.Escape(Path.Combine(dir, @"WebServices\WSLiveUpdate.xsl")), page);
+            Assert.Contains("src = 'LiveUpdate.htm'", File.ReadAllText(folder + "LiveUpdateFrame.htm", Encoding.Unicode));
         }
 
-        // I2: without the search engine a local search gives no results and says why in the log.
+        // I14: the balloon panel shows the configuration, and what the user changes there is saved with
+        // it and read back by a new configuration.
         [Fact]
-        public void LocalSearchWithoutEngineEndsWithNoResults()
+        public void SettingsChangedInPanelAreSavedAndReadBack()
         {
-            string dir = NewDir();
-            string log = LogTo(dir);
-            object source = Internals.New("Autodesk.Private.InfoCenter.IsysSource", dir, dir);
-            Internals.Type("Autodesk.Private.InfoCenter.SourceBase").GetProperty("QueryString", Any).SetValue(source, "layer");
-            Assert.Null(Internals.Call(source, "ExecuteQuery"));
-            Assert.NotEmpty(ReadShared(log).Trim());
+            string profile = NewKey() + @"\Profile";
+            var config = new Configuration(profile, NewDir());
+            config.LoadFromRegistry();
+            object balloons = Internals.Get(config, "mBalloonConfiguration");
+            var panel = (System.Windows.Forms.Control)Internals.New("Autodesk.Private.InfoCenter.BalloonPanel", balloons);
+            var rss = (System.Windows.Forms.CheckBox)panel.Controls.Find("mRSSFeedsCheckBox", true)[0];
+            var seconds = panel.Controls.Find("mBalloonSecondsTextBox", true)[0];
+            Assert.True(rss.Checked);
+            Assert.Equal(Internals.Get(balloons, "DisplaySecond").ToString(), seconds.Text);
+
+            rss.Checked = false;
+            seconds.Text = "9";
+            Internals.Call(panel, "SaveToConfiguration");
+            config.SaveToRegistry();
+            Assert.True((bool)Internals.Get(panel, "IsNeedToUpdatePalette"));
+
+            var again = new Configuration(profile, NewDir());
+            again.LoadFromRegistry();
+            object read = Internals.Get(again, "mBalloonConfiguration");
+            Assert.False((bool)Internals.Get(read, "IsBalloonForRSSFeeds"));
+            Assert.Equal(9, Internals.Get(read, "DisplaySecond"));
+        }
+
+        // I16: an existing help file typed in the add dialog is taken as the new search location.
+        [Fact]
+        public void SearchLocationIsAdded()
+        {
+            string file = Path.Combine(NewDir(), "guide.chm");
+            File.WriteAllText(file, "help");
+            var dlg = (System.Windows.Forms.Form)Internals.New("Autodesk.Private.InfoCenter.AddSearchLocationDlg");
+            dlg.Controls.Find("txtLocation", true)[0].Text = file;
+            Internals.Call(dlg, "btnAdd_Click", null, EventArgs.Empty);
+            Assert.Equal(System.Windows.Forms.DialogResult.Yes, dlg.DialogResult);
+            Assert.Equal(new[] { file }, Internals.Get(dlg, "LocationNames"));
         }
     }
 }

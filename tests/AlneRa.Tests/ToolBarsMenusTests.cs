@@ -33,7 +33,7 @@ namespace AlneRa.Tests
             Assert.False((bool)Internals.Get(mChanges[2], "IsReset"));
             Assert.True((bool)Internals.Get(mChanges[3], "IsReset"));
             Assert.Null(Internals.Get(mChanges[3], "ItemAdded"));
-            Assert.Equal(0, items.Count);
+            Assert.Empty(items);
         }
     }
 }

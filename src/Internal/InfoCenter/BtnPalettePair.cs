@@ -124,7 +124,7 @@ namespace Autodesk.Internal.InfoCenter
             {
                 LocatePalette();
 
-                if (PaletteType.Others == mPaletteType)
+                if (PaletteType.Search == mPaletteType)
                 {
                     // note that we cache these string values so that repeated clicking on the palette
                     // does not query again
@@ -179,7 +179,7 @@ namespace Autodesk.Internal.InfoCenter
         {
             string queryString = query;
 
-            if (mPaletteType == PaletteType.Others)
+            if (mPaletteType == PaletteType.Search)
             {
                 if (mPalette != null)
                     mPalette.Clear();
