@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -226,6 +227,28 @@ namespace AlneRa.Tests
             Internals.Call(dlg, "btnAdd_Click", null, EventArgs.Empty);
             Assert.Equal(System.Windows.Forms.DialogResult.Yes, dlg.DialogResult);
             Assert.Equal(new[] { file }, Internals.Get(dlg, "LocationNames"));
+        }
+
+        // I12: a new-item balloon hangs its tab over the comm-center button of the toolbar it shares a
+        // right edge with, and clicking its close glyph hides it and tells the balloon manager.
+        [Fact]
+        public void NewItemBalloonPointsAtTheButtonAndClosesOnClick()
+        {
+            var item = new ResultItem { Title = "Plotter moved", Group = "Office news", Uri = new Uri("http://example.com/1") };
+            var balloon = (System.Windows.Forms.Form)Internals.New("Autodesk.Internal.InfoCenter.InfoBalloon", item, 0, 0, 5, 0.9f);
+            Internals.Call(balloon, "ReSetAttribute", 500, 420, 24, 26);
+            var tab = (Rectangle)Internals.Get(balloon, "TabRect");
+            Assert.Equal(new Rectangle(420 - (500 - balloon.Width), 0, 24, 26), tab);
+            Assert.InRange(balloon.Width, 1, (int)Internals.Get(balloon.GetType().BaseType, "MaxWidth"));
+
+            object closedBy = null;
+            Type handler = Internals.Type("Autodesk.Internal.InfoCenter.BalloonClickedCloseEventHandler");
+            Action<object> onClose = b => closedBy = b;
+            balloon.GetType().GetField("ClosedByUser", Any).SetValue(balloon, Delegate.CreateDelegate(handler, onClose.Target, onClose.Method));
+            var close = (Rectangle)Internals.Call(balloon, "GetCloseIconRect");
+            Internals.Call(balloon, "OnMouseClick", new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, close.X + 2, close.Y + 2, 0));
+            Assert.Same(balloon, closedBy);
+            Assert.False(balloon.Visible);
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Autodesk.Internal.InfoCenter;
 using Autodesk.Private.InfoCenter;
@@ -44,26 +45,67 @@ namespace AlneRa.Tests
             Assert.True(condition());
         }
 
-        // I3: the search words go to the service, which searches its content; the matches come back as web links in
-        // the online group, with the service's category and the icon of their content type.
+        static string Str(string name)
+        {
+            return (string)Internals.Call(Internals.Type("Autodesk.InfoCenter.LocalResources"), "GetString", name);
+        }
+
+        // Under Mono the sources' own threads (init, async completion, PollWorker) stop at their first line,
+        // PaletteMgr.SetThreadCulture, because PaletteMgr holds WPF fields; so the tests drive the methods below it
+        // on the test thread, each with the URL the code takes from its setting.
+
+        // I3: the words go out in the source's request, the service searches its content, and the matches come back
+        // as web links of the online group, with the service's category and the icon of their content type.
         [Fact]
         public void OnlineSearchTurnsMatchesIntoResultItems()
         {
             ICommunicationCenterConnector conn = new Connector { SearchUrl = Stub.SearchUrl };
             SourceBase source = New("WebSearchSource", conn, false);
-            WaitFor(() => Internals.Get(source, "mStatus").ToString() == "Active");
-            var done = new ManualResetEventSlim();
-            source.NewItemEvent += (s, e) => done.Set();
             source.QueryString = "layer";
-            source.ExecuteQuery();
-            Assert.True(done.Wait(10000));
+            Search(source, conn.SearchServiceUrl);
             List<ResultItem> items = source.Results.ToList();
             Assert.Equal(new[] { "Layer states are lost after saving the drawing", "Working with layers" }, items.Select(r => r.Title));
-            Assert.All(items, r => Assert.Equal(source.Results.Group, r.Group));
+            Assert.All(items, r => Assert.Equal(Str("STR_JALRANIX_ONLINE"), r.Group));
             Assert.Equal(new[] { "Support Solutions", "Tutorials" }, items.Select(r => r.Category));
             Assert.Equal(new[] { "ProductSupportSolutions", "Learning" }, items.Select(r => r.CustomIconName));
             Assert.Equal("https://help.example/learn/layers", items[1].Uri.AbsoluteUri);
             Assert.Equal(new DateTime(2008, 1, 2), items[0].Timestamp);
+
+            source.QueryString = "layer cube";
+            Search(source, conn.SearchServiceUrl);
+            Assert.Equal(Str("STR_NO_RESULTS"), source.Results.Single().Title);
+        }
+
+        static void Search(SourceBase source, string url)
+        {
+            object response = Internals.Call(Internals.New("Autodesk.Private.WebSearchService.SearchService", url), "searchContent", Internals.Call(source, "CreateSearchRequest"));
+            source.Results.Clear();
+            Internals.Call(source, "ParseSearchResponse", Internals.Get(response, "SearchResponse"));
+        }
+
+        // I3 error paths: a request that carries the user's identity without a readable UPI gets error 101 and one
+        // "unavailable" line; a service that cannot be reached fails the call, and the source then answers every
+        // query with one error line, as it does when online search is turned off.
+        [Fact]
+        public void OnlineSearchErrorsGiveOneErrorLine()
+        {
+            ICommunicationCenterConnector conn = new Connector { SearchUrl = Stub.SearchUrl, ClientInfo = "ACD|R1|Release|en-US|123-45678901|" + Feeds };
+            SourceBase source = New("WebSearchSource", conn, false);
+            source.QueryString = "layer";
+            Search(source, conn.SearchServiceUrl);
+            ResultItem error = source.Results.Single();
+            Assert.Equal(ResultType.Error, error.Type);
+            Assert.Equal(Str("STR_JALRANIX_ONLINE_UNAVAILABLE"), error.Title);
+
+            Assert.ThrowsAny<System.Net.WebException>(() => Search(source, "http://127.0.0.1:1/search"));
+            foreach (var status in new[] { "Error", "Disabled" })
+            {
+                FieldInfo field = source.GetType().GetField("mStatus", BindingFlags.NonPublic | BindingFlags.Instance);
+                field.SetValue(source, Enum.Parse(field.FieldType, status));
+                error = source.ExecuteQuery().Single();
+                Assert.Equal(ResultType.Error, error.Type);
+                Assert.Equal(Str(status == "Error" ? "STR_JALRANIX_ONLINE_ERROR" : "STR_JALRANIX_ONLINE_DISABLED"), error.Title);
+            }
         }
     }
 }
