@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Autodesk.Windows
 {
     /// <summary>
-    /// Enumerates the items of a collection; a visible RibbonRowPanel is followed by its own
+    /// Enumerates the items of a collection; a RibbonRowPanel is followed by its own
     /// items, to any depth.
     /// </summary>
     [InternalUseOnly]
@@ -30,7 +30,7 @@ namespace Autodesk.Windows
             {
                 yield return item;
                 RibbonRowPanel rowPanel = item as RibbonRowPanel;
-                if (rowPanel != null && rowPanel.IsVisible)
+                if (rowPanel != null)
                 {
                     foreach (RibbonItem child in rowPanel.GetItemEnumerator())
                         yield return child;

@@ -203,18 +203,16 @@ namespace InfoCenterServices
             return field == null ? null : field.InnerText;
         }
 
-        /// <summary>The benefits service's answer for a user who is not on subscription: the request is refused.</summary>
+        /// <summary>
+        /// The benefits service's answer for a user who is not on subscription: status code 0 (no subscription
+        /// features) and, for a course request, no courses.
+        /// </summary>
         static string NotOnSubscription(string payload)
         {
-            string root = "SubAwareStatusResponse";
-            try
-            {
-                var doc = new XmlDocument();
-                doc.LoadXml(payload);
-                root = doc.DocumentElement.Name.Replace("Request", "Response");
-            }
-            catch (Exception) { }
-            return "<" + root + "><Fault><FaultCode>Client-Request-Error-1</FaultCode><FaultString>The user is not on subscription.</FaultString></Fault></" + root + ">";
+            var doc = new XmlDocument();
+            doc.LoadXml(payload);
+            string root = doc.DocumentElement.Name.Replace("Request", "Response");
+            return "<" + root + "><Status><Code>0</Code></Status>" + (root == "SubAwareStatusResponse" ? "" : "<Courses/>") + "</" + root + ">";
         }
 
         /// <summary>

@@ -13,11 +13,11 @@ using Xunit;
 
 namespace AlneRa.Tests
 {
-    // InfoCenter jobs that run without WPF. Not here: the log (I18) and everything that writes to it
+    // InfoCenter jobs that run without WPF (the string tables, icons and form layouts load through the
+    // test-only PresentationFramework stand-in in stubs/). Not here: the log (I18) and everything that writes to it
     // on its way (local search without its engine, the comm center without its server), because the
     // log finds its folder through PaletteMgr, a WPF class; the settings dialog itself, whose Comm
     // Center, RSS and channel panels carry a WPF tooltip; and the TaskDialog prompts.
-    [Collection("InfoCenter")]
     public class InfoCenterTests
     {
         const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
