@@ -162,9 +162,10 @@ namespace InfoCenterServices
                         w.WriteEndElement();
                         break;
                     case "getsubscriptionenddate":
+                        // Prefixed, so that the raw fields below stay unqualified.
                         reply = SubStatus == null ? null : SubStatus(request);
-                        w.WriteStartElement(op + "Response", request.NamespaceURI);
-                        w.WriteStartElement("subscriptionresponse", request.NamespaceURI);
+                        w.WriteStartElement("s", op + "Response", request.NamespaceURI);
+                        w.WriteStartElement("s", "subscriptionresponse", request.NamespaceURI);
                         w.WriteRaw(reply ?? "<notificationEnabled>false</notificationEnabled><displayTimes>0</displayTimes><userOnSubscription>false</userOnSubscription>");
                         w.WriteEndElement();
                         w.WriteEndElement();
@@ -178,7 +179,7 @@ namespace InfoCenterServices
                         w.WriteStartElement("tns", op + "Response", request.NamespaceURI);
                         w.WriteStartElement("result");
                         w.WriteAttributeString("type", Xsi, "xsd:string");
-                        w.WriteString(reply ?? NotOnSubscription(payload));
+                        w.WriteString(reply ?? NotOnSubscription(op));
                         w.WriteEndElement();
                         w.WriteEndElement();
                         break;
@@ -207,12 +208,11 @@ namespace InfoCenterServices
         /// The benefits service's answer for a user who is not on subscription: status code 0 (no subscription
         /// features) and, for a course request, no courses.
         /// </summary>
-        static string NotOnSubscription(string payload)
+        static string NotOnSubscription(string op)
         {
-            var doc = new XmlDocument();
-            doc.LoadXml(payload);
-            string root = doc.DocumentElement.Name.Replace("Request", "Response");
-            return "<" + root + "><Status><Code>0</Code></Status>" + (root == "SubAwareStatusResponse" ? "" : "<Courses/>") + "</" + root + ">";
+            return op == "getSubAwareStatus"
+                ? "<SubAwareStatusResponse><Status><Code>0</Code></Status></SubAwareStatusResponse>"
+                : "<SubAwareElearningCoursesResponse><Status><Code>0</Code></Status><Courses/></SubAwareElearningCoursesResponse>";
         }
 
         /// <summary>

@@ -55,27 +55,32 @@ namespace AlneRa.Tests
             Assert.True(fresh.IsFavorite);
         }
 
-        // I17: settings are saved under the profile key and read back by a new configuration; the CAD
-        // manager's machine-wide channel overrides what the user entered.
+        // I17: settings are saved under the profile key and the search locations in infocenter.xml,
+        // and read back by a new configuration; the CAD manager's machine-wide channel overrides
+        // what the user entered.
         [Fact]
         public void SettingsAreSavedAndCadManagerLocksTheChannel()
         {
-            string product = NewKey();
+            string product = NewKey(), userData = NewDir();
             string profile = product + @"\Profile";
             using (RegistryKey cad = Registry.LocalMachine.CreateSubKey(product + @"\CadManagerControl\InfoCenter"))
             {
                 cad.SetValue("CadMgrLocation", "http://cad.example/feed.xml");
                 cad.SetValue("CadMgrDisplayName", "Office news");
             }
-            var config = new Configuration(profile, NewDir());
+            var config = new Configuration(profile, userData);
             config.LoadFromRegistry();
+            var locations = (ConfigurationUnitCollection)Internals.Get(Internals.Get(config, "mSearchConfiguration"), "SearchResultUnitCollection");
+            locations.Add(new ConfigurationUnit("guide.chm", "Network Search Results", "guide.chm", "", "", 5, true));
             object commCenter = Internals.Get(config, "mCommCenterConfiguration");
             commCenter.GetType().GetProperty("OldDays").SetValue(commCenter, 30);
             commCenter.GetType().GetProperty("CadMgrDisplayName").SetValue(commCenter, "Mine");
             config.SaveToRegistry();
 
-            var again = new Configuration(profile, NewDir());
+            var again = new Configuration(profile, userData);
             again.LoadFromRegistry();
+            var readLocations = (ConfigurationUnitCollection)Internals.Get(Internals.Get(again, "mSearchConfiguration"), "SearchResultUnitCollection");
+            Assert.Equal("Network Search Results", readLocations["guide.chm"].Group);
             object read = Internals.Get(again, "mCommCenterConfiguration");
             Assert.Equal(30, Internals.Get(read, "OldDays"));
             Assert.Equal("Office news", Internals.Get(read, "CadMgrDisplayName"));
@@ -230,16 +235,22 @@ namespace AlneRa.Tests
         }
 
         // I12: a new-item balloon hangs its tab over the comm-center button of the toolbar it shares a
-        // right edge with, and clicking its close glyph hides it and tells the balloon manager.
+        // right edge with; I6: a click on its text hands the item to its ResultClicked subscribers;
+        // clicking its close glyph hides it and tells the balloon manager.
         [Fact]
-        public void NewItemBalloonPointsAtTheButtonAndClosesOnClick()
+        public void NewItemBalloonPointsAtTheButtonOpensAndClosesOnClick()
         {
             var item = new ResultItem { Title = "Plotter moved", Group = "Office news", Uri = new Uri("http://example.com/1") };
+            object opened = null;
+            item.ResultClicked += (s, e) => opened = s;
             var balloon = (System.Windows.Forms.Form)Internals.New("Autodesk.Internal.InfoCenter.InfoBalloon", item, 0, 0, 5, 0.9f);
             Internals.Call(balloon, "ReSetAttribute", 500, 420, 24, 26);
             var tab = (Rectangle)Internals.Get(balloon, "TabRect");
             Assert.Equal(new Rectangle(420 - (500 - balloon.Width), 0, 24, 26), tab);
             Assert.InRange(balloon.Width, 1, (int)Internals.Get(balloon.GetType().BaseType, "MaxWidth"));
+            var text = (Rectangle)Internals.Call(balloon, "GetContentRect");
+            Internals.Call(balloon, "OnMouseClick", new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, text.X + 1, text.Y + 1, 0));
+            Assert.Same(item, opened);
 
             object closedBy = null;
             Type handler = Internals.Type("Autodesk.Internal.InfoCenter.BalloonClickedCloseEventHandler");

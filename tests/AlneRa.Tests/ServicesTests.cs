@@ -4,7 +4,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using Autodesk.Internal.InfoCenter;
 using Autodesk.Private.InfoCenter;
 using Xunit;
@@ -39,20 +38,29 @@ namespace AlneRa.Tests
             return (SourceBase)Internals.New("Autodesk.Private.InfoCenter." + source, args);
         }
 
-        static void WaitFor(Func<bool> condition)
-        {
-            for (int i = 0; i < 200 && !condition(); i++) Thread.Sleep(50);
-            Assert.True(condition());
-        }
-
         static string Str(string name)
         {
             return (string)Internals.Call(Internals.Type("Autodesk.InfoCenter.LocalResources"), "GetString", name);
         }
 
-        // Under Mono the sources' own threads (init, async completion, PollWorker) stop at their first line,
-        // PaletteMgr.SetThreadCulture, because PaletteMgr holds WPF fields; so the tests drive the methods below it
-        // on the test thread, each with the URL the code takes from its setting.
+        static void Set(object target, string field, object value)
+        {
+            (target as Type ?? target.GetType()).GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).SetValue(target is Type ? null : target, value);
+        }
+
+        // A host's client info (line code, version, release, language, serial number, UPI folder), and the UPI reader
+        // already failed once: it keeps its own error text, as after a failed Upi.dll load (whose log entry needs WPF).
+        static string ClientInfo()
+        {
+            Type helper = Internals.Type("Autodesk.Private.InfoCenter.UpiAndSerialNumHelper");
+            Set(helper, "mCacheUpiValueXml", Internals.Get(helper, "mUpiErrorString"));
+            return "ACD|R1|Release|en-US|123-45678901|" + Feeds;
+        }
+
+        // Under Mono, PaletteMgr (WPF fields) cannot load, and the log (InfoLog) reaches it. The sources' threads (init,
+        // async completion, PollWorker) start with PaletteMgr.SetThreadCulture, so WebSearchSource's init thread ends
+        // there, and every error path writes to the log; so the tests drive the methods below them on the test
+        // thread, each with the URL the code takes from its setting, on paths that write no log line.
 
         // I3: the words go out in the source's request, the service searches its content, and the matches come back
         // as web links of the online group, with the service's category and the icon of their content type.
@@ -84,12 +92,13 @@ namespace AlneRa.Tests
         }
 
         // I3 error paths: a request that carries the user's identity without a readable UPI gets error 101 and one
-        // "unavailable" line; a service that cannot be reached fails the call, and the source then answers every
-        // query with one error line, as it does when online search is turned off.
+        // "unavailable" line. A service that cannot be reached fails the call; the source then holds the Error status
+        // (set by SearchRequestCompleted, as Disabled is by InitSearchService for IC_DISABLE_ONLINESEARCH=1, both past
+        // SetThreadCulture, so set here) and answers every query with one error line.
         [Fact]
         public void OnlineSearchErrorsGiveOneErrorLine()
         {
-            ICommunicationCenterConnector conn = new Connector { SearchUrl = Stub.SearchUrl, ClientInfo = "ACD|R1|Release|en-US|123-45678901|" + Feeds };
+            ICommunicationCenterConnector conn = new Connector { SearchUrl = Stub.SearchUrl, ClientInfo = ClientInfo() };
             SourceBase source = New("WebSearchSource", conn, false);
             source.QueryString = "layer";
             Search(source, conn.SearchServiceUrl);
@@ -106,6 +115,120 @@ namespace AlneRa.Tests
                 Assert.Equal(ResultType.Error, error.Type);
                 Assert.Equal(Str(status == "Error" ? "STR_JALRANIX_ONLINE_ERROR" : "STR_JALRANIX_ONLINE_DISABLED"), error.Title);
             }
+        }
+
+        static string Feed(params Tuple<string, DateTime>[] items)
+        {
+            return "<?xml version=\"1.0\"?><rss version=\"2.0\"><channel><title>Office news</title><description>What is new</description>"
+                + string.Concat(items.Select(i => "<item><title>" + i.Item1 + "</title><description>About " + i.Item1 + "</description><link>https://news.example/"
+                    + i.Item1.Length + "</link><pubDate>" + i.Item2.ToUniversalTime().ToString("r") + "</pubDate></item>"))
+                + "</channel></rss>";
+        }
+
+        // I9: a poll (what PollWorker runs once the connection check has passed) reads the served feed, announces the
+        // items published since the source last looked, and the comm-center filter leaves out items older than its
+        // age limit. Not here: a feed that cannot be read, whose path writes to the log and reads the wininet state.
+        [Fact]
+        public void RssPollAnnouncesNewItemsAndTheFilterLeavesOutOldOnes()
+        {
+            DateTime now = DateTime.Now;
+            File.WriteAllText(Path.Combine(Feeds, "poll.xml"), Feed(Tuple.Create("Plotter moved", now.AddHours(1)),
+                Tuple.Create("Layer guide", now.AddDays(-2)), Tuple.Create("Old notice", now.AddDays(-30))));
+            SourceBase source = New("RssSource", "Office news", Stub.FeedUrl("poll.xml"));
+            var announced = new List<string>();
+            source.NewItemEvent += (s, e) => announced.Add(e.NewItem.Title);
+            source.PollNow();
+            Assert.Equal(new[] { "Plotter moved" }, announced);
+            Assert.Equal(new[] { "Plotter moved", "Layer guide", "Old notice" }, source.Results.Select(r => r.Title));
+            Assert.All(source.Results, r => Assert.Equal("Office news", r.Category));
+
+            Type filter = Internals.Type("Autodesk.Internal.InfoCenter.CommCenterResultFilter");
+            var all = (ResultItemCollection)Internals.Get(filter, "mFullResults");
+            all.Clear();
+            Internals.Call(filter, "AddResults", source.Results);
+            Set(filter, "mOldDays", 14);
+            Set(filter, "mFilt", true);
+            try
+            {
+                Assert.Equal(new[] { "Plotter moved", "Layer guide" }, ((ResultItemCollection)Internals.Call(filter, "FilterResults")).Select(r => r.Title));
+            }
+            finally
+            {
+                Set(filter, "mFilt", false);
+                all.Clear();
+            }
+        }
+
+        // I10: the benefits service answers that the user is not on subscription (status 0), so the subscription
+        // center asks for no lessons and shows no benefit links; a test's answer "active" with a course in progress
+        // gives its lesson link. The proxy is made from the connector's URL, as InitSubAwareSource does after
+        // SetThreadCulture, and the status call is the one that method makes.
+        [Fact]
+        public void SubscriptionCenterShowsNoBenefitsWhenNotOnSubscription()
+        {
+            ICommunicationCenterConnector conn = new Connector { SubAwareUrl = Stub.SubAwareUrl, ClientInfo = ClientInfo() };
+            SourceBase source = New("SubAwareSource", conn);
+            Set(source, "ws", Internals.New("Autodesk.Private.SubAwareService.webservices", conn.SubAwareServiceUrl));
+            Internals.Call(source, "GetSubAwareStatus");
+            Assert.Equal(SubAwareStatus.Disabled, Internals.Get(source, "mSubAwareStatus"));
+            Assert.Null(source.ExecuteQuery());
+
+            Stub.SubAware = (op, request) => op == "getSubAwareStatus"
+                ? "<SubAwareStatusResponse><Status><Code>2</Code></Status></SubAwareStatusResponse>"
+                : "<SubAwareElearningCoursesResponse><Status><Code>2</Code></Status><Courses><COURSE><NAME>Layers</NAME><ID>c1</ID>"
+                  + "<MODULE><NAME>Layer basics</NAME><ID>m1</ID><PROGRESS>40</PROGRESS></MODULE></COURSE></Courses></SubAwareElearningCoursesResponse>";
+            try
+            {
+                Internals.Call(source, "GetSubAwareStatus");
+                Assert.Equal(SubAwareStatus.Active, Internals.Get(source, "mSubAwareStatus"));
+                ResultItem lesson = source.ExecuteQuery().Single();
+                Assert.Equal("Layer basics", lesson.Title);
+                Assert.Equal("Layers", lesson.Category);
+                Assert.True(lesson.IsNew);
+            }
+            finally
+            {
+                Stub.SubAware = null;
+            }
+        }
+
+        // I11: the end-date service answers that the user is not on subscription: no notice is due. A test's answer
+        // with a notice follows the display rules: a new message type shows and restarts the count, the same type
+        // shows until the count reaches the service's number of displays. SubStatusSource's poll handler needs
+        // PaletteMgr (WPF), so this runs the proxy with the URL and request the poll sends, then the source's rule.
+        [Fact]
+        public void ExpiryNoticeOnlyWhenTheServiceAsksForIt()
+        {
+            SourceBase source = New("SubStatusSource", (ICommunicationCenterConnector)new Connector());
+            Func<object, string, int, bool[]> decide = (answer, last, count) => (bool[])Internals.Call(source, "GetDisplayCondition", answer, last, count);
+            object response = Ask();
+            Assert.False((bool)Internals.Get(response, "userOnSubscription"));
+            Assert.Equal(new[] { false, false }, decide(response, null, 0));
+
+            Stub.SubStatus = request => "<notificationEnabled>true</notificationEnabled><messageType>expiring</messageType>"
+                + "<message>Your subscription ends soon</message><url>https://store.example/renew</url><displayTimes>2</displayTimes>";
+            try
+            {
+                response = Ask();
+                Assert.Equal(new[] { true, true }, decide(response, null, 0));
+                Assert.Equal(new[] { true, false }, decide(response, "expiring", 1));
+                Assert.Equal(new[] { false, false }, decide(response, "expiring", 2));
+                Assert.Equal(new[] { true, true }, decide(response, "renewed", 5));
+            }
+            finally
+            {
+                Stub.SubStatus = null;
+            }
+        }
+
+        static object Ask()
+        {
+            const string ns = "Autodesk.Private.SubStatusService.";
+            object query = Internals.New(ns + "getsubscriptionenddate"), requestor = Internals.New(ns + "subscriptionRequest");
+            query.GetType().GetProperty("requestor").SetValue(query, requestor);
+            requestor.GetType().GetProperty("language").SetValue(requestor, "en-US");
+            object answer = Internals.Call(Internals.New(ns + "subscriptionservice", Stub.SubStatusUrl), "getsubscriptionenddate", query);
+            return Internals.Get(answer, "subscriptionresponse");
         }
     }
 }

@@ -181,6 +181,17 @@ namespace Autodesk.Internal.InfoCenter
             }
         }
 
+        /// <summary>A click on the close glyph hides the balloon and tells ClosedByUser.</summary>
+        protected override void OnMouseClick(MouseEventArgs e)
+        {
+            base.OnMouseClick(e);
+            if (!GetCloseIconRect().Contains(e.X, e.Y))
+                return;
+            CloseNow();
+            if (ClosedByUser != null)
+                ClosedByUser(this);
+        }
+
         private void OnDisplayTimerTick(object sender, EventArgs e)
         {
             mDisplayTimer.Stop();
