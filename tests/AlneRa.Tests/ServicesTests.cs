@@ -125,11 +125,11 @@ namespace AlneRa.Tests
                 + "</channel></rss>";
         }
 
-        // I9: a poll (what PollWorker runs once the connection check has passed) reads the served feed, announces the
-        // items published since the source last looked, and the comm-center filter leaves out items older than its
-        // age limit. Not here: a feed that cannot be read, whose path writes to the log and reads the wininet state.
+        // I9: a poll (what PollWorker runs once the connection check has passed) reads the served feed and announces the
+        // items published since the source last looked (the age filter is CommCenterFilterDropsOldResults). Not here: a
+        // feed that cannot be read, whose path writes to the log and reads the wininet state.
         [Fact]
-        public void RssPollAnnouncesNewItemsAndTheFilterLeavesOutOldOnes()
+        public void RssPollAnnouncesNewItems()
         {
             DateTime now = DateTime.Now;
             File.WriteAllText(Path.Combine(Feeds, "poll.xml"), Feed(Tuple.Create("Plotter moved", now.AddHours(1)),
@@ -141,22 +141,6 @@ namespace AlneRa.Tests
             Assert.Equal(new[] { "Plotter moved" }, announced);
             Assert.Equal(new[] { "Plotter moved", "Layer guide", "Old notice" }, source.Results.Select(r => r.Title));
             Assert.All(source.Results, r => Assert.Equal("Office news", r.Category));
-
-            Type filter = Internals.Type("Autodesk.Internal.InfoCenter.CommCenterResultFilter");
-            var all = (ResultItemCollection)Internals.Get(filter, "mFullResults");
-            all.Clear();
-            Internals.Call(filter, "AddResults", source.Results);
-            Set(filter, "mOldDays", 14);
-            Set(filter, "mFilt", true);
-            try
-            {
-                Assert.Equal(new[] { "Plotter moved", "Layer guide" }, ((ResultItemCollection)Internals.Call(filter, "FilterResults")).Select(r => r.Title));
-            }
-            finally
-            {
-                Set(filter, "mFilt", false);
-                all.Clear();
-            }
         }
 
         // I10: the benefits service answers that the user is not on subscription (status 0), so the subscription
