@@ -104,6 +104,11 @@ namespace Autodesk.Windows
                 // row from here.
                 if (mbAreKeyTipsActive != value)
                 {
+                    // The host hears of the opening before any presenter registers, so it can
+                    // still set key tips.
+                    if (value)
+                        ComponentManager.FireKeyTipsOpening();
+
                     //make sure the toes are gone
                     if (value == false && AreKeyTipsVisible)
                         AreKeyTipsVisible = false;

@@ -17,6 +17,7 @@ namespace Autodesk.Windows
     {
         private string mId;
         private string mTitle;
+        private string mKeyTip;
         private RibbonItemCollection mItems = new RibbonItemCollection();
         private RibbonCommandItem mDialogLauncher;
         private RibbonRowCollection mRows;
@@ -58,6 +59,24 @@ namespace Autodesk.Windows
             }
         }
 
+        /// <summary>
+        /// The key tip of the panel, shown on its title bar (or its collapsed button) at PanelBar
+        /// level; it opens the collapsed panel or the slide-out.
+        /// </summary>
+        [PublicApi]
+        public string KeyTip
+        {
+            get { return mKeyTip; }
+            set
+            {
+                if (string.CompareOrdinal(mKeyTip, value) == 0)
+                    return;
+
+                mKeyTip = value;
+                NotifyPropertyChanged("KeyTip");
+            }
+        }
+
         [PublicApi]
         public RibbonItemCollection Items
         {
@@ -84,9 +103,11 @@ namespace Autodesk.Windows
 
         /// <summary>
         /// The items split into rows, built on first use and again after Items changes, so the
-        /// same row objects are returned until then.
+        /// same row objects are returned until then. The slide-out shows the rows that are
+        /// IsInSlideoutPanel.
         /// </summary>
-        internal RibbonRowCollection Rows
+        [PublicApi]
+        public RibbonRowCollection Rows
         {
             get
             {
@@ -95,6 +116,16 @@ namespace Autodesk.Windows
 
                 return mRows;
             }
+        }
+
+        /// <summary>
+        /// True when a RibbonPanelBreak starts a slide-out (the last row is then a slide-out row);
+        /// the title bar then shows the button that opens it.
+        /// </summary>
+        [PublicApi]
+        public bool HasSlideOut
+        {
+            get { return Rows[Rows.Count - 1].IsInSlideoutPanel; }
         }
 
         /// <summary>
@@ -143,6 +174,7 @@ namespace Autodesk.Windows
             RibbonPanelSource clone = (RibbonPanelSource)Activator.CreateInstance(GetType());
             clone.Id = mId;
             clone.Title = mTitle;
+            clone.KeyTip = mKeyTip;
             clone.Items.CopyFrom(mItems);
             ICloneable launcher = mDialogLauncher as ICloneable;
             if (launcher != null)
@@ -155,6 +187,7 @@ namespace Autodesk.Windows
         {
             mRows = null;
             NotifyPropertyChanged("Rows");
+            NotifyPropertyChanged("HasSlideOut");
         }
 
         void NotifyPropertyChanged(string propertyName)

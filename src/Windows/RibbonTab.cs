@@ -28,6 +28,7 @@ namespace Autodesk.Windows
         private string mId;
         private string mName;
         private string mTitle;
+        private string mKeyTip;
         private TabTheme mTheme;
         private RibbonControl mRibbonControl;
         private RibbonPanelCollection mPanels;
@@ -94,6 +95,23 @@ namespace Autodesk.Windows
 
                 mTitle = value;
                 NotifyPropertyChanged("Title");
+            }
+        }
+
+        /// <summary>
+        /// The key tip shown on the tab's button while key tips are at Tab level.
+        /// </summary>
+        [PublicApi]
+        public string KeyTip
+        {
+            get { return mKeyTip; }
+            set
+            {
+                if (string.CompareOrdinal(mKeyTip, value) == 0)
+                    return;
+
+                mKeyTip = value;
+                NotifyPropertyChanged("KeyTip");
             }
         }
 

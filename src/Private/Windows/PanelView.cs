@@ -116,6 +116,9 @@ namespace Autodesk.Private.Windows
 
                 PanelRow row = new PanelRow();
                 double rowWidth = 0.0;
+                // Set from the first RibbonPanelBreak on: the rows after it show in the panel's
+                // slide-out, so their items take no room here.
+                bool bIsSlideOut = false;
 
                 int count = InternalChildren.Count;
                 for (int i = 0; i < count; i++)
@@ -128,6 +131,9 @@ namespace Autodesk.Private.Windows
 
                     // Break into new row for each breaker object
                     bool bIsBreaker = (fe.DataContext is RibbonRowBreak || fe.DataContext is Autodesk.Windows.RibbonPanelBreak);
+                    bIsSlideOut |= fe.DataContext is Autodesk.Windows.RibbonPanelBreak;
+                    if (bIsSlideOut)
+                        fe.Visibility = Visibility.Collapsed;
 
                     // Break items are not measured and not placed in a row; they only close the
                     // current row.
