@@ -597,7 +597,9 @@ namespace Autodesk.Windows
         /// adds the quick access toolbar first.
         /// </summary>
         static Collection<IPersistentObjectSource> mPersistentSources = new Collection<IPersistentObjectSource>();
-        static ResourceDictionary mResourceDictionary = null;
+        // No initializer: mSettings, the first static field, already loads it while the type
+        // initializes (themes, QAT), and an "= null" here would run later and drop that copy.
+        static ResourceDictionary mResourceDictionary;
         static ResourceDictionary mGenericResourceDictionary = null;
         static bool mbIsApplicationButtonVisible = false;
         static bool mbIsApplicationButtonEnabled = true;

@@ -41,7 +41,6 @@ namespace Autodesk.Windows
                 TryGetValue(name, out theme);
                 return theme;
             }
-            set { base[name] = value; }
         }
     }
 }

@@ -129,7 +129,7 @@ namespace Autodesk.Windows
 
         private void BeginClose()
         {
-            if (NativeMethods.GetCapture() != IntPtr.Zero || this.KeepOpen)
+            if (NativeMethods.GetCapture() != IntPtr.Zero)
                 return;
 
             RibbonPanel panel = this.RibbonPanel;
@@ -256,7 +256,7 @@ namespace Autodesk.Windows
         }
 
         /// <summary>
-        /// While true, the popup does not close by itself (mouse leaving, focus or activation lost).
+        /// While true, a derived popup does not report its close (see RibbonSlideOutPanelPopup).
         /// </summary>
         public bool KeepOpen
         {

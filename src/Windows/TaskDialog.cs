@@ -372,7 +372,8 @@ namespace Autodesk.Windows
                 | (VerificationFlagChecked ? TaskDialogFlags.Verification_Flag_Checked : 0);
             config.dwCommonButtons = CommonButtons;
             config.pszWindowTitle = WindowTitle;
-            config.hMainIcon = new IntPtr((int)MainIcon);
+            // MAKEINTRESOURCE keeps the low 16 bits only: -1 becomes 0xFFFF, not a sign-extended pointer.
+            config.hMainIcon = new IntPtr((ushort)MainIcon);
             config.pszMainInstruction = MainInstruction;
             config.pszContent = ContentText;
             config.nDefaultButton = DefaultButton;

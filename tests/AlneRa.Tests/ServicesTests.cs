@@ -144,25 +144,27 @@ namespace AlneRa.Tests
         }
 
         // I10: the benefits service answers that the user is not on subscription (status 0), so the subscription
-        // center asks for no lessons and shows no benefit links; a test's answer "active" with a course in progress
-        // gives its lesson link. The proxy is made from the connector's URL, as InitSubAwareSource does after
-        // SetThreadCulture, and the status call is the one that method makes.
+        // center asks for no lessons (the service here has one to give) and shows no benefit links; status "active"
+        // gives the lesson link of the course in progress. The proxy is made from the connector's URL, as
+        // InitSubAwareSource does after SetThreadCulture, and the status call is the one that method makes.
         [Fact]
         public void SubscriptionCenterShowsNoBenefitsWhenNotOnSubscription()
         {
             ICommunicationCenterConnector conn = new Connector { SubAwareUrl = Stub.SubAwareUrl, ClientInfo = ClientInfo() };
             SourceBase source = New("SubAwareSource", conn);
             Set(source, "ws", Internals.New("Autodesk.Private.SubAwareService.webservices", conn.SubAwareServiceUrl));
-            Internals.Call(source, "GetSubAwareStatus");
-            Assert.Equal(SubAwareStatus.Disabled, Internals.Get(source, "mSubAwareStatus"));
-            Assert.Null(source.ExecuteQuery());
-
+            string code = "0";
             Stub.SubAware = (op, request) => op == "getSubAwareStatus"
-                ? "<SubAwareStatusResponse><Status><Code>2</Code></Status></SubAwareStatusResponse>"
+                ? "<SubAwareStatusResponse><Status><Code>" + code + "</Code></Status></SubAwareStatusResponse>"
                 : "<SubAwareElearningCoursesResponse><Status><Code>2</Code></Status><Courses><COURSE><NAME>Layers</NAME><ID>c1</ID>"
                   + "<MODULE><NAME>Layer basics</NAME><ID>m1</ID><PROGRESS>40</PROGRESS></MODULE></COURSE></Courses></SubAwareElearningCoursesResponse>";
             try
             {
+                Internals.Call(source, "GetSubAwareStatus");
+                Assert.Equal(SubAwareStatus.Disabled, Internals.Get(source, "mSubAwareStatus"));
+                Assert.Null(source.ExecuteQuery());
+
+                code = "2";
                 Internals.Call(source, "GetSubAwareStatus");
                 Assert.Equal(SubAwareStatus.Active, Internals.Get(source, "mSubAwareStatus"));
                 ResultItem lesson = source.ExecuteQuery().Single();
