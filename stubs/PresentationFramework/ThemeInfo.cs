@@ -11,7 +11,6 @@ namespace System.Windows
     {
         None = 0,
         SourceAssembly = 1,
-        ExternalAssembly = 2,
     }
 
     [AttributeUsage(AttributeTargets.Assembly)]
@@ -19,12 +18,6 @@ namespace System.Windows
     {
         public ThemeInfoAttribute(ResourceDictionaryLocation themeDictionaryLocation, ResourceDictionaryLocation genericDictionaryLocation)
         {
-            ThemeDictionaryLocation = themeDictionaryLocation;
-            GenericDictionaryLocation = genericDictionaryLocation;
         }
-
-        public ResourceDictionaryLocation ThemeDictionaryLocation { get; }
-
-        public ResourceDictionaryLocation GenericDictionaryLocation { get; }
     }
 }
