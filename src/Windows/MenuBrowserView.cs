@@ -427,7 +427,6 @@ namespace Autodesk.Windows
         }
 
 
-        private Dictionary<string, string> fileDescriptionMap = new Dictionary<string, string>();
         private Dictionary<string, BitmapSource> fileIconMap = new Dictionary<string, BitmapSource>();
         private bool mStartupWithSearchFocus = true;
         private int mnPageMaxItems = -1;
@@ -3479,8 +3478,8 @@ namespace Autodesk.Windows
             }
             mRecentRecords.Add(new RecentRecord(it, RecentRecord.RecordType.RecentFile,
                 fileItem.Header.ToString(),
-                mRecentRecords.Count, GetTimeGroup(fileItem.AccessTime),
-                GetFileTypeGroup(fileItem),
+                mRecentRecords.Count, Autodesk.Private.Windows.RibbonUtil.GetTimeGroup(fileItem.AccessTime),
+                Autodesk.Private.Windows.RibbonUtil.GetFileTypeGroup(Path.GetExtension(fileItem.PathName)),
                 GetPreviewImageSource(fileItem), GetPinImageSource(fileItem.Pinned), false,
                 mcmbThumbnailSize.SelectedIndex == (int)ThumbnailSize.Icons ? 
                 16 : (int)( 32 * mcmbThumbnailSize.SelectedIndex ), mcmbThumbnailSize.SelectedIndex ));
@@ -3538,76 +3537,6 @@ namespace Autodesk.Windows
                 return mRecentRecordsView;
             }
         }
-        private string GetTimeGroup(DateTime dt)
-        {
-            int nDayOfWeek = (int)DateTime.Today.DayOfWeek;
-            DateTime curDate = new DateTime(DateTime.Today.Year, DateTime.Today.Month,
-                DateTime.Today.Day, 0, 0, 0);
-            DateTime fileDate = new DateTime(dt.Year, dt.Month, dt.Day, 0, 0, 0);
-            TimeSpan ts = curDate - fileDate;
-            if (ts.TotalDays == 0)
-            {
-                return (string)ComponentManager.Resources["MbToday"];
-            }
-            else if (ts.TotalDays == 1)
-            {
-                return (string)ComponentManager.Resources["MbYesterday"];
-            }
-            else if (ts.TotalDays < nDayOfWeek)
-            {
-                return (string)ComponentManager.Resources["Mb" + dt.DayOfWeek];
-            }
-            else if (ts.TotalDays < nDayOfWeek + 7)
-            {
-                return (string)ComponentManager.Resources["MbLastWeek"];
-            }
-            else if (ts.TotalDays < nDayOfWeek + 14)
-            {
-                return (string)ComponentManager.Resources["MbTwoWeeksAgo"];
-            }
-            else if (ts.TotalDays < nDayOfWeek + 21)
-            {
-                return (string)ComponentManager.Resources["MbThreeWeeksAgo"];
-            }
-            else if ((dt.Month == (DateTime.Today.Month - 1) && dt.Year == DateTime.Today.Year)
-                || (dt.Month == 12 && DateTime.Today.Month == 1 && dt.Year == DateTime.Today.Year - 1))
-            {
-                return (string)ComponentManager.Resources["MbLastMonth"];
-            }
-            else
-            {
-                return (string)ComponentManager.Resources["MbOlder"];
-            }
-        }
-
-        private string GetFileTypeGroup(FileItem fileItem)
-        {
-            return GetFileTypeGroup(Path.GetExtension((fileItem).PathName));
-        }
-
-        private string GetFileTypeGroup(string strExt)
-        {
-            if (!fileDescriptionMap.ContainsKey(strExt))
-            {
-                string strRet = "";
-                RegistryKey key = Registry.ClassesRoot.OpenSubKey(strExt);
-                if (key != null && key.GetValue("") != null)
-                {
-                    string strtmp = key.GetValue("").ToString();
-                    if (strtmp != "")
-                    {
-                        key = Registry.ClassesRoot.OpenSubKey(strtmp);
-                        if (key != null && key.GetValue("") != null)
-                        {
-                            strRet = key.GetValue("").ToString();
-                        }
-                    }
-                }
-                fileDescriptionMap.Add(strExt, strRet);
-            }
-            return fileDescriptionMap[strExt];
-        }
-
         #region Exposed Windows Api
         [DllImport("user32.dll")]
         internal static extern int GetCursorPos(ref System.Drawing.Point lpPoint);
