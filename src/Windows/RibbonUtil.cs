@@ -218,10 +218,17 @@ namespace Autodesk.Private.Windows
         // Returns an element in a ControlTemplate by its name, if present
         public static Visual GetDescendantByName(Visual element, string name)
         {
+            return GetDescendant(element, delegate(Visual visual) { return visual is FrameworkElement && (visual as FrameworkElement).Name == name; });
+        }
+
+        // The first element of the visual tree, depth first from element itself, that matches;
+        // templates are applied on the way down
+        static Visual GetDescendant(Visual element, Predicate<Visual> match)
+        {
             if (element == null)
                 return null;
 
-            if (element is FrameworkElement && (element as FrameworkElement).Name == name)
+            if (match(element))
                 return element;
 
             Visual resultElement = null;
@@ -232,7 +239,7 @@ namespace Autodesk.Private.Windows
             for (int i = 0; i < VisualTreeHelper.GetChildrenCount(element); i++)
             {
                 Visual visual = VisualTreeHelper.GetChild(element, i) as Visual;
-                resultElement = GetDescendantByName(visual, name);
+                resultElement = GetDescendant(visual, match);
 
                 if (resultElement != null)
                     break;
@@ -272,23 +279,7 @@ namespace Autodesk.Private.Windows
         // Returns the first element (depth first) of a given type or of a type derived from it
         public static Visual GetDescendantByType(Visual element, Type type)
         {
-            if (element == null)
-                return null;
-
-            if (type.IsInstanceOfType(element))
-                return element;
-
-            if (element is FrameworkElement)
-            {
-                (element as FrameworkElement).ApplyTemplate();
-            }
-            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(element); i++)
-            {
-                Visual resultElement = GetDescendantByType(VisualTreeHelper.GetChild(element, i) as Visual, type);
-                if (resultElement != null)
-                    return resultElement;
-            }
-            return null;
+            return GetDescendant(element, type.IsInstanceOfType);
         }
 
         // The DataContext of the element or of its nearest ancestor whose DataContext is of the type
