@@ -63,7 +63,7 @@ namespace ExampleHost
             ComponentManager.ItemInitialized += (s, e) => { if (e.Item.ToolTip == null) e.Item.ToolTip = new RibbonToolTip { Title = e.Item.Text, Content = "Item " + e.Item.Id, HelpTopic = e.Item.Id }; };
             System.Windows.Interop.ComponentDispatcher.ThreadFilterMessage += FilterMessage;
 
-            mRibbon.Tabs.Add(new RibbonTab { Id = "Home", Title = "Home", Panels = { new RibbonPanel { Source = HomePanel() } } });
+            mRibbon.Tabs.Add(new RibbonTab { Id = "Home", Title = "Home", KeyTip = "H", Panels = { new RibbonPanel { Source = HomePanel() } } });
             mContextualTab.Panels.Add(new RibbonPanel { Source = new RibbonPanelSource { Id = "SelectionPanel", Title = "Selection", Items = { new RibbonButton { Id = "Deselect", Text = "Deselect", ShowText = true } } } });
             UidGenerator.GenerateUids(new Collection<object>(mRibbon.Tabs.Cast<object>().ToList()), "Example");
             ComponentManager.QuickAccessToolBar.AddStandardItem(new RibbonButton { Id = "QatHello", Text = "Hello from the toolbar", ShowText = true });
@@ -100,7 +100,7 @@ namespace ExampleHost
         /// <summary>One item of each kind; the items after the panel break show in the slide-out.</summary>
         RibbonPanelSource HomePanel()
         {
-            var contextual = new RibbonToggleButton { Id = "Contextual", Text = "Contextual tab", ShowText = true };
+            var contextual = new RibbonToggleButton { Id = "Contextual", Text = "Contextual tab", ShowText = true, KeyTip = "C" };
             contextual.CheckStateChanged += (s, e) => { if (contextual.IsChecked) mRibbon.ShowContextualTab(mContextualTab, false, true); else mRibbon.HideContextualTab(mContextualTab); };
             var theme = new RibbonRadioButtonGroup { Id = "Theme", Text = "Theme", Items = { Button("Light"), Button("Dark") } };
             theme.CurrentChanged += (s, e) => ComponentManager.CurrentTheme = theme.Current == theme.Items[1] ? Themes.Dark : Themes.Light;
@@ -110,7 +110,7 @@ namespace ExampleHost
             gallery.CurrentChanged += (s, e) => Log("gallery " + (gallery.Current as RibbonItem)?.Id);
             var spinner = new RibbonSpinner { Id = "Spinner", Text = "Spinner", Value = 1, Minimum = 0, Maximum = 10, Change = 1 };
             spinner.ValueChanged += (s, e) => Log("spinner " + spinner.Value);
-            var progress = new ProgressBarSource(true, 0, 100) { Id = "Progress", Text = "Cancel", CurrentOperation = "Slider" };
+            var progress = new ProgressBarSource(true, 0, 100) { Id = "Progress", CurrentOperation = "Slider" };
             progress.CancelButtonPressed += (s, e) => progress.CurrentValue = 0;
             var slider = new RibbonSlider { Id = "Slider", Minimum = 0, Maximum = 100 };
             slider.PropertyChanged += (s, e) => { if (e.PropertyName == "Value") progress.CurrentValue = slider.Value; };
@@ -122,9 +122,9 @@ namespace ExampleHost
                 DialogLauncher = new RibbonCommandItem { Id = "Launcher", Text = "Preview the panel" },
                 Items =
                 {
-                    Button("Hello"), contextual,
+                    Button("Hello", "E"), contextual,
                     new RibbonSplitButton { Id = "Split", Text = "Split", Items = { Button("DidYouKnow"), Button("Hello2") } },
-                    new RibbonMenuButton { Id = "Menus", Text = "Menus", Items = { new RibbonMenuItem { Id = "AppMenu", Text = "Application menu" }, new RibbonMenuItem { Id = "MenuBrowser", Text = "Menu browser" } } },
+                    new RibbonMenuButton { Id = "Menus", Text = "Menus", KeyTip = "M", Items = { new RibbonMenuItem { Id = "AppMenu", Text = "Application menu" }, new RibbonMenuItem { Id = "MenuBrowser", Text = "Menu browser" } } },
                     new RibbonChecklistButton { Id = "Checklist", Text = "Checklist", Items = { new RibbonToggleButton { Id = "Check1", Text = "First" }, new RibbonToggleButton { Id = "Check2", Text = "Second" } } },
                     new RibbonDropDownButton { Id = "DropDown", Text = "Drop-down", Items = { Button("Drop1"), Button("Drop2") } },
                     new RibbonSeparator(), theme, dock, gallery, new RibbonRowBreak(),
@@ -136,9 +136,9 @@ namespace ExampleHost
             };
         }
 
-        static RibbonButton Button(string id)
+        static RibbonButton Button(string id, string keyTip = null)
         {
-            return new RibbonButton { Id = id, Text = id, ShowText = true };
+            return new RibbonButton { Id = id, Text = id, ShowText = true, KeyTip = keyTip };
         }
 
         void DockRibbon(string side)
@@ -153,6 +153,7 @@ namespace ExampleHost
             IntPtr hwnd = new WindowInteropHelper(this).Handle;
             ComponentManager.ApplicationWindow = hwnd;
             ApplicationMenu menu = ComponentManager.ApplicationMenu;
+            menu.KeyTip = "F";
             menu.MenuContent = new MenuContent
             {
                 Items = { new ApplicationMenuItem { Id = "AppMenuHello", Text = "Hello from the application menu" } },
@@ -213,7 +214,8 @@ namespace ExampleHost
         // IComponentHostService: the help asked for by F1 or the InfoCenter's help button.
         public void InvokeHelp(object element)
         {
-            Log("help for " + ((element as RibbonToolTip)?.HelpTopic ?? element));
+            var tip = element as Autodesk.Internal.Windows.ToolTip;
+            Log("help for " + (tip != null ? tip.HelpTopic : element is RibbonItem item ? item.Id : element));
         }
 
         // ICommand: ComponentManager.CommandHandler; the parameter is the item whose command runs.
@@ -251,7 +253,7 @@ namespace ExampleHost
                     MenuBrowserShow.ShowMB((int)Left + 20, (int)Top + 60, 400, mMenuBrowser, false, IntPtr.Zero, '\0');
                     break;
                 case "Launcher":
-                    var preview = new RibbonPanelPreviewControl { Source = mRibbon.Tabs[0].Panels[0].Source };
+                    var preview = new RibbonPanelPreviewControl { Source = mRibbon.FindPanel("Example", false).Source };
                     preview.SelectedItemChanged += (s, e) => Log("selected " + e.NewSelectedItem?.Id);
                     new Window { Title = "Panel preview", Content = preview, SizeToContent = SizeToContent.WidthAndHeight, Owner = this }.Show();
                     break;
@@ -312,7 +314,7 @@ namespace ExampleHost
         {
             public void Search(string searchText, ISearchResults results)
             {
-                foreach (RibbonItem item in ComponentManager.Ribbon.Tabs[0].Panels[0].Source.Items)
+                foreach (RibbonItem item in ComponentManager.Ribbon.FindPanel("Example", false).Source.Items)
                     if (!results.IsSearchCanceled && item.Text != null && item.Text.IndexOf(searchText, StringComparison.CurrentCultureIgnoreCase) >= 0)
                         results.Add(new SearchResult { Id = item.Id, Text = item.Text, Path = "Home > Example" });
             }
