@@ -61,7 +61,7 @@ namespace ExampleHost
             ComponentManager.HostService = this;
             // Every item gets a rich tooltip; F1 over it comes back to InvokeHelp.
             ComponentManager.ItemInitialized += (s, e) => { if (e.Item.ToolTip == null) e.Item.ToolTip = new RibbonToolTip { Title = e.Item.Text, Content = "Item " + e.Item.Id, HelpTopic = e.Item.Id }; };
-            System.Windows.Interop.ComponentDispatcher.ThreadFilterMessage += FilterMessage;
+            ComponentDispatcher.ThreadFilterMessage += FilterMessage;
 
             mRibbon.Tabs.Add(new RibbonTab { Id = "Home", Title = "Home", KeyTip = "H", Panels = { new RibbonPanel { Source = HomePanel() } } });
             mContextualTab.Panels.Add(new RibbonPanel { Source = new RibbonPanelSource { Id = "SelectionPanel", Title = "Selection", Items = { new RibbonButton { Id = "Deselect", Text = "Deselect", ShowText = true } } } });
@@ -156,7 +156,7 @@ namespace ExampleHost
             menu.KeyTip = "F";
             menu.MenuContent = new MenuContent
             {
-                Items = { new ApplicationMenuItem { Id = "AppMenuHello", Text = "Hello from the application menu" } },
+                Items = { new ApplicationMenuItem { Id = "AppNew", Text = "New" }, new ApplicationMenuItem { Id = "AppOpen", Text = "Open" }, new ApplicationMenuItem { Id = "AppMenuHello", Text = "Hello from the application menu" } },
                 RecentDocuments = { Document("Plan.txt", 1, true), Document("Notes.txt", 8, false) },
             };
             menu.IsSearchEnabled = true;

@@ -1,6 +1,6 @@
 /*
  * Example host, second part: what the host hands the menu browser (IMenuBrowserCommandTarget) and the InfoCenter
- * (ICommunicationCenterConnector). This host has no documents of its own: it writes what was asked to its log.
+ * (ICommunicationCenterConnector). Its documents are names only: it writes what was asked of them to its log.
  */
 using System;
 using System.Globalization;
@@ -29,7 +29,7 @@ namespace ExampleHost
         public void OpenFile(string path, string docTitle) { Log("menu browser open " + path); }
         public void OpenFileEx(string path, bool readOnly, bool partial) { Log("menu browser open " + path); }
         public bool CanPartiallyOpen(string path) { return false; }
-        public bool IsInZeroDocMode() { return true; }
+        public bool IsInZeroDocMode() { return false; } // "Notes" is open
         public BitmapSource GetPreviewImage(string path) { return null; }
         public bool GetExtendedDocumentToolTipXaml(string path, ref string xaml) { return false; }
         public void LoadDocumentToolTipInfo(string path, ref string version, ref string lastSaveBy, ref string openBy) { }
