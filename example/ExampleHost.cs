@@ -10,7 +10,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -270,10 +269,11 @@ namespace ExampleHost
         {
             ToolBarHistoryButton undo = History(QuickAccessStandardCommands.Undo), redo = History(QuickAccessStandardCommands.Redo);
             bool isRedo = ReferenceEquals(item, redo) || redo.Items.Contains(item);
-            foreach (object step in (isRedo ? redo : undo).GetSelectedItems(item))
+            ToolBarHistoryButton from = isRedo ? redo : undo, to = isRedo ? undo : redo;
+            foreach (object step in from.GetSelectedItems(item))
             {
-                (isRedo ? redo : undo).Pop(step);
-                (isRedo ? undo : redo).Push(step);
+                from.Pop(step);
+                to.Push(step);
                 Log((isRedo ? "redid " : "undid ") + step);
             }
         }

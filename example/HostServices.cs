@@ -4,7 +4,6 @@
  */
 using System;
 using System.Globalization;
-using System.IO;
 using System.Windows.Media.Imaging;
 using Autodesk.Internal.InfoCenter;
 using Autodesk.Windows;
