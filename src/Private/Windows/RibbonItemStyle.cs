@@ -28,87 +28,87 @@ namespace Autodesk.Private.Windows
         #region Properties
 
         public static readonly DependencyProperty TextForegroundProperty =
-            DependencyProperty.Register("TextForeground", typeof(Brush), typeof(FrameworkElement),
+            DependencyProperty.RegisterAttached("TextForeground", typeof(Brush), typeof(RibbonItemStyle),
                 new FrameworkPropertyMetadata(null,
                     FrameworkPropertyMetadataOptions.AffectsRender | FrameworkPropertyMetadataOptions.Inherits));
         public static readonly DependencyProperty DisabledTextForegroundProperty =
-            DependencyProperty.Register("DisabledTextForeground", typeof(Brush), typeof(FrameworkElement),
+            DependencyProperty.RegisterAttached("DisabledTextForeground", typeof(Brush), typeof(RibbonItemStyle),
                 new FrameworkPropertyMetadata(null,
                     FrameworkPropertyMetadataOptions.AffectsRender | FrameworkPropertyMetadataOptions.Inherits));
         public static readonly DependencyProperty IsItemTextVisibleProperty =
-            DependencyProperty.Register("IsItemTextVisible", typeof(Boolean?), typeof(FrameworkElement),
+            DependencyProperty.RegisterAttached("IsItemTextVisible", typeof(Boolean?), typeof(RibbonItemStyle),
                 new FrameworkPropertyMetadata(null,
                     FrameworkPropertyMetadataOptions.AffectsMeasure | FrameworkPropertyMetadataOptions.AffectsArrange |
                     FrameworkPropertyMetadataOptions.AffectsParentMeasure | FrameworkPropertyMetadataOptions.AffectsParentArrange |
                     FrameworkPropertyMetadataOptions.Inherits));
         public static readonly DependencyProperty ItemSizeProperty =
-            DependencyProperty.Register("ItemSize", typeof(RibbonItemSize?), typeof(FrameworkElement),
+            DependencyProperty.RegisterAttached("ItemSize", typeof(RibbonItemSize?), typeof(RibbonItemStyle),
                 new FrameworkPropertyMetadata(null,
                     FrameworkPropertyMetadataOptions.AffectsMeasure | FrameworkPropertyMetadataOptions.AffectsArrange |
                     FrameworkPropertyMetadataOptions.AffectsParentMeasure | FrameworkPropertyMetadataOptions.AffectsParentArrange |
                     FrameworkPropertyMetadataOptions.Inherits));
         public static readonly DependencyProperty ItemOrientationProperty =
-            DependencyProperty.Register("ItemOrientation", typeof(Orientation?), typeof(FrameworkElement),
+            DependencyProperty.RegisterAttached("ItemOrientation", typeof(Orientation?), typeof(RibbonItemStyle),
                 new FrameworkPropertyMetadata(null,
                     FrameworkPropertyMetadataOptions.AffectsMeasure | FrameworkPropertyMetadataOptions.AffectsArrange |
                     FrameworkPropertyMetadataOptions.AffectsParentMeasure | FrameworkPropertyMetadataOptions.AffectsParentArrange |
                     FrameworkPropertyMetadataOptions.Inherits));
         public static readonly DependencyProperty IsCollapsedProperty =
-            DependencyProperty.Register("IsCollapsed", typeof(Boolean), typeof(FrameworkElement),
+            DependencyProperty.RegisterAttached("IsCollapsed", typeof(Boolean), typeof(RibbonItemStyle),
                 new FrameworkPropertyMetadata(false,
                     FrameworkPropertyMetadataOptions.AffectsMeasure | FrameworkPropertyMetadataOptions.AffectsArrange |
                     FrameworkPropertyMetadataOptions.AffectsParentMeasure | FrameworkPropertyMetadataOptions.AffectsParentArrange |
                     FrameworkPropertyMetadataOptions.Inherits));
         public static readonly DependencyProperty GalleryDisplayModeProperty =
-            DependencyProperty.Register("GalleryDisplayMode", typeof(GalleryDisplayMode?), typeof(FrameworkElement),
+            DependencyProperty.RegisterAttached("GalleryDisplayMode", typeof(GalleryDisplayMode?), typeof(RibbonItemStyle),
                 new FrameworkPropertyMetadata(null,
                     FrameworkPropertyMetadataOptions.AffectsMeasure | FrameworkPropertyMetadataOptions.AffectsArrange |
                     FrameworkPropertyMetadataOptions.AffectsParentMeasure | FrameworkPropertyMetadataOptions.AffectsParentArrange |
                     FrameworkPropertyMetadataOptions.Inherits));
         public static readonly DependencyProperty IsItemKeyTipActiveProperty =
-            DependencyProperty.Register("IsItemKeyTipActive", typeof(Boolean), typeof(FrameworkElement),
+            DependencyProperty.RegisterAttached("IsItemKeyTipActive", typeof(Boolean), typeof(RibbonItemStyle),
                 new FrameworkPropertyMetadata(false,
                     FrameworkPropertyMetadataOptions.Inherits));
 
         public static readonly DependencyProperty StandardButtonBorderBrushProperty =
-            DependencyProperty.Register("StandardButtonBorderBrush", typeof(Brush), typeof(FrameworkElement),
+            DependencyProperty.RegisterAttached("StandardButtonBorderBrush", typeof(Brush), typeof(RibbonItemStyle),
                 new FrameworkPropertyMetadata(null,
                     FrameworkPropertyMetadataOptions.AffectsRender | FrameworkPropertyMetadataOptions.Inherits));
         public static readonly DependencyProperty StandardButtonBackgroundProperty =
-            DependencyProperty.Register("StandardButtonBackground", typeof(Brush), typeof(FrameworkElement),
+            DependencyProperty.RegisterAttached("StandardButtonBackground", typeof(Brush), typeof(RibbonItemStyle),
                 new FrameworkPropertyMetadata(null,
                     FrameworkPropertyMetadataOptions.AffectsRender | FrameworkPropertyMetadataOptions.Inherits));
         public static readonly DependencyProperty StandardButtonWithTextBorderBrushProperty =
-            DependencyProperty.Register("StandardButtonWithTextBorderBrush", typeof(Brush), typeof(FrameworkElement),
+            DependencyProperty.RegisterAttached("StandardButtonWithTextBorderBrush", typeof(Brush), typeof(RibbonItemStyle),
                 new FrameworkPropertyMetadata(null,
                     FrameworkPropertyMetadataOptions.AffectsRender | FrameworkPropertyMetadataOptions.Inherits));
         public static readonly DependencyProperty LargeButtonBorderBrushProperty =
-            DependencyProperty.Register("LargeButtonBorderBrush", typeof(Brush), typeof(FrameworkElement),
+            DependencyProperty.RegisterAttached("LargeButtonBorderBrush", typeof(Brush), typeof(RibbonItemStyle),
                 new FrameworkPropertyMetadata(null,
                     FrameworkPropertyMetadataOptions.AffectsRender | FrameworkPropertyMetadataOptions.Inherits));
         public static readonly DependencyProperty ComboBoxBackgroundBrushProperty =
-            DependencyProperty.Register("ComboBoxBackgroundBrush", typeof(Brush), typeof(FrameworkElement),
+            DependencyProperty.RegisterAttached("ComboBoxBackgroundBrush", typeof(Brush), typeof(RibbonItemStyle),
                 new FrameworkPropertyMetadata(null,
                     FrameworkPropertyMetadataOptions.AffectsRender | FrameworkPropertyMetadataOptions.Inherits));
         public static readonly DependencyProperty ComboBoxBorderBrushProperty =
-            DependencyProperty.Register("ComboBoxBorderBrush", typeof(Brush), typeof(FrameworkElement),
+            DependencyProperty.RegisterAttached("ComboBoxBorderBrush", typeof(Brush), typeof(RibbonItemStyle),
                 new FrameworkPropertyMetadata(null,
                     FrameworkPropertyMetadataOptions.AffectsRender | FrameworkPropertyMetadataOptions.Inherits));
 
         public static readonly DependencyProperty UseMinWidthAsStartingWidthProperty =
-            DependencyProperty.Register("UseMinWidthAsStartingWidth", typeof(Boolean), typeof(FrameworkElement),
+            DependencyProperty.RegisterAttached("UseMinWidthAsStartingWidth", typeof(Boolean), typeof(RibbonItemStyle),
                 new FrameworkPropertyMetadata(false,
                     FrameworkPropertyMetadataOptions.AffectsMeasure |
                     FrameworkPropertyMetadataOptions.Inherits));
 
         public static readonly DependencyProperty IsPreviewingProperty =
-            DependencyProperty.Register("IsPreviewing", typeof(Boolean), typeof(FrameworkElement),
+            DependencyProperty.RegisterAttached("IsPreviewing", typeof(Boolean), typeof(RibbonItemStyle),
                 new FrameworkPropertyMetadata(false,
                     FrameworkPropertyMetadataOptions.AffectsMeasure |
                     FrameworkPropertyMetadataOptions.Inherits));
 
         public static readonly DependencyProperty HostControlProperty =
-            DependencyProperty.Register("HostControl", typeof(FrameworkElement), typeof(FrameworkElement),
+            DependencyProperty.RegisterAttached("HostControl", typeof(FrameworkElement), typeof(RibbonItemStyle),
                 new FrameworkPropertyMetadata(null,
                     FrameworkPropertyMetadataOptions.Inherits));
 

@@ -61,6 +61,7 @@ namespace Autodesk.Private.Windows
 
         static RibbonPanelList()
         {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(RibbonPanelList), new FrameworkPropertyMetadata(typeof(RibbonPanelList)));
             EventManager.RegisterClassHandler(typeof(RibbonPanelControl),
                             RibbonPanelControl.BeginDragEvent, new EventHandler<BeginDragEventArgs>(OnBeginDrag));
         }
