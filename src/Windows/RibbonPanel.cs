@@ -17,7 +17,7 @@ namespace Autodesk.Windows
     /// </summary>
     [ContentProperty("Source")]
     [PublicApi]
-    public class RibbonPanel : DependencyObject, INotifyPropertyChanged
+    public class RibbonPanel : DependencyObject, INotifyPropertyChanged, IRibbonContentUid
     {
         /// <summary>
         /// Whether the panel expands when the mouse is over it.
@@ -50,6 +50,7 @@ namespace Autodesk.Windows
         private bool mbShowAsButton;
         private bool? mShowAsButtonOverride;
         private string mGroupTag;
+        private string msUid;
 
         [PublicApi]
         public event PropertyChangedEventHandler PropertyChanged;
@@ -57,6 +58,12 @@ namespace Autodesk.Windows
         [PublicApi]
         public RibbonPanel()
         {
+        }
+
+        string IRibbonContentUid.UID
+        {
+            get { return msUid; }
+            set { msUid = value; }
         }
 
         [PublicApi]

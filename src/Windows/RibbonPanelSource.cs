@@ -13,9 +13,10 @@ namespace Autodesk.Windows
     /// </summary>
     [ContentProperty("Items")]
     [PublicApi]
-    public class RibbonPanelSource : ICloneable, INotifyPropertyChanged
+    public class RibbonPanelSource : ICloneable, INotifyPropertyChanged, IRibbonContentUid
     {
         private string mId;
+        private string msUid;
         private string mTitle;
         private string mKeyTip;
         private RibbonItemCollection mItems = new RibbonItemCollection();
@@ -29,6 +30,12 @@ namespace Autodesk.Windows
         public RibbonPanelSource()
         {
             mItems.CollectionChanged += new NotifyCollectionChangedEventHandler(Items_CollectionChanged);
+        }
+
+        string IRibbonContentUid.UID
+        {
+            get { return msUid; }
+            set { msUid = value; }
         }
 
         [PublicApi]

@@ -23,9 +23,10 @@ namespace Autodesk.Windows
 {
     [ContentProperty("Panels")]
     [PublicApi]
-    public class RibbonTab : INotifyPropertyChanged, IPersistentObjectSource
+    public class RibbonTab : INotifyPropertyChanged, IPersistentObjectSource, IRibbonContentUid
     {
         private string mId;
+        private string msUid;
         private string mName;
         private string mTitle;
         private string mKeyTip;
@@ -55,6 +56,12 @@ namespace Autodesk.Windows
         }
 
         #region Properties
+
+        string IRibbonContentUid.UID
+        {
+            get { return msUid; }
+            set { msUid = value; }
+        }
 
         [PublicApi]
         public string Id

@@ -68,8 +68,15 @@ namespace Autodesk.Private.Windows
             if (e.Key == Key.Enter)
             {
                 RibbonTextBox item = DataContext as RibbonTextBox;
-                if (UpdateSourceValue() && item != null && item.InvokesCommand && item.CommandHandler != null && item.CommandHandler.CanExecute(item))
-                    item.CommandHandler.Execute(item);
+                if (UpdateSourceValue() && item != null && item.InvokesCommand)
+                {
+                    // The item's handler, else its command target's (the ribbon's, a toolbar's), else the application's.
+                    ICommandTarget target = RibbonUtil.GetAncestor(this, typeof(ICommandTarget), true) as ICommandTarget;
+                    ICommand handler = item.CommandHandler ?? (target != null ? target.CommandHandlerInternal : ComponentManager.CommandHandler);
+                    ComponentManager.OnPreviewExecute(item);
+                    if (handler != null && handler.CanExecute(item))
+                        handler.Execute(item);
+                }
             }
             else if (e.Key == Key.Escape)
             {
