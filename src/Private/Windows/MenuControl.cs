@@ -202,7 +202,8 @@ namespace Autodesk.Private.Windows
         }
 
         [DefaultValue(null)]
-        internal RibbonCommandItemCollection DocumentViewItems
+        [PrivateUseOnly]
+        public RibbonCommandItemCollection DocumentViewItems
         {
             get
             {
@@ -215,7 +216,8 @@ namespace Autodesk.Private.Windows
         }
 
         [DefaultValue(null)]
-        internal RibbonCommandItem DocumentViewItem
+        [PrivateUseOnly]
+        public RibbonCommandItem DocumentViewItem
         {
             get
             {
@@ -232,7 +234,8 @@ namespace Autodesk.Private.Windows
         /// </summary>
         /// <value>The document group by items.</value>
         [DefaultValue(null)]
-        internal RibbonCommandItemCollection DocumentGroupByItems
+        [PrivateUseOnly]
+        public RibbonCommandItemCollection DocumentGroupByItems
         {
             get
             {
@@ -249,7 +252,8 @@ namespace Autodesk.Private.Windows
         /// </summary>
         /// <value>The document group by item.</value>
         [DefaultValue(null)]
-        internal RibbonCommandItem DocumentGroupByItem
+        [PrivateUseOnly]
+        public RibbonCommandItem DocumentGroupByItem
         {
             get
             {
@@ -313,6 +317,9 @@ namespace Autodesk.Private.Windows
             }
         }
 
+        /// <summary>
+        /// The documents that DocumentListType selects, recent or open, sorted and grouped by DocumentGroupBy.
+        /// </summary>
         [PrivateUseOnly]
         public ListCollectionView RecentDocumentsView
         {
@@ -1165,10 +1172,12 @@ namespace Autodesk.Private.Windows
                 return;
             }
 
+            RibbonItemCollection documents = Menu.DocumentListType == DocumentListType.OpenDocuments ?
+                Menu.MenuContent.OpenDocuments : Menu.MenuContent.RecentDocuments;
             if (RecentDocumentsView == null ||
-                !object.ReferenceEquals(RecentDocumentsView.SourceCollection, Menu.MenuContent))
+                !object.ReferenceEquals(RecentDocumentsView.SourceCollection, documents))
             {
-                RecentDocumentsView = new ListCollectionView(Menu.MenuContent.RecentDocuments);
+                RecentDocumentsView = new ListCollectionView(documents);
             }
 
             ListCollectionView view = RecentDocumentsView;
@@ -1460,6 +1469,7 @@ namespace Autodesk.Private.Windows
             if (e.PropertyName == "DocumentListType")
             {
                 UpdateCurrentDocumentsButton();
+                RefreshRecentDocumentsView();
             }
             else if (e.PropertyName == "DocumentView")
             {
