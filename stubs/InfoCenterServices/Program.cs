@@ -1,7 +1,7 @@
 /*
  * Local stand-in for the InfoCenter's outside servers, which cannot be had here. It replaces:
  *  - the online search web service (SOAP searchContent): it searches the small content set in content.xml for the
- *    request's words and returns what matches; a request whose identity (UPI) cannot be read gets error 101;
+ *    request's words and returns what matches; a request with a serial number whose UPI cannot be read gets error 101;
  *  - the subscription-benefits service (SOAP RPC getSubAwareStatus, getElearningCourses) and
  *  - the subscription end-date service (SOAP getsubscriptionenddate): billing and entitlement services, which answer
  *    that the user is not on subscription (no benefits, no end-date notice); only a test sets the SubAware and
@@ -156,7 +156,7 @@ namespace InfoCenterServices
                     case "searchContent":
                         w.WriteStartElement(op + "Response", request.NamespaceURI);
                         w.WriteStartElement("SearchResponse", request.NamespaceURI);
-                        Search(w, Field(request, "searchText"), Field(request, "noOfResults"), Field(request, "upiXML"));
+                        Search(w, Field(request, "searchText"), Field(request, "noOfResults"), Field(request, "serialNumber"), Field(request, "upiXML"));
                         w.WriteElementString("subscriptionUser", "", "false");
                         w.WriteEndElement();
                         w.WriteEndElement();
@@ -217,11 +217,11 @@ namespace InfoCenterServices
 
         /// <summary>
         /// Searches the content set: an entry matches when each of the request's words occurs in its title, text or
-        /// category. A request that asks with an identity whose UPI could not be read gets error 101.
+        /// category. A request that asks with an identity (a serial number) whose UPI could not be read gets error 101.
         /// </summary>
-        void Search(XmlWriter w, string text, string count, string upi)
+        void Search(XmlWriter w, string text, string count, string serial, string upi)
         {
-            if (upi != null && (upi.Contains("<errors>") || upi.Trim().Length == 0))
+            if (!string.IsNullOrEmpty(serial) && upi != null && (upi.Contains("<errors>") || upi.Trim().Length == 0))
             {
                 w.WriteStartElement("error", "");
                 w.WriteElementString("errorCode", "", "101");

@@ -50,11 +50,11 @@ namespace AlneRa.Tests
 
         // A host's client info (line code, version, release, language, serial number, UPI folder), and the UPI reader
         // already failed once: it keeps its own error text, as after a failed Upi.dll load (whose log entry needs WPF).
-        static string ClientInfo()
+        static string ClientInfo(string serial = "123-45678901")
         {
             Type helper = Internals.Type("Autodesk.Private.InfoCenter.UpiAndSerialNumHelper");
             Set(helper, "mCacheUpiValueXml", Internals.Get(helper, "mUpiErrorString"));
-            return "ACD|R1|Release|en-US|123-45678901|" + Feeds;
+            return "ACD|R1|Release|en-US|" + serial + "|" + Feeds;
         }
 
         // Under Mono, PaletteMgr (WPF fields) cannot load, and the log (InfoLog) reaches it. The sources' threads (init,
@@ -63,11 +63,12 @@ namespace AlneRa.Tests
         // thread, each with the URL the code takes from its setting, on paths that write no log line.
 
         // I3: the words go out in the source's request, the service searches its content, and the matches come back
-        // as web links of the online group, with the service's category and the icon of their content type.
+        // as web links of the online group, with the service's category and the icon of their content type. The client
+        // info has no serial number, as the example host's, so its unreadable UPI does not stop the search.
         [Fact]
         public void OnlineSearchTurnsMatchesIntoResultItems()
         {
-            ICommunicationCenterConnector conn = new Connector { SearchUrl = Stub.SearchUrl };
+            ICommunicationCenterConnector conn = new Connector { SearchUrl = Stub.SearchUrl, ClientInfo = ClientInfo("") };
             SourceBase source = New("WebSearchSource", conn, false);
             source.QueryString = "layer";
             Search(source, conn.SearchServiceUrl);

@@ -83,6 +83,7 @@ namespace Autodesk.Internal.InfoCenter
 		bool mFirstInvoke = true;
 
 		InfoToolbar mToolbar = null;
+		SearchOptions mSearchMenu = null;
 		/// <summary>
 		/// Holds BtnPalettePair objects in the order InitSources adds them, which is the order
 		/// OnClickButton indexes with PaletteIndex.
@@ -343,7 +344,7 @@ namespace Autodesk.Internal.InfoCenter
 				  mICommCenterConnector.SubAwareClientInfo != "DISABLED";
 				mToolbar.UpdateLayout();
 
-				SearchOptions mSearchMenu = new SearchOptions(mConfiguration.mSearchConfiguration, mToolbar);
+				mSearchMenu = new SearchOptions(mConfiguration.mSearchConfiguration, mToolbar);
 				mSearchMenu.SearchLocationClicked += new EventHandler<SearchLocationClickedEventArgs>(SearchMenuCtrl_ItemClicked);
 
 				// Query handler
@@ -2947,11 +2948,15 @@ namespace Autodesk.Internal.InfoCenter
 		static internal void InitSettingsDlg()
 		{
 			// The instance is built from the current configuration and CommCntrSrc, which is
-			// created here if needed; mManager must be set.
+			// created here if needed; mManager must be set. The search menu is subscribed only
+			// when the dialog is created, so it hears each change once.
+			bool isNewDlg = InfoCenterSettingsDlg.GetInstance() == null;
 			InfoCenterSettingsDlg.GetInstance(mManager.mConfiguration, mManager.CommCntrSrc);
 			// set SettingsChanged event
 			InfoCenterSettingsDlg.GetInstance().SettingsChanged +=
 			  new SettingsChangedEventHandler(mManager.OnSettingsChanged);
+			if (isNewDlg && mManager.mSearchMenu != null)
+				InfoCenterSettingsDlg.GetInstance().SettingsChanged += new SettingsChangedEventHandler(mManager.mSearchMenu.OnSettingsChanged);
 		}
 		#endregion
 		#region Search Menu Router

@@ -198,6 +198,8 @@ namespace Autodesk.Private.InfoCenter
                 mDYKBalloonsIndefiniteDuration.Remove(ballooon);
                 mCurrentBln = null;
             }
+            else if (mDYKBalloonsFixedDuration.Contains(ballooon))
+                OnBalloonDisappear(ballooon, EventArgs.Empty);
         }
 
         internal void ClearInternalBalloons()

@@ -240,7 +240,7 @@ namespace Autodesk.Private.InfoCenter {
 
         public SettingsChangedEventHandler SettingsChanged {
             get { if (GetInstance() == null) return null;  return GetInstance().mSettingsChanged; }
-            set { if (GetInstance() != null) GetInstance().mSettingsChanged += value; }
+            set { if (GetInstance() != null) GetInstance().mSettingsChanged = value; }
         }
         #endregion public properties
     }

@@ -247,12 +247,8 @@ namespace Autodesk.Private.InfoCenter
         {
             if (InfoCenterSettingsDlg.GetInstance() == null)
             {
-                // Subscription happens only when no instance existed yet, so the handler is
-                // attached once for each dialog created here.
+                // PaletteMgr.InitSettingsDlg subscribes OnSettingsChanged to the dialog it creates.
                 PaletteMgr.InitSettingsDlg();
-                // Register the changed of search location
-                InfoCenterSettingsDlg infoCenterSettingsDlg = InfoCenterSettingsDlg.GetInstance();
-                infoCenterSettingsDlg.SettingsChanged += new SettingsChangedEventHandler(OnSettingsChanged);
             }
         }
 
@@ -351,7 +347,7 @@ namespace Autodesk.Private.InfoCenter
         /// Handles callback when setting is changed
         /// </summary>
         /// <param name="e"></param>
-        private void OnSettingsChanged(SettingsChangedEventArgs e)
+        internal void OnSettingsChanged(SettingsChangedEventArgs e)
         {
             // The menu is rebuilt first, so the items exist before listeners query CanExecute
             // again.

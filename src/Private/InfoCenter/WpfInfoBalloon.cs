@@ -348,6 +348,8 @@ namespace Autodesk.Private.InfoCenter
             TaskDialog.HideableDialogSettingsDictionary.SetResult(MessageId, 1);
             
             CloseNow();
+            if (ClosedByUser != null)
+                ClosedByUser(this);
         }
 
         private void OnClickExpandImage(object sender, EventArgs e)
