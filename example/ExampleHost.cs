@@ -41,7 +41,7 @@ namespace ExampleHost
     {
         static readonly string DataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "ExampleHost");
         readonly int mPort;
-        readonly MenuBrowserMenu mMenuBrowser = new MenuBrowserMenu();
+        readonly MenuBrowserMenu mMenuBrowser = new MenuBrowserMenu { ExitButtonCaption = "Exit Example host" };
         readonly RibbonControl mRibbon = new RibbonControl(); // the first ribbon created becomes ComponentManager.Ribbon
         readonly RibbonTab mContextualTab = new RibbonTab { Id = "Selection", Title = "Selection" };
         static readonly RibbonLabel Status = new RibbonLabel { Id = "Status", Text = "Ready" };
@@ -72,7 +72,7 @@ namespace ExampleHost
             commands.Items.Add(new MenuBrowserMenuItem { Header = "Close", SysMenuID = 0xF060 });
             mMenuBrowser.Items.Add(commands);
             mMenuBrowser.CommandTarget = this;
-            mMenuBrowser.AddToRecentFileList(Path.Combine(DataFolder, "Plan.txt"), false, DateTime.Now.AddDays(-1));
+            AddRecentFile(Path.Combine(DataFolder, "Plan.txt"), false, DateTime.Now.AddDays(-1));
             mMenuBrowser.AddToOpenedFileList(Path.Combine(DataFolder, "Notes.txt"), "Notes", true);
 
             var statusTray = new StatusBarTraySource();
@@ -80,17 +80,24 @@ namespace ExampleHost
             var statusBar = (UIElement)StatusBarTraySource.CreateControl();
             StatusBarTraySource.ApplySource(statusBar, statusTray);
 
-            // The InfoCenter window sits at the top left of the client area, over the left of the toolbar row.
-            var top = new ToolBarTrayControl { Source = ComponentManager.Settings.QuickAccessToolBarTray, MinHeight = 32, HorizontalAlignment = HorizontalAlignment.Right };
+            // The InfoCenter window sits at the top left of the client area, over the left of the top row. The toolbar sits at
+            // the right of that row, or in the row below the ribbon, as ComponentManager.QuickAccessToolBarLocation says.
+            var toolBar = new ToolBarTrayControl { Source = ComponentManager.Settings.QuickAccessToolBarTray, HorizontalAlignment = HorizontalAlignment.Right };
+            Border top = new Border { MinHeight = 32 }, belowRibbon = new Border();
             var root = new DockPanel();
             DockPanel.SetDock(top, Dock.Top);
             DockPanel.SetDock(mRibbon, Dock.Top);
+            DockPanel.SetDock(belowRibbon, Dock.Top);
             DockPanel.SetDock(statusBar, Dock.Bottom);
             root.Children.Add(top);
             root.Children.Add(statusBar);
             root.Children.Add(mRibbon);
+            root.Children.Add(belowRibbon);
             root.Children.Add(new Border());
             Content = root;
+            Action placeToolBar = () => { top.Child = belowRibbon.Child = null; (ComponentManager.QuickAccessToolBarLocation == QuickAccessToolBarLocation.BelowRibbon ? belowRibbon : top).Child = toolBar; };
+            placeToolBar();
+            ComponentManager.PropertyChanged += (s, e) => { if (e.PropertyName == "QuickAccessToolBarLocation") placeToolBar(); };
 
             Load("ribbon.xml", mRibbon.LoadState);
             Load("toolbar.xml", ComponentManager.LoadState);
@@ -101,7 +108,7 @@ namespace ExampleHost
         {
             var contextual = new RibbonToggleButton { Id = "Contextual", Text = "Contextual tab", ShowText = true, KeyTip = "C" };
             contextual.CheckStateChanged += (s, e) => { if (contextual.IsChecked) mRibbon.ShowContextualTab(mContextualTab, false, true); else mRibbon.HideContextualTab(mContextualTab); };
-            var theme = new RibbonRadioButtonGroup { Id = "Theme", Text = "Theme", Items = { Button("Light"), Button("Dark") } };
+            var theme = new RibbonRadioButtonGroup { Id = "Theme", Text = "Theme", Items = { new RibbonToggleButton { Id = "Light", Text = "Light", ShowText = true }, new RibbonToggleButton { Id = "Dark", Text = "Dark", ShowText = true } } };
             theme.CurrentChanged += (s, e) => ComponentManager.CurrentTheme = theme.Current == theme.Items[1] ? Themes.Dark : Themes.Light;
             var dock = new RibbonCombo { Id = "Dock", Text = "Dock", ShowText = true, Items = { Button("Top"), Button("Left"), Button("Right"), Button("Bottom") } };
             dock.CurrentChanged += (s, e) => { if (dock.Current is RibbonItem side) DockRibbon(side.Id); };
@@ -153,13 +160,19 @@ namespace ExampleHost
             ComponentManager.ApplicationWindow = hwnd;
             ApplicationMenu menu = ComponentManager.ApplicationMenu;
             menu.KeyTip = "F";
+            // Alt then F opens the menu below where its button would be, the top left of the client area (32 high, as the
+            // top row). Its key tip shows there too: it reads the rectangle once, at the first Alt.
+            ComponentManager.IsApplicationButtonVisible = true;
+            EventHandler<EventArgs> placeMenu = (s, e) => menu.PlacementRectangle = new Rect(PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice.Transform(PointToScreen(new Point())), new Size(32, 32));
+            placeMenu(null, null);
+            menu.Opening += placeMenu;
             menu.MenuContent = new MenuContent
             {
                 Items = { new ApplicationMenuItem { Id = "AppNew", Text = "New" }, new ApplicationMenuItem { Id = "AppOpen", Text = "Open" }, new ApplicationMenuItem { Id = "AppMenuHello", Text = "Hello from the application menu" } },
                 RecentDocuments = { Document("Plan.txt", 1, true), Document("Notes.txt", 8, false) },
             };
             menu.IsSearchEnabled = true;
-            menu.SearchableContents.Add(new MenuSearch());
+            menu.SearchableContents.Add(new MenuSearch(mRibbon.FindPanel("Example", false).Source.Items));
             Load("menu.xml", menu.LoadState);
 
             using (RegistryKey key = Registry.CurrentUser.CreateSubKey(Connector.RootKey + @"\InfoCenter\CommCenter"))
@@ -309,12 +322,19 @@ namespace ExampleHost
             }
         }
 
-        /// <summary>The application menu's search: the ribbon items whose text holds the words typed.</summary>
+        /// <summary>
+        /// The application menu's search: the ribbon items whose text holds the words typed. It runs on the search thread,
+        /// so it searches the ids and texts taken from the items on the UI thread.
+        /// </summary>
         class MenuSearch : ISearchable
         {
+            readonly (string Id, string Text)[] mItems;
+
+            public MenuSearch(RibbonItemCollection items) { mItems = items.Select(item => (item.Id, item.Text)).ToArray(); }
+
             public void Search(string searchText, ISearchResults results)
             {
-                foreach (RibbonItem item in ComponentManager.Ribbon.FindPanel("Example", false).Source.Items)
+                foreach (var item in mItems)
                     if (!results.IsSearchCanceled && item.Text != null && item.Text.IndexOf(searchText, StringComparison.CurrentCultureIgnoreCase) >= 0)
                         results.Add(new SearchResult { Id = item.Id, Text = item.Text, Path = "Home > Example" });
             }
