@@ -109,6 +109,7 @@ namespace ExampleHost
             var contextual = new RibbonToggleButton { Id = "Contextual", Text = "Contextual tab", ShowText = true, KeyTip = "C" };
             contextual.CheckStateChanged += (s, e) => { if (contextual.IsChecked) mRibbon.ShowContextualTab(mContextualTab, false, true); else mRibbon.HideContextualTab(mContextualTab); };
             var theme = new RibbonRadioButtonGroup { Id = "Theme", Text = "Theme", Items = { new RibbonToggleButton { Id = "Light", Text = "Light", ShowText = true }, new RibbonToggleButton { Id = "Dark", Text = "Dark", ShowText = true } } };
+            theme.Current = theme.Items[ComponentManager.CurrentTheme == Themes.Dark ? 1 : 0];
             theme.CurrentChanged += (s, e) => ComponentManager.CurrentTheme = theme.Current == theme.Items[1] ? Themes.Dark : Themes.Light;
             var dock = new RibbonCombo { Id = "Dock", Text = "Dock", ShowText = true, Items = { Button("Top"), Button("Left"), Button("Right"), Button("Bottom") } };
             dock.CurrentChanged += (s, e) => { if (dock.Current is RibbonItem side) DockRibbon(side.Id); };
