@@ -107,7 +107,7 @@ namespace ExampleHost
         RibbonPanelSource HomePanel()
         {
             var contextual = new RibbonToggleButton { Id = "Contextual", Text = "Contextual tab", ShowText = true, KeyTip = "C" };
-            contextual.CheckStateChanged += (s, e) => { if (contextual.IsChecked) mRibbon.ShowContextualTab(mContextualTab, false, true); else mRibbon.HideContextualTab(mContextualTab); };
+            contextual.CheckStateChanged += (s, e) => { if (contextual.IsChecked) Dispatcher.BeginInvoke(new Action(() => mRibbon.ShowContextualTab(mContextualTab, false, true))); else mRibbon.HideContextualTab(mContextualTab); };
             var theme = new RibbonRadioButtonGroup { Id = "Theme", Text = "Theme", Items = { new RibbonToggleButton { Id = "Light", Text = "Light", ShowText = true }, new RibbonToggleButton { Id = "Dark", Text = "Dark", ShowText = true } } };
             theme.Current = theme.Items[ComponentManager.CurrentTheme == Themes.Dark ? 1 : 0];
             theme.CurrentChanged += (s, e) => ComponentManager.CurrentTheme = theme.Current == theme.Items[1] ? Themes.Dark : Themes.Light;
@@ -171,6 +171,7 @@ namespace ExampleHost
             {
                 Items = { new ApplicationMenuItem { Id = "AppNew", Text = "New" }, new ApplicationMenuItem { Id = "AppOpen", Text = "Open" }, new ApplicationMenuItem { Id = "AppMenuHello", Text = "Hello from the application menu" } },
                 RecentDocuments = { Document("Plan.txt", 1, true), Document("Notes.txt", 8, false) },
+                OpenDocuments = { Document("Notes.txt", 0, false) },
             };
             menu.IsSearchEnabled = true;
             menu.SearchableContents.Add(new MenuSearch(mRibbon.FindPanel("Example", false).Source.Items));
@@ -248,7 +249,7 @@ namespace ExampleHost
             }
             if (item != null)
             {
-                History(QuickAccessStandardCommands.Undo).Push(item.Text ?? id);
+                History(QuickAccessStandardCommands.Undo).Push(string.Copy(item.Text ?? id)); // a new object per step: the history finds entries by reference
                 History(QuickAccessStandardCommands.Redo).PopAll();
             }
             switch (id)

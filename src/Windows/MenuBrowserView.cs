@@ -2603,7 +2603,13 @@ namespace Autodesk.Windows
             }
             if (IsRecentFileMode())
             {
-                Menu.CommandTarget.PinRecentFile(record.RecordIndex, !bPin);
+                // The file's index in the recent file list, as the pin button finds it
+                int fileIndex = Menu.RecentFileList.IndexOf(record.MenuItem);
+                if (fileIndex < 0)
+                {
+                    return;
+                }
+                Menu.CommandTarget.PinRecentFile(fileIndex, !bPin);
             }
             else if (IsRecentActionMode())
             {
