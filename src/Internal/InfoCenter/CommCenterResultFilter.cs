@@ -22,7 +22,14 @@ namespace Autodesk.Internal.InfoCenter
             {
                 if (mFilt == false)
                 {
-                    ResultsToReturn = mFullResults;
+                    ResultsToReturn = (mFullResults == null) ? null : new ResultItemCollection("", "");
+                    if (ResultsToReturn != null)
+                    {
+                        foreach (ResultItem result in mFullResults)
+                        {
+                            ResultsToReturn.Add(result);
+                        }
+                    }
                 }
                 else
                 {
