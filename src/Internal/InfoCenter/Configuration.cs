@@ -99,7 +99,7 @@ namespace Autodesk.Internal.InfoCenter
 
         ~Configuration()
         {
-            SaveToRegistry();
+            // Changes are persisted only through an explicit SaveToRegistry() call.
         }
 
         #region Registry support
@@ -107,7 +107,14 @@ namespace Autodesk.Internal.InfoCenter
         public void LoadFromRegistry()
         {
             ConfigManager cmr = new ConfigManager(mRootKey, false);
-            LoadFromRegistry(cmr);
+            try
+            {
+                LoadFromRegistry(cmr);
+            }
+            finally
+            {
+                cmr.Dispose();
+            }
         }
 
         private void LoadFromRegistry(ConfigManager cmr)
@@ -171,14 +178,19 @@ namespace Autodesk.Internal.InfoCenter
                     if (!File.Exists(filePath))
                         continue;
                     XmlReader reader = XmlReader.Create(filePath);
-
-                    ICXmlSourceTree customXmlTree = (ICXmlSourceTree)ser.Deserialize(reader);
-                    if (customXmlTree != null)
+                    try
                     {
-                        mSearchConfiguration.CADMgrSearchResultUnitCollection.Add(customXmlTree.SearchLocations);
-                        mRSSConfiguration.CADMgrRSSUnitCollection.Add(customXmlTree.RssFeeds);
+                        ICXmlSourceTree customXmlTree = (ICXmlSourceTree)ser.Deserialize(reader);
+                        if (customXmlTree != null)
+                        {
+                            mSearchConfiguration.CADMgrSearchResultUnitCollection.Add(customXmlTree.SearchLocations);
+                            mRSSConfiguration.CADMgrRSSUnitCollection.Add(customXmlTree.RssFeeds);
+                        }
                     }
-                    reader.Close();
+                    finally
+                    {
+                        reader.Close();
+                    }
                 }
                 catch (Exception)
                 {
@@ -227,15 +239,20 @@ namespace Autodesk.Internal.InfoCenter
                     return;
                 }
                 XmlReader reader = XmlReader.Create(mUserDataFile);
-
-                if (ser.CanDeserialize(reader))
+                try
                 {
-                    mXmlSourceTree = (ICXmlSourceTree)ser.Deserialize(reader);
-                    mSearchConfiguration.SearchResultUnitCollection = mXmlSourceTree.SearchLocations;
-                    mRSSConfiguration.RSSUnitCollection = mXmlSourceTree.RssFeeds;
-                    InfoLog.AppendMessage("Configuration Read from: " + mUserDataFile);
+                    if (ser.CanDeserialize(reader))
+                    {
+                        mXmlSourceTree = (ICXmlSourceTree)ser.Deserialize(reader);
+                        mSearchConfiguration.SearchResultUnitCollection = mXmlSourceTree.SearchLocations;
+                        mRSSConfiguration.RSSUnitCollection = mXmlSourceTree.RssFeeds;
+                        InfoLog.AppendMessage("Configuration Read from: " + mUserDataFile);
+                    }
                 }
-                reader.Close();
+                finally
+                {
+                    reader.Close();
+                }
             }
             catch (Exception ex)
             {
@@ -248,7 +265,14 @@ namespace Autodesk.Internal.InfoCenter
         public void SaveToRegistry()
         {
             ConfigManager cmr = new ConfigManager(mRootKey, false, true);
-            SaveToRegistry(cmr);
+            try
+            {
+                SaveToRegistry(cmr);
+            }
+            finally
+            {
+                cmr.Dispose();
+            }
         }
 
         private void SaveToRegistry(ConfigManager cmr)
@@ -294,8 +318,14 @@ namespace Autodesk.Internal.InfoCenter
                 XmlWriterSettings settings = new XmlWriterSettings();
                 settings.Indent = true;
                 XmlWriter writer = XmlWriter.Create(mUserDataFile, settings);
-                ser.Serialize(writer, mXmlSourceTree);
-                writer.Close();
+                try
+                {
+                    ser.Serialize(writer, mXmlSourceTree);
+                }
+                finally
+                {
+                    writer.Close();
+                }
             }
             catch (Exception ex)
             {
@@ -357,7 +387,7 @@ namespace Autodesk.Internal.InfoCenter
         {
             get
             {
-                return mCADMgrConfiguration.mCommCenterConfiguration.mEnableCADmgrChannel;
+                return mCADMgrConfiguration != null && mCADMgrConfiguration.mCommCenterConfiguration.mEnableCADmgrChannel;
             }
         }
 
