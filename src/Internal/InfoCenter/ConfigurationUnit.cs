@@ -311,11 +311,11 @@ namespace Autodesk.Internal.InfoCenter
         }
 
         /// <summary>
-        /// Returns the base object hash rather than one derived from Url.
+        /// Returns a hash derived from Url, ignoring case, to match Equals.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return StringComparer.CurrentCultureIgnoreCase.GetHashCode(mUrl ?? string.Empty);
         }
 
 
