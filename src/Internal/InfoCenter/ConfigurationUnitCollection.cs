@@ -259,7 +259,7 @@ namespace Autodesk.Internal.InfoCenter
         /// <returns></returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Count;
         }
         public int GetGroupCount()
         {
