@@ -28,8 +28,9 @@ namespace Autodesk.Internal.InfoCenter
             {
                 this.mFavoriteUnitCollection.LoadFromRegistry(cmr);
             }
-            catch
+            catch (System.Exception ex)
             {
+                System.Diagnostics.Trace.TraceError("Failed to load favorites from registry: " + ex);
             }
         }
 
