@@ -146,6 +146,9 @@ namespace Autodesk.Internal.InfoCenter
                 if (mItem.Type != ResultType.Error && FavoriteButtonClicked != null)
                     FavoriteButtonClicked(this);
 
+                if (mFavIcon != null)
+                    mFavIcon.Dispose();
+
                 if (mItem.IsFavorite)
                     mFavIcon = LocalResources.GetObject("Favorite_ON") as Icon;
                 else
@@ -191,6 +194,7 @@ namespace Autodesk.Internal.InfoCenter
                     {
                         if (!rc.Contains(e.X, e.Y) && e.Y > this.TabRect.Height + mLineHeight)
                         {
+                            mContentFont.Dispose();
                             mContentFont = new Font(SystemFonts.MenuFont.Name, 8, FontStyle.Underline);
                             mContentColor = Color.Blue;
                             this.Invalidate();
@@ -199,6 +203,7 @@ namespace Autodesk.Internal.InfoCenter
                     }
                 }
             }
+            mContentFont.Dispose();
             mContentFont = new Font(SystemFonts.MenuFont.Name, 8, FontStyle.Regular);
             mContentColor = Color.Black;
             this.Invalidate();
@@ -246,7 +251,7 @@ namespace Autodesk.Internal.InfoCenter
             rc = GetThemeRect();
             string txt = WordWrapper.GetStringWithWidth(g, ThemeTitle, mThemeFont, rc.Width, 1);
             txt += ":";
-            g.DrawString(txt, mThemeFont, new SolidBrush(Color.Black), rc.Location);
+            g.DrawString(txt, mThemeFont, Brushes.Black, rc.Location);
         }
 
         private void PaintContent(Graphics g)
@@ -258,7 +263,8 @@ namespace Autodesk.Internal.InfoCenter
             txtFormat.LineAlignment = StringAlignment.Near;
 
             Rectangle rc = GetContentRect();
-            g.DrawString(Content, mContentFont, new SolidBrush(mContentColor), rc);
+            using (SolidBrush contentBrush = new SolidBrush(mContentColor))
+                g.DrawString(Content, mContentFont, contentBrush, rc);
             if (mFavIcon != null)
                 g.DrawIcon(mFavIcon, GetFavoriteIconRect());
         }
@@ -278,7 +284,7 @@ namespace Autodesk.Internal.InfoCenter
 
             Rectangle rect = GetPageRect();
             rect.Width = Math.Max(RSSIconSize, (int)(g.MeasureString(info, mPageInfoFont).Width + 1));
-            g.DrawString(info, mPageInfoFont, new SolidBrush(Color.Black), rect, txtFormat);
+            g.DrawString(info, mPageInfoFont, Brushes.Black, rect, txtFormat);
 
             Icon icon = null;
             if (mBalloonIdx == 1)
@@ -312,6 +318,8 @@ namespace Autodesk.Internal.InfoCenter
             SizeF szThemeString = g.MeasureString(ThemeTitle, mThemeFont, InfoBalloonBase.MaxWidth - WidthExceptContent, txtFormat);
             SizeF szContentString = g.MeasureString(Content, mContentFont, InfoBalloonBase.MaxWidth - WidthExceptContent,
                     txtFormat);
+            txtFormat.Dispose();
+            g.Dispose();
 
             int nW = (int)szThemeString.Width + WidthExceptContent + 1;
             int cW = (int)szContentString.Width + WidthExceptContent + 1;
@@ -386,7 +394,9 @@ namespace Autodesk.Internal.InfoCenter
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            if (mItem != null && mItem.Title != null)
+                return mItem.Title.GetHashCode();
+            return 0;
         }
 
         public override bool Equals(object obj)
@@ -394,6 +404,9 @@ namespace Autodesk.Internal.InfoCenter
             InfoBalloon ifb = obj as InfoBalloon;
             if (ifb == null)
                 return false;
+
+            if (ifb.mItem == null || mItem == null)
+                return ifb.mItem == mItem;
 
             if (ifb.mItem.Title == this.mItem.Title && ifb.mItem.TimeStamp == mItem.TimeStamp && ifb.mItem.SubTitle == mItem.SubTitle && ifb.mItem.ResultItem.Uri == mItem.ResultItem.Uri)
                 return true;
