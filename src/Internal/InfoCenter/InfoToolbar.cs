@@ -622,7 +622,10 @@ namespace Autodesk.Internal.InfoCenter
                         if (fe == null ||
                                 (Double.IsNaN(fe.ActualWidth) && !Double.IsNaN(item.Width)))
                         {
-                            pxLeft += item.Width;
+                            if (!Double.IsNaN(item.Width))
+                            {
+                                pxLeft += item.Width;
+                            }
                         }
                         else
                         {
