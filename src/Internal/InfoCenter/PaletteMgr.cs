@@ -396,6 +396,7 @@ namespace Autodesk.Internal.InfoCenter
 				// The favorites source is disposed here before the pair list is cleared, which
 				// ends its part in the old profile.
 				mFavSource.Dispose();
+				mFavSource = null;
 				foreach (BtnPalettePair pair in mBtnPalettePairArray)
 				{
 					if ((null != pair) && (null != pair.Palette) && (mRootProfileKey != null) && (mRootProfileKey != ""))
@@ -422,16 +423,21 @@ namespace Autodesk.Internal.InfoCenter
 			// root key.
 			if (mRootProfileKey == null || mRootProfileKey == String.Empty)
 				mRootProfileKey = mRootKey;
+			mConfiguration.PropertyChanged -= new PropertyChangedEventHandler(
+			  ConfigurationPropertyChanged);
 			mConfiguration = new Configuration(mRootProfileKey + "\\InfoCenter",
 			  mICommCenterConnector.GetProductProfile().UserDataFilePath);
 			mConfiguration.LoadFromRegistry();
+			mConfiguration.PropertyChanged += new PropertyChangedEventHandler(
+			  ConfigurationPropertyChanged);
 
 			// allow for many calls to FirstInvoke
 			mFirstInvoke = true;
-			// Search and comm center pairs are recreated by the next FirstInvoke because their
-			// guards are cleared here.
+			// Search, subscription and comm center pairs are recreated by the next FirstInvoke
+			// because their guards are cleared here.
 			initCommCntr = false;
 			initSearch = false;
+			initSubCtr = false;
 
 			// Re-arms polling from the new profile's PollingFrequency and LastUpdateTime.
 			SetCommCenterPollTimer();
@@ -1682,10 +1688,12 @@ namespace Autodesk.Internal.InfoCenter
 				DateTime nextUpdateTime = lastTime.AddMilliseconds(pollFreq);
 				TimeSpan offsetStart = nextUpdateTime.Subtract(System.DateTime.Now);
 
-				// A poll already overdue, or an offset beyond Int32.MaxValue ms, becomes zero, so
-				// the timer fires at once.
-				if (offsetStart <= TimeSpan.Zero || offsetStart.TotalMilliseconds > Int32.MaxValue || offsetStart >= TimeSpan.MaxValue)
+				// A poll already overdue becomes zero, so the timer fires at once; an offset
+				// longer than one period is limited to one period.
+				if (offsetStart <= TimeSpan.Zero)
 					offsetStart = TimeSpan.Zero;
+				else if (offsetStart > mRecurringInterval)
+					offsetStart = mRecurringInterval;
 
 				TimerCallback callback = new TimerCallback(StartPollFrequencyTimer);
 				if (null == mOffsetPollStartTime)
@@ -1703,16 +1711,22 @@ namespace Autodesk.Internal.InfoCenter
 
 		private void StartPollFrequencyTimer(Object nothing)
 		{
-			// Runs on a thread-pool thread as a System.Threading.Timer callback; it chains the
-			// next firing one full interval ahead and then polls every source.
-			if (this.mRecurringInterval != TimeSpan.Zero)
+			// Runs on a thread-pool thread as a System.Threading.Timer callback; the work is
+			// passed to the toolbar's dispatcher, where it chains the next firing one full
+			// interval ahead and then polls every source.
+			mToolbar.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ZeroParameterMethodDelegate(() =>
 			{
-				// A zero interval leaves the timer unarmed, so this poll is the last until the
-				// settings change.
-				mOffsetPollStartTime.Change(this.mRecurringInterval, TimeSpan.Zero);
-			}
-			// default is true, for both offset timer and recurring timer anyway
-			PollCommCenterData(true);
+				if (bDisposed)
+					return;
+				if (this.mRecurringInterval != TimeSpan.Zero)
+				{
+					// A zero interval leaves the timer unarmed, so this poll is the last until the
+					// settings change.
+					mOffsetPollStartTime.Change(this.mRecurringInterval, TimeSpan.Zero);
+				}
+				// default is true, for both offset timer and recurring timer anyway
+				PollCommCenterData(true);
+			}));
 		}
 
 		/// <summary>
@@ -1871,19 +1885,6 @@ namespace Autodesk.Internal.InfoCenter
 			try
 			{
 				SearchCompletedEventArgs args = new SearchCompletedEventArgs();
-				// A result that is not a source or has no results ends the handler early, before
-				// the worker is removed from the list.
-				SourceBase source = e.Result as SourceBase;
-				if (null == sender || null == source || null == source.Results)
-				{
-					return;
-				}
-				args.ResultItemCollection = source.Results;
-				// don't forget to check favorites
-				ResultItemCollection results = source.Results;
-				this.mFavSource.CheckFavorites(ref results);
-				args.ResultItemCollection = results;
-
 				// dispose the thread and remove from the list
 				if (mThreadArray != null)
 				{
@@ -1901,6 +1902,19 @@ namespace Autodesk.Internal.InfoCenter
 						InfoLog.AppendMessage("Polling: All threads finished");
 					}
 				}
+
+				// A result that is not a source or has no results ends the handler early, after
+				// the worker is removed from the list.
+				SourceBase source = e.Result as SourceBase;
+				if (null == sender || null == source || null == source.Results)
+				{
+					return;
+				}
+				args.ResultItemCollection = source.Results;
+				// don't forget to check favorites
+				ResultItemCollection results = source.Results;
+				this.mFavSource.CheckFavorites(ref results);
+				args.ResultItemCollection = results;
 
 				// pass the results to the palette on its own dispatcher
 				if (null != CommCenterPalette && args.ResultItemCollection.Group != LocalResources.GetString("STR_SUBCTR"))
@@ -2046,6 +2060,18 @@ namespace Autodesk.Internal.InfoCenter
 				{
 					// Passing true asks the toolbar for a full balloon cleanup.
 					mToolbar.CleanUp(true);
+					if (null != mOffsetPollStartTime)
+					{
+						mOffsetPollStartTime.Dispose();
+						mOffsetPollStartTime = null;
+					}
+					mToolbar.InfoToolbarButtonClicked -= new EventHandler<InfoToolbarItemClickedEventArgs>(OnClickButton);
+					mToolbar.InfoToolbarButtonClicked -= new EventHandler<InfoToolbarItemClickedEventArgs>(OnIcQuery);
+					mToolbar.LocationChanged -= new EventHandler<EventArgs>(OnToolbarLocationChanged);
+					if (null != mICommCenterConnector)
+					{
+						mICommCenterConnector.CurrentProfileChanged -= new EventHandler<EventArgs>(ClientCurrentProfileChanged);
+					}
 					foreach (BtnPalettePair pair in mBtnPalettePairArray)
 					{
 						if ((null != pair) && (null != pair.Palette) && (mRootProfileKey != null) && (mRootProfileKey != ""))
@@ -2104,7 +2130,8 @@ namespace Autodesk.Internal.InfoCenter
 		~PaletteMgr()
 		{
 			// ensure mManager is null so that a new instance runs the whole constructor
-			mManager = null;
+			if (ReferenceEquals(mManager, this))
+				mManager = null;
 			bDisposed = true; //This line is added to ensure the dispose method is called once for PaletteMgr.
 		}
 		#endregion
@@ -2639,7 +2666,9 @@ namespace Autodesk.Internal.InfoCenter
 					return;
 				}
 
+				mConfiguration.PropertyChanged -= new PropertyChangedEventHandler(ConfigurationPropertyChanged);
 				mConfiguration = value;
+				mConfiguration.PropertyChanged += new PropertyChangedEventHandler(ConfigurationPropertyChanged);
 				// The name "All" matches none of the specific property checks, so this only saves
 				// to the registry and, with the dialog open, reloads it and clears cached
 				// settings.
