@@ -26,8 +26,14 @@ namespace Autodesk.Internal.InfoCenter
             }
 
             sb.NewItemEvent += new EventHandler<NewItemEventArgs>(sb_NewItemEvent);
-            sb.PollNow();
-            sb.NewItemEvent -= new EventHandler<NewItemEventArgs>(sb_NewItemEvent);
+            try
+            {
+                sb.PollNow();
+            }
+            finally
+            {
+                sb.NewItemEvent -= new EventHandler<NewItemEventArgs>(sb_NewItemEvent);
+            }
             e.Result = sb;
             return;
         }
