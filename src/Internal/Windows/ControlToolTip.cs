@@ -46,7 +46,7 @@ namespace Autodesk.Internal.Windows
 
             if (mOwner == target && mOwnerItem == null && this.IsOpen)
             {
-                if (string.IsNullOrEmpty(content as string))
+                if (content == null || string.Empty.Equals(content))
                     this.Close();
                 else
                     InitialShowDelayTimer_Tick(this, null);
