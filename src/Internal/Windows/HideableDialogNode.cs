@@ -289,6 +289,7 @@ namespace Autodesk.Internal.Windows
             set
             {
                 mChildren = value;
+                CreateCollectionView();
             }
         }
 
