@@ -17,7 +17,7 @@ namespace Autodesk.Internal.Windows {
     private double mValue;
     private double mMinimum;
     private double mMaximum;
-    private bool mIsSnapToTickEnabled;
+    private bool mIsSnapToTickEnabled = true;
     private DoubleCollection mTicks;
     /// <summary>
     /// The text box starts hidden and appears only after TextBox1Visibility is set to another
