@@ -48,7 +48,7 @@ namespace Autodesk.Internal.Windows
                 return new Binding() { Source = o, Path = new PropertyPath("Change") };
 			}
 
-			return binding.ChangeBinding;
+			return binding.ChangeBinding ?? new Binding() { Source = o, Path = new PropertyPath("Change") };
 		}
 
 		public static new void SetChangeBinding(Autodesk.Windows.RibbonSpinner o, System.Windows.Data.BindingBase bind)
@@ -103,7 +103,7 @@ namespace Autodesk.Internal.Windows
 				return new Binding() { Source = o, Path = new PropertyPath("Value") };
 			}
 
-			return binding.ValueBinding;
+			return binding.ValueBinding ?? new Binding() { Source = o, Path = new PropertyPath("Value") };
 		}
 
 		public static new void SetValueBinding(Autodesk.Windows.RibbonSpinner o, System.Windows.Data.BindingBase bind)
