@@ -74,7 +74,7 @@ namespace Autodesk.Internal.Windows
 		/// <param name="disposing"></param>
 		private void Dispose(bool disposing)
         {
-            if (mCookie != UIntPtr.Zero)
+            if (disposing && mCookie != UIntPtr.Zero)
             {
                 if (DeactivateActCtx(0, mCookie))
                 {
