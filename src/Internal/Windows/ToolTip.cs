@@ -453,8 +453,11 @@ namespace Autodesk.Internal.Windows
             mFadeInStoryboard.Stop(this);
             mFadeoutStoryboard.Stop(this);
 
-            // Cleared when any instance closes, whichever tooltip was recorded.
-            mCurrentlyOpenToolTip = null;
+            // Cleared only when the recorded tooltip itself closes.
+            if (mCurrentlyOpenToolTip == this)
+            {
+                mCurrentlyOpenToolTip = null;
+            }
         }
 
         /// <summary>
@@ -464,6 +467,8 @@ namespace Autodesk.Internal.Windows
         /// </summary>
         protected override void OnContentChanged(object oldContent, object newContent)
         {
+            base.OnContentChanged(oldContent, newContent);
+
             String contentString = newContent as String;
 
             if (contentString == null)
@@ -483,15 +488,23 @@ namespace Autodesk.Internal.Windows
             try
             {
                 Object o = null;
-                // The cache key is the string's hash code, so the same parsed object instance is
-                // handed out for every string with that hash.
-                if (!mXamlStringDictionary.TryGetValue(contentString.GetHashCode(), out o))
+                Object cached = null;
+                // The cache key is the string's hash code; each entry keeps its source string, so
+                // a cached object is reused only for the same string and while it has no parent.
+                if (mXamlStringDictionary.TryGetValue(contentString.GetHashCode(), out cached) &&
+                    cached is KeyValuePair<string, object> &&
+                    ((KeyValuePair<string, object>)cached).Key == contentString)
+                {
+                    o = ((KeyValuePair<string, object>)cached).Value;
+                }
+                DependencyObject cachedObject = o as DependencyObject;
+                if (o == null || (cachedObject != null && LogicalTreeHelper.GetParent(cachedObject) != null))
                 {
                     XmlTextReader xReader = new XmlTextReader(new StringReader(contentString));
                     // DTDs are refused, so the reader rejects a document type declaration.
                     xReader.DtdProcessing = DtdProcessing.Prohibit;
                     o = XamlReader.Load(xReader);
-                    mXamlStringDictionary[contentString.GetHashCode()] = o;
+                    mXamlStringDictionary[contentString.GetHashCode()] = new KeyValuePair<string, object>(contentString, o);
                 }
 
                 this.Content = o;
@@ -718,7 +731,7 @@ namespace Autodesk.Internal.Windows
 	    }
 
         /// <summary>
-        /// Last tooltip that raised Opened; null after any tooltip closes.
+        /// Last tooltip that raised Opened; null after that tooltip closes.
         /// </summary>
         private static ToolTip mCurrentlyOpenToolTip;
         
