@@ -40,7 +40,7 @@ namespace Autodesk.Internal.Windows
         /// Taken from the system hover time once, when the instance is created; later changes to
         /// the system setting are not picked up.
         /// </summary>
-        private int mnInitialShowDelay = SystemParameters.MouseHoverTime.Milliseconds;
+        private int mnInitialShowDelay = (int)SystemParameters.MouseHoverTime.TotalMilliseconds;
         private int mnProgressiveDisplayDelay = 2000;
         /// <summary>
         /// This start value is positive, so it already satisfies the rule that the ShowDuration
