@@ -52,7 +52,7 @@ namespace Autodesk.Private.InfoCenter
         {
             get
             {
-                if (mBrowseDlg != null && mBrowseDlg.FileNames.Length > 0)
+                if (mBrowseDlg != null && mBrowseDlg.FileNames.Length > 0 && txtLocation.Text == mBrowseDlg.FileName)
                 {
                     return mBrowseDlg.FileNames;
                 }
