@@ -166,19 +166,27 @@ namespace Autodesk.Private.InfoCenter
             if (balloon is InfoBalloon)
             {
                 InfoBalloon bln = balloon as InfoBalloon;
+                bln.mGoNextBln -= new EventHandler(OnGoNext);
                 bln.mGoNextBln += new EventHandler(OnGoNext);
+                bln.mGoPrevBln -= new EventHandler(OnGoPrevious);
                 bln.mGoPrevBln += new EventHandler(OnGoPrevious);
                 bln.BalloonIdx = mIndexOfCurrentBalloon + 1;
                 bln.BalloonCount = mInternalBalloons.Count;
                 if (PaletteMgr.mManager != null)
+                {
+                    bln.FavoriteButtonClicked -= PaletteMgr.mManager.UpdateFavorites;
                     bln.FavoriteButtonClicked += PaletteMgr.mManager.UpdateFavorites;
+                }
             }
+            balloon.ClosedByUser -= new BalloonClickedCloseEventHandler(OnUserCloseBalloon);
             balloon.ClosedByUser += new BalloonClickedCloseEventHandler(OnUserCloseBalloon);
 
             //show the balloon and listen to the close event only for those fixed-duration balloons
             balloon.ShowMe();
             if (!mDYKBalloonsIndefiniteDuration.Contains(balloon))
             {
+                balloon.ClosedByTimer -= new EventHandler(OnBalloonDisappear);
+                balloon.VisibleChanged -= new EventHandler(OnBalloonDisappear);
                 if (balloon.IsFadingEnabled)
                     balloon.ClosedByTimer += new EventHandler(OnBalloonDisappear);
                 else
@@ -246,7 +254,7 @@ namespace Autodesk.Private.InfoCenter
             else 
                 mIndexOfCurrentBalloon++;
 
-            if (mIndexOfCurrentBalloon >= mInternalBalloons.Count)
+            if (mInternalBalloons.Count > 0 && mIndexOfCurrentBalloon >= mInternalBalloons.Count)
                 ClearInternalBalloons();
 
             if (mInternalBalloons.Count > 0 || mDYKBalloonsFixedDuration.Count > 0 || mDYKBalloonsIndefiniteDuration.Count > 0)
