@@ -115,6 +115,10 @@ namespace Autodesk.Private.InfoCenter
             catch (System.Exception ex)
             {
                 InfoLog.AppendMessage(ex.ToString());
+                if (mConfiguration.OldDays != 14)
+                {
+                    mIsNeedToUpdateFilter = true;
+                }
                 mConfiguration.OldDays = 14;
             }
 
@@ -300,17 +304,28 @@ namespace Autodesk.Private.InfoCenter
         {
 
             int cbH = this.mCADMgrChannelTextBox.Height;
+            Image oldImage = m_Label_MgrChannelOK.Image;
             if (IsAvail)
             {
                 Icon imageStatus = (Icon)Autodesk.InfoCenter.LocalResources.GetObject("ICON_CHECK");
-                m_Label_MgrChannelOK.Image = new Bitmap(imageStatus.ToBitmap(), new Size(cbH, cbH));
+                using (Bitmap temp = imageStatus.ToBitmap())
+                {
+                    m_Label_MgrChannelOK.Image = new Bitmap(temp, new Size(cbH, cbH));
+                }
                 this.mTooltip.SetToolTip(this.m_Label_MgrChannelOK, Autodesk.InfoCenter.LocalResources.GetString("STR_CHANNEL_AVAIL"));
             }
             else
             {
                 Icon imageX = (Icon)Autodesk.InfoCenter.LocalResources.GetObject("ICON_UNAVAIL");
-                m_Label_MgrChannelOK.Image = new Bitmap(imageX.ToBitmap(), new Size(cbH, cbH));
+                using (Bitmap temp = imageX.ToBitmap())
+                {
+                    m_Label_MgrChannelOK.Image = new Bitmap(temp, new Size(cbH, cbH));
+                }
                 this.mTooltip.SetToolTip(this.m_Label_MgrChannelOK, Autodesk.InfoCenter.LocalResources.GetString("STR_CHANNEL_UNAVAIL"));
+            }
+            if (oldImage != null)
+            {
+                oldImage.Dispose();
             }
         }
         #endregion
