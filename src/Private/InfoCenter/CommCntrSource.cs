@@ -81,6 +81,9 @@ namespace Autodesk.Private.InfoCenter
         /// </summary>
         public override void PollNow()
         {
+            if (mCommCntr == null)
+                return;
+
             // update the communication center
             mCommCntr.PollNow();
 
@@ -171,7 +174,8 @@ namespace Autodesk.Private.InfoCenter
         /// <returns>Result Item Collection</returns>
         public override ResultItemCollection ExecuteQuery()
         {
-            mCommCntr.GetContents(out mResults);
+            if (mCommCntr != null)
+                mCommCntr.GetContents(out mResults);
             AddZeroResultsMsg();
 
             return mResults;
@@ -191,7 +195,8 @@ namespace Autodesk.Private.InfoCenter
 
         protected virtual void Dispose(bool disposing)
         {
-            mCommCntr.Dispose();
+            if (mCommCntr != null)
+                mCommCntr.Dispose();
         }
         #endregion
     }
