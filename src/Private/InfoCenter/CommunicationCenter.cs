@@ -816,7 +816,7 @@ namespace Autodesk.Private.InfoCenter
                         // Extensions use another rule: an item is new only when StatusCode is 0
                         // and its launch time is after the manager's LastUpdateTime, read again
                         // for each item.
-                        if (content.StatusCode == 0 && resultItem.Timestamp > LastUpdateTime)
+                        if (content.StatusCode == 0 && resultItem.Timestamp.ToLocalTime() > LastUpdateTime)
                         { resultItem.IsNew = true; }
                         resultItem.Category = channel.DisplayString;
                         resultItem.Group = LocalResources.GetString("STR_PANEL_AUTODESK_CHANNEL");
