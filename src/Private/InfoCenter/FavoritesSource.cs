@@ -68,6 +68,8 @@ namespace Autodesk.Private.InfoCenter
                 }
             }
 
+            ((IDisposable)configManager).Dispose();
+
             // Store the results in the collection
             for (int index = 0; index < mResults.Count; index++)
             {
@@ -139,6 +141,8 @@ namespace Autodesk.Private.InfoCenter
                 }
             }
 
+            ((IDisposable)configManager).Dispose();
+
             // Iterate through the retrieved number of items in the collection
             //  and update the collection with its properties       
             for (int index = 0; index < itemCount; index++)
@@ -151,6 +155,8 @@ namespace Autodesk.Private.InfoCenter
 
                 // Read from the Registry    
                 configManager.Load(itemLoad);
+
+                ((IDisposable)configManager).Dispose();
 
                 // Add the item to the result collection.
                 mResults.Add(itemLoad);
