@@ -87,6 +87,7 @@ namespace Autodesk.Private.InfoCenter
             }
             
             mAnimateCheckBox.Checked = mConfiguration.AnimateEffect;
+            this.mNeedToChangeAnimate = false;
         }
 
         override public void SaveToConfiguration()
