@@ -8,6 +8,11 @@ namespace Autodesk.Private.InfoCenter
     {
         private String Name = null;
 
+        public ICDataGridViewRow()
+        {
+            ICDataGridView();
+        }
+
         public void ICDataGridView()
         {
             this.Resizable = DataGridViewTriState.False;
