@@ -255,11 +255,11 @@ namespace Autodesk.Private.InfoCenter
 
         public ICXmlItem(string name, string desc, string group, string url, int dispNum, bool check, long uid)
         {
-            // A positive uid is stored as given without moving maxId; otherwise IssueUID runs
+            // A positive uid is stored through the Uid setter, which raises maxId past it; otherwise IssueUID runs
             // while mUid still holds -1 from its initializer, so it returns maxId and then
             // increments it. Child UIDs are the ID times 100 plus 1 to 4, so ID 7 gives Name 701,
             // Description 702, Group 703 and Url 704.
-            mUid = (uid > 0) ? uid : IssueUID();
+            mUid = (uid > 0) ? (Uid = uid) : IssueUID();
             uid = mUid * 100;
             Name = new ICXmlString(name, uid + 1);
             DisplayNum = dispNum;
