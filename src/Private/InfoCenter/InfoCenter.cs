@@ -55,6 +55,7 @@ namespace Autodesk.Private.InfoCenter
 		public GroupNode(ResultItem ri, PanelNode parent)
 		{
 			Title = ri.Group;
+			this.mParentNode = parent;
 			SubInfoTree = new System.Collections.ArrayList();
 			if (ri.Category != null)
 			{
@@ -155,7 +156,7 @@ namespace Autodesk.Private.InfoCenter
 		public override void RemoveResultItem(ResultItem ri)
 		{
 			//nothing to do
-			if (ri.Group != Title)
+			if (String.Compare(ri.Group, Title, true) != 0)
 				return;
 
 			for (int i = 0; i < SubInfoTree.Count; i++)
