@@ -116,7 +116,7 @@ namespace Autodesk.Private.InfoCenter {
         }
 
         public void ChangeToPanel(string nodeName) {
-            foreach (TreeNode x in mTreeView.Nodes) {
+            foreach (TreeNode x in mTreeView.Nodes.Find(nodeName, true)) {
                 if (x.Text == nodeName) {
                     mTreeView.SelectedNode = x;
                     break;
