@@ -78,7 +78,7 @@ namespace Autodesk.Private.InfoCenter
                 {
                     int iLineWHit = ISYS.Get_Line_With_Hit_After(iDoc, lindex, ref ecb);
                     ISYS.Get_Document_Line(iDoc, iLineWHit, DocLine, ref ecb);
-                    LineStr = System.Text.Encoding.UTF8.GetString(DocLine);
+                    LineStr = System.Text.Encoding.UTF8.GetString(DocLine).TrimEnd('\0');
                     lindex++;
                     iTries++;
                 } while (System.String.IsNullOrEmpty(LineStr) && lindex < iNumOfLines && iTries <= 5);
