@@ -124,6 +124,7 @@ namespace Autodesk.Private.InfoCenter
 				StringBuilder lSpelling = new StringBuilder(10000);
 				System.IntPtr wordlen = new System.IntPtr((int)mQueryString.Length);
 				System.IntPtr location = new System.IntPtr((int)0);
+				bool lDatabaseOpen = false;
 
                 Query_Result_Block qctrl = new Query_Result_Block();
 				try
@@ -137,6 +138,7 @@ namespace Autodesk.Private.InfoCenter
 					ISYS.Switch_Instance(mIsysInstance, ref lErrorInfo);
 					// open the database
 					ISYS.Open_Database(mIsysIndexPath, 0, ref lErrorInfo);
+					lDatabaseOpen = true;
 					
 					// Setup and Perform the find
 					Byte[] byteString = System.Text.Encoding.UTF8.GetBytes(mQueryString);
@@ -158,6 +160,7 @@ namespace Autodesk.Private.InfoCenter
 					Convert2ResultItemCollection(ref qctrl);
 
 					ISYS.Close_Database(ref lErrorInfo);
+					lDatabaseOpen = false;
 
 					if (mResults.Count == 0 && !string.IsNullOrEmpty(lSpelling.ToString()))
 					{
@@ -176,6 +179,11 @@ namespace Autodesk.Private.InfoCenter
 				{
                     InfoLog.AppendMessage(e.ToString());
 					return null;
+				}
+				finally
+				{
+					if (lDatabaseOpen)
+						ISYS.Close_Database(ref lErrorInfo);
 				}
 			}//end of lock
 		}
@@ -236,7 +244,7 @@ namespace Autodesk.Private.InfoCenter
 						int leftParenIndex = fileName.LastIndexOf('(');
 						if (leftParenIndex > 0)
 						{
-							uriString = fileName.Substring(0, leftParenIndex-1);
+							uriString = fileName.Substring(0, leftParenIndex);
 							int numChars = fileName.LastIndexOf(')') - fileName.LastIndexOf('(');
 							relativeUrl = fileName.Substring(leftParenIndex+1, numChars-1);
 						}
