@@ -135,14 +135,15 @@ namespace Autodesk.Private.InfoCenter
                     // cannot both be linked.
                     if (File.Exists(linkPath))
                         return false;
-                    CreateHardLink(linkPath, @file, IntPtr.Zero);
+                    if (!CreateHardLink(linkPath, @file, IntPtr.Zero))
+                        return false;
                     // ADD, like CREATE, acts on the current directory, so the folder holding the
                     // new link is made current first.
                     Environment.CurrentDirectory = mIsysIndexPath;
                     ISYS.IDB_Function("ADD", ref ecb);
                 }
 
-                // The caller's working directory is put back only on this path.
+                // The caller's working directory is put back on every path.
                 Environment.CurrentDirectory = origPath;
                 return true;
             }
@@ -150,6 +151,10 @@ namespace Autodesk.Private.InfoCenter
             {
                 InfoLog.AppendMessage(e.ToString());
                 return false;
+            }
+            finally
+            {
+                Environment.CurrentDirectory = origPath;
             }
         }
 
