@@ -83,7 +83,7 @@ namespace Autodesk.Private.InfoCenter
                     mQueryString = mQueryString + STR_OPENSEARCH_SITE + mSiteToSearch;
                 }
 
-                url = url.Replace(STR_OPENSEARCH_SEARCHTERMS, mQueryString);
+                url = url.Replace(STR_OPENSEARCH_SEARCHTERMS, Uri.EscapeDataString(mQueryString));
                 return new Uri(url);
             }
             catch
