@@ -164,7 +164,7 @@ namespace Autodesk.Private.InfoCenter
                         {
                             if (row.Cells[GvColumnDescriptionIdx].Value == null) 
                                 row.Cells[GvColumnDescriptionIdx].Value = row.Cells[GvColumnNameIdx].Value ;
-                            feedConfigCollection.Add(new ConfigurationUnit("test", row.Cells[GvColumnNameIdx].Value.ToString(), LocalResources.GetString("STR_RSS_FEEDS"), row.Cells[GvColumnUrlIdx].Value.ToString(), row.Cells[GvColumnDescriptionIdx].Value.ToString(), DateTime.Now.ToString(),5, (bool)row.Cells[GvColumnCheckBoxIdx].Value ));
+                            feedConfigCollection.Add(new ConfigurationUnit("test", row.Cells[GvColumnNameIdx].Value.ToString(), LocalResources.GetString("STR_RSS_FEEDS"), row.Cells[GvColumnUrlIdx].Value.ToString(), row.Cells[GvColumnDescriptionIdx].Value.ToString(), DateTime.Now.ToString(), Convert.ToInt32(row.Cells[GvColumnDisplayNumIdx].Value), (bool)row.Cells[GvColumnCheckBoxIdx].Value ));
   
                         }
                     }
@@ -205,8 +205,8 @@ namespace Autodesk.Private.InfoCenter
 
                 if (row.Tag.ToString() == SettingsPanel.FromSettingsDlgName)
                 {
-                    mRemoveButton.Enabled = true;
-                    mContextMenu.MenuItems[1].Enabled = true;
+                    mRemoveButton.Enabled = mConfiguration.EnableCustomRssFeeds;
+                    mContextMenu.MenuItems[1].Enabled = mConfiguration.EnableCustomRssFeeds;
                 }
                 
             }
@@ -369,7 +369,7 @@ namespace Autodesk.Private.InfoCenter
 
         private void mRSSSubscriptionGridView_KeyDown(object sender, KeyEventArgs e)
         {
-            if(e.KeyCode == Keys.Delete)
+            if(e.KeyCode == Keys.Delete && mConfiguration != null && mConfiguration.EnableCustomRssFeeds)
             {
                 RemoveRSS();
                 e.SuppressKeyPress = true ;
@@ -385,7 +385,7 @@ namespace Autodesk.Private.InfoCenter
                 {
                     if (value < 0)
                     {
-                        mRSSSubscriptionGridView.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = 0;
+                        mRSSSubscriptionGridView.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = 1;
                     }
                     if (value > 20)
                     {
