@@ -80,7 +80,7 @@ namespace Autodesk.Private.InfoCenter
         //
         public static System.Drawing.Drawing2D.GraphicsPath GetRoundedRectPath(System.Drawing.Rectangle rect, int iCornerRadius)
         {
-            int iDiameter = iCornerRadius * 4;
+            int iDiameter = iCornerRadius * 2;
 
             Rectangle rArc = new Rectangle(rect.Location, new System.Drawing.Size(iDiameter, iDiameter));
 
