@@ -163,6 +163,7 @@ namespace Autodesk.Private.InfoCenter
         {
             RssFeed feed = new RssFeed();
             feed.Items = new Collection<RssItem>();
+            mIsLastSucess = true;
 
             XmlTextReader reader = new XmlTextReader(Url);
             reader.XmlResolver = null;
@@ -254,7 +255,7 @@ namespace Autodesk.Private.InfoCenter
                             feed.Description = node.InnerText;
                             break;
                         case "link":
-                            if (node.InnerText != "" && node.InnerText != null)
+                            if (mAtomFeed || (node.InnerText != "" && node.InnerText != null))
                             {
                                 if (!mAtomFeed)
                                 {
@@ -380,7 +381,7 @@ namespace Autodesk.Private.InfoCenter
                 ResultItem result = new ResultItem();
                 result.Title = item.Title;
                 result.Timestamp = item.PubDate;
-                if (item.Description != string.Empty)
+                if (!string.IsNullOrEmpty(item.Description))
                 {
                     result.TooltipText = HtmlTranslator.TranslateText(item.Description);
                 }
