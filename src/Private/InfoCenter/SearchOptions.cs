@@ -26,6 +26,7 @@ namespace Autodesk.Private.InfoCenter
         /// </summary>
         public SearchOptions()
         {
+            mMenuItems = new RibbonItemCollection();
             Init();
         }
 
@@ -145,7 +146,7 @@ namespace Autodesk.Private.InfoCenter
             mi4.Id = "STR_ADD_SEARCH_LOCATION";
             // The enabled state comes from the configuration, because CanExecute returns true for
             // this Id without touching IsEnabled.
-            mi4.IsEnabled = mSearchResultPanelConfiguration.EnableCustomSearchLocations;
+            mi4.IsEnabled = mSearchResultPanelConfiguration != null && mSearchResultPanelConfiguration.EnableCustomSearchLocations;
             mi4.IsToolTipEnabled = false;
 
             RibbonMenuItem mi5 = new RibbonMenuItem();
@@ -167,10 +168,13 @@ namespace Autodesk.Private.InfoCenter
             }
 
             //copy to toolbar button
-            mToolBar.SearchButton.Items.Clear();
-            // The button's items are cleared first, so each Init replaces the whole menu rather
-            // than appending to it.
-            mToolBar.SearchButton.Items.CopyFrom(mMenuItems);
+            if (mToolBar != null)
+            {
+                mToolBar.SearchButton.Items.Clear();
+                // The button's items are cleared first, so each Init replaces the whole menu rather
+                // than appending to it.
+                mToolBar.SearchButton.Items.CopyFrom(mMenuItems);
+            }
 
             // Clears the flag that makes CanExecute call Init.
             mFirstInit = false;
@@ -332,7 +336,7 @@ namespace Autodesk.Private.InfoCenter
         private bool IsEnableSearchOption()            
         {
             // Null or empty text disables the items, and mQuery keeps its previous value.
-            if (string.IsNullOrEmpty(mToolBar.SearchText))                
+            if (mToolBar == null || string.IsNullOrEmpty(mToolBar.SearchText))                
             {
                 return false;
             }
