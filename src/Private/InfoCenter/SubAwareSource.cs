@@ -797,7 +797,7 @@ namespace Autodesk.Private.InfoCenter
                     }
                     else if (statusNode != null && coursesNode != null)
                     {
-                        ParseStatusResponse(statusNode);
+                        mSubAwareStatus = ParseStatusResponse(statusNode);
                         // even if the number of courses is 0
                         // at least parse it to remove existing courses
                         ParseCoursesResponse(coursesNode);
@@ -905,7 +905,7 @@ namespace Autodesk.Private.InfoCenter
                 else if (node.Name == kXmlDesc)
                     cModule.Description = node.InnerText;
                 else if (node.Name == kXmlProgress)
-                    cModule.Progress = Convert.ToDouble(node.InnerText);
+                    cModule.Progress = Convert.ToDouble(node.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                 else if (node.Name == kXmlLastAccess)
                 {
                     // Compared against the localized "not accessed" text. A match, or any date
@@ -1124,7 +1124,7 @@ namespace Autodesk.Private.InfoCenter
                 mExpiryAppendMsg = msg;
                 if (Uri.IsWellFormedUriString(url, UriKind.RelativeOrAbsolute))
                 {
-                    mExpiryAppendURL = new Uri(url);
+                    mExpiryAppendURL = new Uri(url, UriKind.RelativeOrAbsolute);
                 }
                 else
                 {
