@@ -210,7 +210,7 @@ namespace Autodesk.Private.InfoCenter
                     balloonItem.Title = mResponse.message;
                     balloonItem.Group = mResponse.messageType;
                     // An invalid URL is logged, but the balloon is still shown, without a link.
-                    if (Uri.IsWellFormedUriString(mResponse.url, UriKind.RelativeOrAbsolute))
+                    if (Uri.IsWellFormedUriString(mResponse.url, UriKind.Absolute))
                         balloonItem.Uri = new Uri(mResponse.url);
                     else
                         InfoLog.AppendMessage("SubStatus: Response URL bad format - " + (mResponse.url == null ? "NULL" : mResponse.url));
@@ -229,6 +229,7 @@ namespace Autodesk.Private.InfoCenter
 
             #region 2. Pass info to SubAware if more about it later (after SA client is ready)
             // If Response adds something, wait for SubAware server to be ready.
+            Autodesk.Internal.InfoCenter.PaletteMgr.mManager.SubAwareStatusReady -= new EventHandler(mManager_SubAwareStatusReady);
             Autodesk.Internal.InfoCenter.PaletteMgr.mManager.SubAwareStatusReady += new EventHandler(mManager_SubAwareStatusReady);
             // The handler is attached before this check so a panel that becomes ready later still
             // gets the data. When the panel is disabled or in error, the handler is detached and
@@ -408,6 +409,11 @@ namespace Autodesk.Private.InfoCenter
         {
             try
             {
+                if (string.IsNullOrEmpty(mUrl))
+                {
+                    InfoLog.AppendMessage("SubStatus: No URL defined.");
+                    return;
+                }
                 if (mSS == null)
                     mSS = new subscriptionservice(mUrl);
 
