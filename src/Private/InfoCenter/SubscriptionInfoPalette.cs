@@ -75,7 +75,7 @@ namespace Autodesk.Private.InfoCenter
                 {
                     Group = LocalResources.GetString("STR_SUBCTR_BENEFITS"),
                     Type = ResultType.WebUrl,
-                    Title = hyperlink.ToString(),
+                    Title = new TextRange(hyperlink.ContentStart, hyperlink.ContentEnd).Text,
                     Uri = hyperlink.NavigateUri
                 };
                 resultItem.OnResultClicked(null);
