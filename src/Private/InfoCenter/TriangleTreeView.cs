@@ -81,6 +81,9 @@ namespace Autodesk.Private.InfoCenter
                 g.FillPath(back, shape);
                 Pen p = new Pen(mFocusBorderColor);
                 g.DrawPath(p, shape);
+                p.Dispose();
+                back.Dispose();
+                shape.Dispose();
             }
 
             //draw triangle
@@ -113,6 +116,8 @@ namespace Autodesk.Private.InfoCenter
             txtFormat.Alignment = StringAlignment.Near;
 
             g.DrawString(e.Node.Text, this.Font, b, rect, txtFormat);
+            b.Dispose();
+            txtFormat.Dispose();
         }
 
         protected override void OnMouseClick(MouseEventArgs e)
