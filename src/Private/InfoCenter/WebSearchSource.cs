@@ -161,7 +161,10 @@ namespace Autodesk.Private.InfoCenter
         /// </summary>
         public override ResultItemCollection ExecuteQuery()
         {
-            mResults.Clear();
+            lock("WEBSEARCHSOURCE")
+            {
+                mResults.Clear();
+            }
         
             lock("WEBSEARCHSOURCE")
             {
@@ -173,6 +176,9 @@ namespace Autodesk.Private.InfoCenter
             
             try
             {
+                lock("WEBSEARCHSOURCE")
+                {
+                mResults.Clear();
                 if (mSearchInProgress && (mCachedResult != null))
                 {
                     mSearchService.CancelAsync(mSearchService);
@@ -181,6 +187,7 @@ namespace Autodesk.Private.InfoCenter
                 searchContent searchContent = CreateSearchRequest();
                 mCachedResult = mSearchService.BeginsearchContent(searchContent, mSearchRequestCallback, mSearchService);
                 mSearchInProgress = true;
+                }
             
                 return mResults;
             }
@@ -204,12 +211,21 @@ namespace Autodesk.Private.InfoCenter
                 PaletteMgr.SetThreadCulture();
                 searchContentResponse searchContentResponse;
                 searchContentResponse = mSearchService.EndsearchContent(result);
+                ResultItem firstItem;
+                lock("WEBSEARCHSOURCE")
+                {
+                if (result != mCachedResult)
+                {
+                    return;
+                }
                 mSearchInProgress = false;
                 mResults.Clear();
                 
                 ParseSearchResponse(searchContentResponse.SearchResponse);
+                firstItem = mResults[0];
+                }
                                 
-                OnNewItem(new NewItemEventArgs(mResults[0]));
+                OnNewItem(new NewItemEventArgs(firstItem));
             }
             catch (System.Exception e)
             {
