@@ -132,7 +132,7 @@ namespace Autodesk.Private.InfoCenter
             int tempStep = step;
             
             int currentIndex = 0;
-            for (int i = 0; i < iLines; i++)
+            for (int i = 0; currentIndex < str.Length; i++)
             {
                 if (i == 0)
                 {
@@ -153,13 +153,13 @@ namespace Autodesk.Private.InfoCenter
                     testString = str.Substring(currentIndex, tempStep);
 
                     SizeF sz = g.MeasureString(testString, ft);
-                    if ((int)sz.Width >= iWidth - startWidth)
+                    if ((int)sz.Width >= iWidth)
                     {
                         tempStep -= 4;
                     }
                 }
 
-                if (tempStep < 0)
+                if (tempStep < 0 || (tempStep == 0 && i > 0))
                 {
                     break;
                 }
