@@ -413,7 +413,7 @@ namespace Autodesk.Private.InfoCenter
       
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return MessageId == null ? 0 : MessageId.GetHashCode();
         }
     }
 }
