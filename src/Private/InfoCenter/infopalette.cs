@@ -152,6 +152,8 @@ namespace Autodesk.Private.InfoCenter
 			// The position is taken relative to the pressed element. eMouseMove measures against
 			// e.Source in the same way, so the two points are comparable.
 			dragStart = e.GetPosition(eSource);
+			if (mTimer != null)
+				mTimer.Dispose();
 			mTimer = new System.Timers.Timer();
 			mTimer.Start();
 		}
@@ -444,7 +446,7 @@ namespace Autodesk.Private.InfoCenter
 		private void MainCanvasDragOver(object sender, DragEventArgs e)
 		{
 			(e.Source as UIElement).Opacity = 1;
-			if (e.Data.GetDataPresent(format.Name))
+			if (format != null && e.Data.GetDataPresent(format.Name))
 				e.Effects = DragDropEffects.Move;
 			else
 				e.Effects = DragDropEffects.None;
@@ -875,7 +877,7 @@ namespace Autodesk.Private.InfoCenter
 			//Create the InfoCenter profile node if needed
 			ConfigManager m = new ConfigManager(key, false, true);
 
-			key += "\\Palette_" + mPanelNode.Title;
+			key += "\\Palette_" + this.PaletteName;
 			//Create the palette sub key if needed
 			ConfigManager n = new ConfigManager(key, false, true);
 
@@ -900,7 +902,7 @@ namespace Autodesk.Private.InfoCenter
 		/// </summary>
 		public void Show()
 		{
-			mDYMAdded = false;
+			mDYMAdded = mContentStackPanel.Children.Count > 0 && mContentStackPanel.Children[0] is StackPanel;
 			if (Visibility != Visibility.Visible)
 			{
 				Visibility = Visibility.Visible;
