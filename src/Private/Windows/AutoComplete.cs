@@ -206,7 +206,7 @@ namespace Autodesk.Private.Windows
         private bool IsItemSelected(object item)
         {
             ListBoxItem listItem = this.mListBox.ItemContainerGenerator.ContainerFromItem(item) as ListBoxItem;
-            return listItem.IsTabStop;
+            return listItem != null && listItem.IsTabStop;
         }
 
         private void SelectItem(object item)
@@ -214,11 +214,19 @@ namespace Autodesk.Private.Windows
             foreach (object cur in this.mListBox.Items)
             {
                 ListBoxItem tItem = this.mListBox.ItemContainerGenerator.ContainerFromItem(cur) as ListBoxItem;
-                tItem.IsTabStop = false;
+                if (tItem != null)
+                {
+                    tItem.IsTabStop = false;
+                }
             }
 
+            this.mListBox.ScrollIntoView(item);
+            this.mListBox.UpdateLayout();
             ListBoxItem listItem = this.mListBox.ItemContainerGenerator.ContainerFromItem(item) as ListBoxItem;
-            listItem.IsTabStop = true;
+            if (listItem != null)
+            {
+                listItem.IsTabStop = true;
+            }
         }
 
         private void OnTextBoxKeyUp(object sender, KeyEventArgs e)
