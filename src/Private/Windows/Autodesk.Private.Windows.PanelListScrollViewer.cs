@@ -10,6 +10,7 @@ namespace Autodesk.Private.Windows
     {
         protected override void OnScrollChanged(ScrollChangedEventArgs e)
         {
+            base.OnScrollChanged(e);
             Collection<FrameworkElement> hosts = new Collection<FrameworkElement>();
             RibbonUtil.GetElementsOfType(this, typeof(HwndHost), hosts);
             foreach (HwndHost host in hosts)
