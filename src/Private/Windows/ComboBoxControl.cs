@@ -86,7 +86,7 @@ namespace Autodesk.Private.Windows
             DependencyProperty.Register(
             "MenuItemsSource",
             typeof(System.Collections.IEnumerable),
-            typeof(ComboBox),
+            typeof(ComboBoxControl),
             new FrameworkPropertyMetadata(
                 null,
                 FrameworkPropertyMetadataOptions.AffectsArrange));
