@@ -270,9 +270,11 @@ namespace Autodesk.Private.Windows
                     if (source.IsAbsoluteUri && source.IsFile)
                     {
                         // We would prefer to load localized resources
-                        XmlTextReader xrdr = new XmlTextReader(source.AbsoluteUri);
-                        xrdr.XmlResolver = null;
-                        loadedContent = XamlReader.Load(xrdr);
+                        using (XmlTextReader xrdr = new XmlTextReader(source.AbsoluteUri))
+                        {
+                            xrdr.XmlResolver = null;
+                            loadedContent = XamlReader.Load(xrdr);
+                        }
                     }
                     else
                     {
