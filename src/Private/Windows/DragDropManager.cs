@@ -345,6 +345,7 @@ namespace Autodesk.Private.Windows
 						 if (panelTest.IsDropIndicator)
 						 {
 							 hit = panelTest;
+							 break;
 						 }
 					 }
 
