@@ -23,6 +23,9 @@ namespace Autodesk.Private.Windows
                 new FrameworkPropertyMetadata(typeof(Autodesk.Internal.Windows.ToolTip)));
         }
 
+        private static readonly DependencyProperty SubscribedToolTipProperty =
+            DependencyProperty.RegisterAttached("SubscribedToolTip", typeof(DropDownToolTip), typeof(DropDownToolTip));
+
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
@@ -41,9 +44,17 @@ namespace Autodesk.Private.Windows
             if (placementTarget.IsMouseOver == false)
                 Close(true);
 
-            // These subscriptions run each time the template is applied and are never removed.
+            // These subscriptions run each time the template is applied; any left on the target by an
+            // earlier application are removed first.
+            DropDownToolTip previous = placementTarget.GetValue(SubscribedToolTipProperty) as DropDownToolTip;
+            if (previous != null)
+            {
+                placementTarget.ToolTipOpening -= new ToolTipEventHandler(previous.FrameworkElement_ToolTipOpening);
+                placementTarget.MouseLeave -= new System.Windows.Input.MouseEventHandler(previous.FrameworkElement_MouseLeave);
+            }
             placementTarget.ToolTipOpening += new ToolTipEventHandler(FrameworkElement_ToolTipOpening);
             placementTarget.MouseLeave += new System.Windows.Input.MouseEventHandler(FrameworkElement_MouseLeave);
+            placementTarget.SetValue(SubscribedToolTipProperty, this);
         }
 
         void FrameworkElement_MouseLeave(object sender, System.Windows.Input.MouseEventArgs e)
