@@ -149,8 +149,8 @@ namespace Autodesk.Private.Windows
 
 		#endregion
 
-		internal static readonly double DefaultDropDownWidth = double.NaN;
-		internal static readonly double DefaultMaxDropDownHeight = 320;
+		internal const double DefaultDropDownWidth = double.NaN;
+		internal const double DefaultMaxDropDownHeight = 320;
 
 		public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 		public event EventHandler CurrentChanged;
