@@ -24,7 +24,7 @@ namespace Autodesk.Private.Windows
           typeof(int),
           typeof(GalleryControlScrollViewer),
           new FrameworkPropertyMetadata(0,
-              FrameworkPropertyMetadataOptions.AffectsArrange | FrameworkPropertyMetadataOptions.AffectsParentArrange));
+              FrameworkPropertyMetadataOptions.AffectsMeasure | FrameworkPropertyMetadataOptions.AffectsArrange | FrameworkPropertyMetadataOptions.AffectsParentArrange));
 
       public static readonly DependencyProperty UseSpecialScrollBarProperty =
          DependencyProperty.Register("UseSpecialScrollBar",
@@ -105,6 +105,7 @@ namespace Autodesk.Private.Windows
          {
             this.LineUp();
          }
+         e.Handled = true;
       }
    }
 }
