@@ -45,6 +45,8 @@ namespace Autodesk.Private.Windows
             {
                 mElement = value;
                 mContainer = null;
+                mSubPanel = null;
+                mSeparatorBorder = null;
 
                 if (mElement != null)
                 {
