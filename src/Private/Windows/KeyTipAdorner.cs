@@ -87,7 +87,7 @@ namespace Autodesk.Private.Windows
 
         private void InitializeKeyTipStyle()
         {
-            mTypeface = new Typeface(SystemFonts.MessageFontFamilyKey.ToString());
+            mTypeface = new Typeface(SystemFonts.MessageFontFamily, SystemFonts.MessageFontStyle, SystemFonts.MessageFontWeight, FontStretches.Normal);
             mKeyTipBackgroundBrush = (SolidColorBrush)ComponentManager.Resources["KeyTipBackgroundBrush"];
             mKeyTipBorderBrush = (SolidColorBrush)ComponentManager.Resources["KeyTipBorderBrush"];
             mKeyTipTextBrush = (SolidColorBrush)ComponentManager.Resources["KeyTipTextBrush"];
