@@ -288,6 +288,7 @@ namespace Autodesk.Private.Windows
             // Without a target there is no layer to show or hide in.
             if (PlacementTarget == null)
             {
+                NotifyPropertyChanged("IsKeyTipVisible");
                 return;
             }
 
@@ -306,6 +307,7 @@ namespace Autodesk.Private.Windows
                         currentLayer.Remove(KeyTipAdorner);
                     }
                 }
+                NotifyPropertyChanged("IsKeyTipVisible");
                 return;
             }
 
@@ -509,6 +511,11 @@ namespace Autodesk.Private.Windows
             {
                 // The presenter hides and drops the old adorner, builds one for the new target,
                 // then decides visibility again.
+                AdornerLayer oldLayer = (KeyTipAdorner != null ? KeyTipAdorner.Parent as AdornerLayer : null);
+                if (oldLayer != null)
+                {
+                    oldLayer.Remove(KeyTipAdorner);
+                }
                 this.IsKeyTipVisible = false;
                 this.KeyTipAdorner = null;
                 InitializeAdorner();
