@@ -330,6 +330,8 @@ internal class RibbonListButtonPopup : Popup
                 if (list != null)
                     list.FireDropDownClosed();
             }
+
+            base.OnClosed(e);
         }
         finally
         {
