@@ -47,7 +47,14 @@ namespace Autodesk.Private.Windows
             Size desiredSize = new Size();
 
             Size availableSize = constraint;
-            availableSize.Width = Double.PositiveInfinity;
+            if (isHorizontal)
+            {
+                availableSize.Width = Double.PositiveInfinity;
+            }
+            else
+            {
+                availableSize.Height = Double.PositiveInfinity;
+            }
             dblConstraint = isHorizontal ? constraint.Width : constraint.Height;
 
             for (int i = 0, count = children.Count; i < count; i++)
