@@ -351,7 +351,15 @@ namespace Autodesk.Private.Windows
             mDraggedTab = dragTab;
             mnDraggedTabIndex = Tabs.IndexOf(dragTab);
             if (mnDraggedTabIndex < 0)
+            {
+                DestroyDragDropWindow();
+                GiveFeedback -= giveFeedbackEventHandler;
+                QueryContinueDrag -= queryContinueDragEventHandler;
+                IsDragging = false;
+                mDraggedTab = null;
+                ResetDragState();
                 return DragDropEffects.None;
+            }
 
             DataObject dataObject = new DataObject(DragDropManager.DragFormatTab, dragTab, false);
 
@@ -567,7 +575,7 @@ namespace Autodesk.Private.Windows
                         }
                     }
 
-                    e.Effects = e.KeyStates == DragDropKeyStates.ControlKey ? DragDropEffects.Copy : DragDropEffects.Move;
+                    e.Effects = (e.KeyStates & DragDropKeyStates.ControlKey) == DragDropKeyStates.ControlKey ? DragDropEffects.Copy : DragDropEffects.Move;
                     DragDropManager.PanelDragDropState.DropEffect = e.Effects;
                     return true;
                 }
