@@ -22,6 +22,7 @@ namespace Autodesk.Private.Windows
             ListBoxItem item = new ListBoxItem();
             item.MouseMove += new MouseEventHandler(ListBoxItem_MouseMove);
             item.MouseLeave += new MouseEventHandler(ListBoxItem_MouseLeave);
+            this.MouseMove -= new MouseEventHandler(SearchResultListBox_MouseMove);
             this.MouseMove += new MouseEventHandler(SearchResultListBox_MouseMove);
 
             return item;
