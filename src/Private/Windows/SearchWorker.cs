@@ -127,6 +127,8 @@ namespace Autodesk.Private.Windows
 
 			this.IsSearchCanceled = false;
 			this.IsSearching = true;
+			try
+			{
 			this.SearchResults.Clear();
 
 			foreach (ISearchable searchableContent in this.SearchableContents)
@@ -137,8 +139,11 @@ namespace Autodesk.Private.Windows
 					break;
 				}
 			}
-
+			}
+			finally
+			{
 			this.IsSearching = false;
+			}
 		}
 	}
 }
