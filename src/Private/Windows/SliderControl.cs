@@ -445,6 +445,7 @@ namespace Autodesk.Private.Windows
             else
             {
                 if (mTextBoxToFocus == null
+                    && mTextBox1 != null
                     && mTextBox1.Focusable == true)
                 {
                     // We show the TextBox
@@ -1049,11 +1050,11 @@ namespace Autodesk.Private.Windows
         private void ResetAndSelectText(Object sender)
         {
             System.Windows.Controls.TextBox tb = sender as System.Windows.Controls.TextBox;
-            tb.SelectAll();
             if (mTextBox1 == tb)
             {
                 tb.Text = TextBox1Text;
             }
+            tb.SelectAll();
         }
 
         /// <summary>
