@@ -270,7 +270,7 @@ namespace Autodesk.Private.Windows.ToolBars
                         participantsCount++;
                     }
                     // all other element
-                    else
+                    else if (priority > 0)
                     {
                         double childMinWidth = 0;
                         FrameworkElement element = child as FrameworkElement;
