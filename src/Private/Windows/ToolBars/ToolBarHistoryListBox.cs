@@ -15,7 +15,7 @@ namespace Autodesk.Private.Windows.ToolBars
   ///
   internal class ToolBarHistoryListBox : System.Windows.Controls.ListBox
   {
-    public ToolBarHistoryListBox()
+    static ToolBarHistoryListBox()
     {
       EventManager.RegisterClassHandler(typeof(System.Windows.Controls.ListBoxItem), ListBoxItem.MouseEnterEvent, new RoutedEventHandler(OnListBoxItemMouseEnter));
       EventManager.RegisterClassHandler(typeof(System.Windows.Controls.ListBoxItem), ListBoxItem.SelectedEvent, new RoutedEventHandler(OnListBoxItemSelected));
