@@ -219,9 +219,11 @@ namespace Autodesk.Private.Windows
                     object loadedContent = null;
                     if (uri.IsAbsoluteUri && uri.IsFile)
                     {
-                        XmlTextReader reader = new XmlTextReader(uri.AbsoluteUri);
-                        reader.XmlResolver   = null;
-                        loadedContent        = XamlReader.Load(reader);
+                        using (XmlTextReader reader = new XmlTextReader(uri.AbsoluteUri))
+                        {
+                            reader.XmlResolver   = null;
+                            loadedContent        = XamlReader.Load(reader);
+                        }
                     }
                     else
                     {
@@ -354,7 +356,7 @@ namespace Autodesk.Private.Windows
         {
             if (item == null)
             {
-                throw new ArgumentNullException("item cannot be null");
+                throw new ArgumentNullException("item", "item cannot be null");
             }
             
             mItem = item;
@@ -520,7 +522,7 @@ namespace Autodesk.Private.Windows
             set 
             { 
                 mLargeImage = value; 
-                mbLoaded    = (mLargeImage != null); 
+                mbLoaded    = (mLargeImage != null) && (mImageUri == null || mImage != null); 
             }
         }
 
