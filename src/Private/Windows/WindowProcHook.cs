@@ -30,6 +30,7 @@ namespace Autodesk.Private.Windows
 
         public void Dispose()
         {
+            Uninstall();
             GC.SuppressFinalize(this);
         }
 
