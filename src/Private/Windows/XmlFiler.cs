@@ -51,7 +51,7 @@ namespace Autodesk.Private.Windows
         {
             get
             {
-                return (null == mXmlDocument || ((mXmlDocument.Attributes == null || mXmlDocument.Attributes.Count < 1) && !mXmlDocument.HasChildNodes));
+                return (null == mXmlDocument || null == mXmlDocument.DocumentElement || ((mXmlDocument.DocumentElement.Attributes == null || mXmlDocument.DocumentElement.Attributes.Count < 1) && !mXmlDocument.DocumentElement.HasChildNodes));
             }
         }
 
