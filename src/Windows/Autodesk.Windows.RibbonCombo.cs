@@ -294,7 +294,8 @@ namespace Autodesk.Windows
             if (this.IsEditable && Current != null && !String.IsNullOrEmpty(TextPath))
             {
                 Type type = Current.GetType();
-                this.EditableText = type.InvokeMember(TextPath, System.Reflection.BindingFlags.GetProperty, null, Current, null) as string;
+                if (type.GetProperty(TextPath) != null)
+                    this.EditableText = type.InvokeMember(TextPath, System.Reflection.BindingFlags.GetProperty, null, Current, null) as string;
             }
         }
 
