@@ -233,7 +233,7 @@ namespace Autodesk.Windows
                     return;
 
                 mHostService = value;
-                ComponentManager.NotifyPropertyChanged("HostApplicationService");
+                ComponentManager.NotifyPropertyChanged("HostService");
             }
         }
 
