@@ -748,7 +748,7 @@ namespace Autodesk.Windows
                     KeyTipManager specificKeyTipManager = ComponentManager.Settings.KeyTipManager;
                     // A zero wParam means the whole application is losing activation, so active
                     // tips close.
-                    if (specificKeyTipManager.AreKeyTipsActive && wParam == IntPtr.Zero)
+                    if (specificKeyTipManager.AreKeyTipsActive && cwpStruct.wParam == IntPtr.Zero)
                     {
                         specificKeyTipManager.CloseAllKeyTips();
                     }
