@@ -153,13 +153,14 @@ namespace Autodesk.Windows
           if( mIsAccessKeyLocated )
             return;
           mIsAccessKeyLocated = true;
-          ParseAccessKey(this.Header.ToString(), 
+          ParseAccessKey(Convert.ToString(this.Header), 
             AccessKeyMaker,
             ref this.mAccessKey, ref this.mStrPreAccessKey, ref this.mStrPostAccessKey);
         }
 
         protected override void OnHeaderChanged(object oldHeader, object newHeader)
         {
+          base.OnHeaderChanged(oldHeader, newHeader);
           mIsAccessKeyLocated = false;
         }
 
