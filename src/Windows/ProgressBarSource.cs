@@ -69,6 +69,7 @@ namespace Autodesk.Windows
             // during construction.
             this.mdMinimumValue = dMinimumValue;
             this.mdMaximumValue = dMaximumValue;
+            this.mdCurrentValue = dMinimumValue;
         }
         #endregion
 
@@ -137,6 +138,7 @@ namespace Autodesk.Windows
                 }
                 mdMaximumValue = value;
                 this.NotifyPropertyChanged("MaximumValue");
+                this.NotifyPropertyChanged("DisplayValue");
             }
         }
 
@@ -152,6 +154,7 @@ namespace Autodesk.Windows
                 }
                 mdMinimumValue = value;
                 this.NotifyPropertyChanged("MinimumValue");
+                this.NotifyPropertyChanged("DisplayValue");
             }
         }
 
