@@ -2341,6 +2341,12 @@ public class RibbonControl : Control, INotifyPropertyChanged, ICommandTarget, IP
 		// the panel bar offset and the scroll height.
 		set
 		{
+			if (mHostWindow != null)
+			{
+				mHostWindow.Moved -= HostWindow_Moved;
+				mHostWindow.HostSizeChanged -= HostWindow_HostSizeChanged;
+			}
+
 			mHostWindow = value;
 
 			if (mHostWindow != null)
