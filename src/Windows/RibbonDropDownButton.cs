@@ -841,9 +841,9 @@ namespace Autodesk.Windows
       // same Items and MenuItems objects.
       this.Items = button.Items;
       this.MenuItems = button.MenuItems;
-      // The branch tests this item's own PanelSourceId. Assigning PanelSource fires
+      // The branch tests the source's PanelSourceId. Assigning PanelSource fires
       // OnPanelSourceChanged, which rebuilds Items when the new value differs from the old one.
-      if (!string.IsNullOrEmpty(this.PanelSourceId))
+      if (!string.IsNullOrEmpty(button.PanelSourceId))
       {
         // The source's panel object itself is assigned here, together with its id.
         this.PanelSource = button.PanelSource;
@@ -1211,8 +1211,9 @@ namespace Autodesk.Windows
       //
       if (this.Current == null)
       {
-        // A synchronized button with no current item leaves CurrentText unchanged, so the previous
-        // text stays visible.
+        // A synchronized button with no current item shows its own text through the base
+        // implementation.
+        base.UpdateCurrentText();
         return;
       }
 
@@ -1334,14 +1335,14 @@ namespace Autodesk.Windows
     /// <param name="args">Information about the event.</param>
     internal override void ExecuteInternal(System.Windows.Input.ExecutedRoutedEventArgs args)
     {
-      // The base execution runs first, before the style decides between opening a menu and
-      // forwarding to the current item.
-      base.ExecuteInternal(args);
+      // The style decides between opening a menu and forwarding to the current item; the base
+      // execution runs only when nothing is forwarded.
 
 
       // Menu style never forwards to Current; it only opens the context menu over Items.
       if (this.ButtonStyle == RibbonDropDownButtonStyle.Menu)
       {
+        base.ExecuteInternal(args);
         // The menu is created lazily on the first execution and then reused.
         if (this.mContextMenu == null)
         {
@@ -1381,11 +1382,12 @@ namespace Autodesk.Windows
         btn = Current as RibbonButton;
       }
 
-      // No forwarding target means nothing more runs beyond the base execution above.
+      // No forwarding target means only the base execution runs.
       if (btn == null)
       {
         // Leaving here means a synchronized button whose current item is not a RibbonButton does
         // nothing more.
+        base.ExecuteInternal(args);
         return;
       }
 
@@ -1399,10 +1401,10 @@ namespace Autodesk.Windows
         // command sees the original source.
         btn.ExecuteInternal(args);
       }
-      else
+      // Runs when Current is this button itself, or when the current button has no handler of its
+      // own and so left the event unhandled.
+      if (!args.Handled)
       {
-        // When Current is this button itself, the base execution runs a second time instead of
-        // recursing.
         base.ExecuteInternal(args);
       }
     }
