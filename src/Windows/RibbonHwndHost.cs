@@ -108,7 +108,7 @@ namespace Autodesk.Windows
             this.Focusable = true;
 
             // Set the controls so we render the correct size.
-            System.Windows.Rect rectCanvas = ribbonWin.GetWindowSize(hwnd);
+            System.Windows.Size rectCanvas = ribbonWin.GetWindowSize(hwnd);
             this.Height = rectCanvas.Height;
 
             InputManager.Current.PreProcessInput += new PreProcessInputEventHandler(PreProcessInput);
