@@ -154,6 +154,7 @@ namespace Autodesk.Windows
 
         protected override void OnOpened(EventArgs e)
         {
+            base.OnOpened(e);
             RibbonPopupServices.FirePopupOpenedEvent(this);
 
             IRibbonPopup popup = this.GetIRibbonPopup();
@@ -168,6 +169,7 @@ namespace Autodesk.Windows
 
         protected override void OnClosed(EventArgs e)
         {
+            base.OnClosed(e);
             RibbonPopupServices.FirePopupClosedEvent(this);
 
             IRibbonPopup popup = this.GetIRibbonPopup();
