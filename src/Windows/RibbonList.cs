@@ -459,7 +459,7 @@ namespace Autodesk.Windows
         {
             if (Autodesk.Internal.Windows.RibbonListBindings.HasItemsSourceBinding(this))
             {
-                if (!Autodesk.Internal.Windows.RibbonListBindings.HasItemsSourceBinding(this))
+                if (!Autodesk.Internal.Windows.RibbonListBindings.HasCurrentBinding(this))
                 {
                     throw new ArgumentNullException(
                         "CurrentBinding must be set when ItemsSourceBinding is set.");
