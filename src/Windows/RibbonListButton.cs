@@ -293,14 +293,18 @@ namespace Autodesk.Windows
             }
 
             ItemsView = new ListCollectionView(Items);
+            if (mbIsGrouping)
+            {
+                ItemsView.GroupDescriptions.Add(new PropertyGroupDescription("GroupName"));
+            }
 
+            IsSynchronizedWithCurrentItem = src.IsSynchronizedWithCurrentItem;
             // Current value could be either specified by CurrentBinding or Current property itself.
             if (!RibbonListButtonBindings.HasCurrentBinding(this))
             {
                 Current = src.Current;
             }
             IsSplit = src.IsSplit;
-            IsSynchronizedWithCurrentItem = src.IsSynchronizedWithCurrentItem;
             IsGrouping = src.IsGrouping;
             ListButtonStyle = src.ListButtonStyle;
         }
