@@ -194,9 +194,15 @@ namespace Autodesk.Windows
 				if (RibbonControl.RibbonOrientation == Orientation.Vertical || Panel.IsFloating)
 				{
 					if (Panel.FloatingFrame != null)
+					{
+						Panel.FloatingFrame.MouseEnter -= RibbonPanelControl_MouseEnter;
 						Panel.FloatingFrame.MouseEnter += RibbonPanelControl_MouseEnter;
+					}
 					else
+					{
+						this.MouseEnter -= RibbonPanelControl_MouseEnter;
 						this.MouseEnter += RibbonPanelControl_MouseEnter;
+					}
 				}
 			}
 
@@ -289,7 +295,7 @@ namespace Autodesk.Windows
 					mnContextMenuTarget = RibbonContextMenuTarget.Item;
 				}
 
-				RibbonControl.FireContextMenuOpened(Panel, cMenu, mnContextMenuTarget, null, Panel, mCMenuTargetRibbonItem);
+				RibbonControl.FireContextMenuOpened(Panel, cMenu, mnContextMenuTarget, Tab, Panel, mCMenuTargetRibbonItem);
 			}
 		}
 
@@ -310,6 +316,16 @@ namespace Autodesk.Windows
 				return;
 
 			Panel.Initialize();
+
+			Panel.PropertyChanged -= Panel_PropertyChanged;
+			Panel.PropertyChanged += Panel_PropertyChanged;
+
+			if (Panel.ExpandOnMouseOver && Panel.FloatingFrame != null && RibbonControl != null &&
+				(RibbonControl.RibbonOrientation == Orientation.Vertical || Panel.IsFloating))
+			{
+				Panel.FloatingFrame.MouseEnter -= RibbonPanelControl_MouseEnter;
+				Panel.FloatingFrame.MouseEnter += RibbonPanelControl_MouseEnter;
+			}
 		}
 
 		private void RibbonPanelControl_Unloaded(object sender, RoutedEventArgs e)
@@ -321,7 +337,11 @@ namespace Autodesk.Windows
 			if (mPopSlideoutPanelTimer != null)
 				mPopSlideoutPanelTimer.Stop();
 			if (Panel != null)
+			{
 				Panel.PropertyChanged -= Panel_PropertyChanged;
+				if (Panel.FloatingFrame != null)
+					Panel.FloatingFrame.MouseEnter -= RibbonPanelControl_MouseEnter;
+			}
 		}
 
 		private void RibbonPanelControl_IsEnabledChanged(object sender, DependencyPropertyChangedEventArgs e)
@@ -519,7 +539,7 @@ namespace Autodesk.Windows
 
 		private void RibbonPanelControl_MouseEnter(object sender, MouseEventArgs e)
 		{
-			if (Panel == null)
+			if (Panel == null || !Panel.ExpandOnMouseOver)
 				return;
 
 			PrepareToExpandMainPanel();
