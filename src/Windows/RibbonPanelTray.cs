@@ -387,7 +387,7 @@ namespace Autodesk.Windows
 
                 if (nItems >= 1)
                 {
-                    double fCompressEach = Math.Min(fOriginalWidth - fNoCompressWidth, fCompressBy) / nItems;
+                    double fCompressEach = Math.Max(Math.Min(fOriginalWidth - fNoCompressWidth, fCompressBy), 0.0) / nItems;
 
                     // Make a local copy of the dictionary to avoid modified collection invalidation exception
                     foreach (RibbonItem item in new List<RibbonItem>(items.Keys))
@@ -523,8 +523,9 @@ namespace Autodesk.Windows
                             FrameworkElement itemElement = RibbonUtil.GetTemplateElement(item, panel);
                             if (itemElement != null)
                             {
-                                bResult = CompressButtons(itemElement, ((RibbonRowPanel)item).Rows,
-                                    fCompressBy, nPass, orientation, out fActualCompressed);
+                                if (CompressButtons(itemElement, ((RibbonRowPanel)item).Rows,
+                                    fCompressBy, nPass, orientation, out fActualCompressed))
+                                    bResult = true;
                             }
                         }
                         else if (item != null)
