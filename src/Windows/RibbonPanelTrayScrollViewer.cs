@@ -37,7 +37,7 @@ namespace Autodesk.Windows
             // Assume a vertical scroll bar
             //
             Size sizeAvailable = constraint;
-            sizeAvailable.Width -= 20.0;
+            sizeAvailable.Width = Math.Max(sizeAvailable.Width - 20.0, 0.0);
 
             tray.Measure(sizeAvailable);
 
