@@ -151,6 +151,7 @@ namespace Autodesk.Windows
 
             if (!this.mCloseTimer.IsEnabled)
             {
+                this.mCloseTimer.Interval = new TimeSpan(0, 0, 0, 0, this.CloseDelay);
                 this.mCloseTimer.Start();
             }
         }
