@@ -177,10 +177,15 @@ namespace Autodesk.Windows
 
     private static void FirePopupClosingEvent(object sender, RibbonPopupEventArgs e)
     {
+      object previous = mObject;
       mObject = null;
       if (mPopupClosing != null)
       {
         mPopupClosing(sender, e);
+      }
+      if (e.KeepOpen && mObject == null)
+      {
+        mObject = previous;
       }
     }
 
