@@ -72,6 +72,21 @@ namespace Autodesk.Windows
 
         private void Items_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            System.Collections.IList oldItems = e.OldItems;
+            RibbonNotifyCollectionChangedEventArgs rbe = e as RibbonNotifyCollectionChangedEventArgs;
+            if (oldItems == null && rbe != null)
+                oldItems = rbe.ResetItems;
+            if (oldItems != null)
+            {
+                foreach (RibbonItem oldItem in oldItems)
+                {
+                    RibbonToggleButton oldTb = oldItem as RibbonToggleButton;
+                    if (oldTb != null)
+                    {
+                        oldTb.CheckStateChanged -= new EventHandler(ToggleButton_CheckStateChanged);
+                    }
+                }
+            }
             if (e.NewItems == null)
             {
                 return;
@@ -178,7 +193,7 @@ namespace Autodesk.Windows
                         RibbonItem item = this.Items[i];
                         if (!object.ReferenceEquals(btn, item))
                         {
-                            if (item != null && item.IsEnabled && item.IsVisible)
+                            if (item is RibbonToggleButton && item.IsEnabled && item.IsVisible)
                             {
                                 newItem = item;
                                 break;
