@@ -33,7 +33,7 @@ namespace Autodesk.Windows
             }
             set
             {
-                if (Object.ReferenceEquals(mnSeparatorStyle, value)) return;
+                if (mnSeparatorStyle == value) return;
 
                 this.mnSeparatorStyle = value;
                 this.NotifyPropertyChanged("SeparatorStyle");
