@@ -61,7 +61,7 @@ namespace Autodesk.Windows
 				if (!Internal.Windows.RibbonSpinnerBindings.TrySetValue(this, value))
 				{
 					value = CoerceValue(value);
-					if (mValue == value)
+					if (object.Equals(mValue, value))
 						return;
 					mValue = value;
 				}
