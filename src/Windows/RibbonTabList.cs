@@ -297,6 +297,13 @@ namespace Autodesk.Windows
 			if (mnDraggedTabIndex < 0)
 			{
 				// for some reason, we couldn't find it.
+				DestroyDragDropWindow();
+				GiveFeedback -= giveFeedbackHandler;
+				QueryContinueDrag -= queryContinueDragHandler;
+				IsDragging = false;
+				mDraggedTab = null;
+				mnDraggedTabIndex = -1;
+				ResetDragState();
 				return DragDropEffects.None;
 			}
 			mnLastInsertionIndex = mnDraggedTabIndex;
