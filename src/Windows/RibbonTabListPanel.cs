@@ -256,11 +256,13 @@ namespace Autodesk.Windows
 
         private void OnItemsChanged(object sender, System.Windows.Controls.Primitives.ItemsChangedEventArgs args)
         {
-            // Invalidate the children collection when items are added or removed
+            // Invalidate the children collection when items are added, removed, replaced or moved
             switch (args.Action)
             {
                 case NotifyCollectionChangedAction.Add:
                 case NotifyCollectionChangedAction.Remove:
+                case NotifyCollectionChangedAction.Replace:
+                case NotifyCollectionChangedAction.Move:
                 case NotifyCollectionChangedAction.Reset:
                     mbChildrenGenerated = false;
                     GenerateItems();
