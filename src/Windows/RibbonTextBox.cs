@@ -407,11 +407,15 @@ namespace Autodesk.Windows
 			// source's local text, so the shown string matches the source's exactly.
 			Value = sourceTextBox.Value;
 			TextValueInternal = sourceTextBox.TextValueInternal;
-			// Only these five text box settings are copied; the others keep this box's current
+			// Only these text box settings are copied; the others keep this box's current
 			// values.
 			ImageLocation = sourceTextBox.ImageLocation;
 			SelectTextOnFocus = sourceTextBox.SelectTextOnFocus;
 			Prompt = sourceTextBox.Prompt;
+			CommandHandler = sourceTextBox.CommandHandler;
+			InvokesCommand = sourceTextBox.InvokesCommand;
+			IsEmptyTextValid = sourceTextBox.IsEmptyTextValid;
+			AcceptTextOnLostFocus = sourceTextBox.AcceptTextOnLostFocus;
 		}
 
 		/// <summary>
