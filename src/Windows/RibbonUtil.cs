@@ -620,7 +620,7 @@ namespace Autodesk.Private.Windows
             while (nPrevIndex >= 0)
             {
                 // Have an ampersand
-                if ((nPrevIndex + 1 < nLength) && (sb[nPrevIndex + 1] == '&'))
+                if ((nPrevIndex + 1 < sb.Length) && (sb[nPrevIndex + 1] == '&'))
                 {
                     // remove the second ampersand.
                     sb.Remove(nPrevIndex, 1);
@@ -982,7 +982,7 @@ namespace Autodesk.Windows
         {
             // This method can be used the reset versioning to unknown state.  Or to set a good
             // version number before instancing the model.
-            if (nMajorVersion < 0 && nMinorVersion < 0 && nUserVersion >= 0)
+            if (nMajorVersion < 0 && nMinorVersion < 0 && nUserVersion < 0)
             {
                 throw new ArgumentException("At least one of the versions should be >= 0");
             }
