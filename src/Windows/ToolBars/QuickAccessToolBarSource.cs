@@ -73,7 +73,7 @@ namespace Autodesk.Windows.ToolBars
 	        // ComponentManager raises this event for every property, so the handler filters by
 	        // name. The subscription is the only link that keeps mShowAboveRibbonItem's caption
 	        // and the border in step with the location.
-	        ComponentManager.PropertyChanged += new EventHandler<System.ComponentModel.PropertyChangedEventArgs>(ComponentManager_PropertyChanged);
+	        SubscribeToComponentManager(this);
 
         }
 
@@ -91,6 +91,28 @@ namespace Autodesk.Windows.ToolBars
 			    // right, bottom). Below the ribbon it gets none.
 			    this.BorderThickness = bIsAboveRibbon ? mDefaultBorderThickness : mDefaultBorderThicknessBelowRibbon;
 			}
+		}
+
+		/// <summary>
+		/// Subscribes the source to ComponentManager.PropertyChanged through a weak reference, so
+		/// the static event does not keep the source alive. The handler detaches itself once the
+		/// source has been collected.
+		/// </summary>
+		private static void SubscribeToComponentManager(QuickAccessToolBarSource source)
+		{
+			WeakReference weakSource = new WeakReference(source);
+			EventHandler<PropertyChangedEventArgs> handler = null;
+			handler = (sender, e) =>
+			{
+				QuickAccessToolBarSource target = weakSource.Target as QuickAccessToolBarSource;
+				if (target == null)
+				{
+					ComponentManager.PropertyChanged -= handler;
+					return;
+				}
+				target.ComponentManager_PropertyChanged(sender, e);
+			};
+			ComponentManager.PropertyChanged += handler;
 		}
 		
 		/// <summary>
