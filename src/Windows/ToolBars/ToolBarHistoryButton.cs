@@ -480,7 +480,7 @@ namespace Autodesk.Windows.ToolBars
 			}
 			this.ItemsView = new ListCollectionView(Items);
 
-			this.mItemsSource = sourceItem.mItemsSource;
+			this.ItemsSource = sourceItem.mItemsSource;
 			InitializeItemsSourceView();
 
 			this.mItemIdRoot = sourceItem.ItemRootId;
@@ -631,6 +631,25 @@ namespace Autodesk.Windows.ToolBars
 						} // end foreach (object item in e.OldItems)
 					} // end case NotifyCollectionChangedAction.Remove:
 					break;
+				case NotifyCollectionChangedAction.Replace:
+					{
+						for (int i = 0; i < e.NewItems.Count; i++)
+						{
+							mItemsSourceWrappers.RemoveAt(e.NewStartingIndex + i);
+							mItemsSourceWrappers.Insert(e.NewStartingIndex + i, CreateHistoryItem(e.NewItems[i]));
+						}
+					}
+					break;
+				case NotifyCollectionChangedAction.Move:
+					{
+						for (int i = 0; i < e.OldItems.Count; i++)
+						{
+							var moved = mItemsSourceWrappers[e.OldStartingIndex];
+							mItemsSourceWrappers.RemoveAt(e.OldStartingIndex);
+							mItemsSourceWrappers.Insert(e.NewStartingIndex + i, moved);
+						}
+					}
+					break;
 				case NotifyCollectionChangedAction.Reset:
 					{
 						mItemsSourceWrappers.Clear();
@@ -667,7 +686,7 @@ namespace Autodesk.Windows.ToolBars
 			ToolBarHistoryItem result = new ToolBarHistoryItem(item);
 			if (this.AppendSuffixId)
 			{
-				result.Id = String.Format("{0}{1}", mItemIdRoot, Items.Count);
+				result.Id = String.Format("{0}{1}", mItemIdRoot, (mItemsSource != null) ? mItemsSourceWrappers.Count : Items.Count);
 			} // end if
 			else
 			{
