@@ -830,6 +830,8 @@ namespace Autodesk.Windows.ToolBars
 			{
 				if (Object.ReferenceEquals(this.mCommands, value)) return;
 
+				this.mCommands.CollectionChanged -= new NotifyCollectionChangedEventHandler(this.Commands_CollectionChanged);
+
 				// Null is replaced with a fresh empty collection, so the base getter never returns
 				// null. IsCustomizeButtonVisible relies on that when it reads Count.
 				if (value != null)
@@ -841,7 +843,10 @@ namespace Autodesk.Windows.ToolBars
 					this.mCommands = new RibbonItemCollection();
 				}
 
+				this.mCommands.CollectionChanged += new NotifyCollectionChangedEventHandler(this.Commands_CollectionChanged);
+
 				this.NotifyPropertyChanged("CustomizeCommands");
+				this.NotifyPropertyChanged("IsCustomizeButtonVisible");
 			}
 		}
 
