@@ -116,6 +116,13 @@ namespace Autodesk.Windows.ToolBars
             if (toolBarTraySource == null)
                 return;
 
+            // Counts are copied before the items. The minimum is reset first so the copied maximum
+            // is not checked against this tray's old minimum; the copied minimum is then checked
+            // against the copied maximum.
+            MinimumToolBarCount = -1;
+            MaximumToolBarCount = toolBarTraySource.MaximumToolBarCount;
+            MinimumToolBarCount = toolBarTraySource.MinimumToolBarCount;
+
             // The clear handler in this class accepts every request, so the existing items are
             // removed before copying.
             Items.Clear();
@@ -123,17 +130,11 @@ namespace Autodesk.Windows.ToolBars
             // If the clone is not a ToolBarSourceCollection, the tray ends up with no items.
             if (oItems != null)
             {
-                // Each Add is validated by OnCanInsertItem against this tray's current maximum,
-                // because the source's counts are only copied afterwards.
+                // Each Add is validated by OnCanInsertItem against the maximum copied above.
                 foreach (ToolBarSource source in oItems)
                     Items.Add(source);
             }
 
-            // Maximum is assigned before minimum, so each setter's check sees this tray's old
-            // value of the other bound; a current minimum of 3 and a copied maximum of 2 makes the
-            // maximum setter throw.
-            MaximumToolBarCount = toolBarTraySource.MaximumToolBarCount;
-            MinimumToolBarCount = toolBarTraySource.MinimumToolBarCount;
             ResizeStyle = toolBarTraySource.ResizeStyle;
             Theme = toolBarTraySource.Theme;
         }
@@ -337,9 +338,9 @@ namespace Autodesk.Windows.ToolBars
 				// notification.
 				if (mnMaximumToolBarCount == value) return; 
 
-				// The comparison runs even for -1: with a minimum of 2, setting the maximum back
-				// to -1 throws because -1 < 2.
-				if (value < MinimumToolBarCount)
+				// -1 means no maximum and skips the comparison; any other value below the
+				// minimum throws.
+				if (value != -1 && value < MinimumToolBarCount)
 				{
 					throw new ArgumentException(string.Format("The maximum toolbar count cannot be less than the minimum toolbar count [{0}]", MinimumToolBarCount));
 				}
