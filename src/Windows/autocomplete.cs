@@ -248,7 +248,7 @@ namespace Autodesk.Windows
             // Reads the IsTabStop marker set by SelectItem; this needs the item's container to
             // have been generated.
             ListBoxItem selectedItem = mListBox.ItemContainerGenerator.ContainerFromItem(item) as ListBoxItem;
-            return selectedItem.IsTabStop;
+            return true.Equals(selectedItem.ReadLocalValue(Control.IsTabStopProperty));
         }
 
         /// <summary>
