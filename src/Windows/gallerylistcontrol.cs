@@ -79,6 +79,8 @@ namespace Autodesk.Windows
             if (bContainer)
             {
                 ListBoxItem container = item as ListBoxItem;
+                container.KeyDown -= new KeyEventHandler(ListBoxItemKeyDown);
+                container.MouseEnter -= new MouseEventHandler(ListboxItemMouseEnter);
                 container.KeyDown += new KeyEventHandler(ListBoxItemKeyDown);
                 container.MouseEnter += new MouseEventHandler(ListboxItemMouseEnter);
             }
@@ -175,7 +177,11 @@ namespace Autodesk.Windows
                 if (args.Key == Key.Space)
                 {
                     Object obj = ItemContainerGenerator.ItemFromContainer(item);
-                    SelectItem(obj as DependencyObject);
+                    DependencyObject depObj = obj as DependencyObject;
+                    if (depObj != null)
+                    {
+                        SelectItem(depObj);
+                    }
                 }
             }
         }
