@@ -26,6 +26,7 @@ namespace Autodesk.Windows
         protected override void OnSelectionChanged(SelectionChangedEventArgs args)
         //----------------------------------------
         {
+            base.OnSelectionChanged(args);
             // if an item got removed from the list, its just the previous selection getting deselected
             if (args.RemovedItems.Count > 0)
             {
