@@ -86,8 +86,8 @@ namespace Autodesk.Windows
         public void Remove(Object value)
         //----------------------------------------
         {
-            mItems.Remove(value);
-            FireCollectionChangedEvent(false, null, value);
+            if (mItems.Remove(value))
+                FireCollectionChangedEvent(false, null, value);
         }
 
         //----------------------------------------
@@ -109,7 +109,9 @@ namespace Autodesk.Windows
             }
             set
             {
+                Object itemReplaced = mItems[index];
                 mItems[index] = value;
+                FireCollectionChangedEvent(false, null, itemReplaced);
                 FireCollectionChangedEvent(false, value, null);
             }
         }
