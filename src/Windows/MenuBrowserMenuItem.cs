@@ -368,7 +368,7 @@ namespace Autodesk.Windows
         {
             get
             {
-                return Header.ToString().Replace("_", "");
+                return Convert.ToString(Header).Replace("_", "");
             }
         }
 

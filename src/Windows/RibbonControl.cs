@@ -2541,7 +2541,7 @@ public class RibbonControl : Control, INotifyPropertyChanged, ICommandTarget, IP
 	internal void ApplyState(RibbonTab tab)
 	{
 		if (tab == null)
-			throw new ArgumentNullException("tab cannot be null.");
+			throw new ArgumentNullException("tab", "tab cannot be null.");
 				
 		if (mState == null)
 			return;

@@ -492,7 +492,7 @@ namespace Autodesk.Windows
 							return false;
 					}
 				}
-				e.Effects = (e.KeyStates == System.Windows.DragDropKeyStates.ControlKey)
+				e.Effects = ((e.KeyStates & System.Windows.DragDropKeyStates.ControlKey) == System.Windows.DragDropKeyStates.ControlKey)
 							? System.Windows.DragDropEffects.Copy
 							: System.Windows.DragDropEffects.Move;
 				RibbonControl.PanelDragDropState.DropEffect = e.Effects;

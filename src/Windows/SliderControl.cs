@@ -634,11 +634,11 @@ namespace Autodesk.Windows
                 Mouse.Capture(null);
                 return;
             }
-            if ((mTextBoxToFocus == null || mTextBoxToFocus == mTextBox2) && mTextBox1.Focusable)
+            if ((mTextBoxToFocus == null || mTextBoxToFocus == mTextBox2) && mTextBox1 != null && mTextBox1.Focusable)
             {
                 mTextBoxToFocus = mTextBox1;
             }
-            else if (mTextBox2.Focusable)
+            else if (mTextBox2 != null && mTextBox2.Focusable)
             {
                 mTextBoxToFocus = mTextBox2;
             }
@@ -1188,7 +1188,6 @@ namespace Autodesk.Windows
         private void ResetAndSelectText(object sender)
         {
             TextBox textBox = sender as TextBox;
-            textBox.SelectAll();
             if (mTextBox1 == textBox)
             {
                 textBox.Text = TextBox1Text;
@@ -1197,6 +1196,7 @@ namespace Autodesk.Windows
             {
                 textBox.Text = TextBox2Text;
             }
+            textBox.SelectAll();
         }
 
         private ISliderControl GetISliderControl()

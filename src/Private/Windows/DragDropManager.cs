@@ -76,7 +76,7 @@ namespace Autodesk.Private.Windows
 		{
 			if (sourceCollection == null)
 			{
-				throw new ArgumentNullException("source cannot be null");
+				throw new ArgumentNullException("sourceCollection", "source cannot be null");
 			}
 
 			if (sourceCollection.Count < 1)

@@ -131,7 +131,7 @@ namespace Autodesk.Private.Windows
         {
             if (item == null)
             {
-                throw new System.ArgumentNullException("item cannot be null");
+                throw new System.ArgumentNullException("item", "item cannot be null");
             }
 
             // Initialize runs before any property is read, so every value copied below comes from

@@ -28,7 +28,7 @@ namespace Autodesk.Private.Windows
         {
             if (ribbon == null)
             {
-                throw new ArgumentNullException("ribbon cannot be null");
+                throw new ArgumentNullException("ribbon", "ribbon cannot be null");
             }
 
             Ribbon = ribbon;
