@@ -110,7 +110,7 @@ namespace Autodesk.Windows
 					value = CoerceChange(value);
 					// Compares against the getter, so the new value is checked against a bound
 					// Change when there is one.
-					if (Change == value)
+					if (object.Equals(Change, value))
 						return;
 					mChange = value;
 					// Only a locally stored Change raises the notification from this setter.
@@ -143,7 +143,7 @@ namespace Autodesk.Windows
 				// A string is parsed by the type of the current Value: "10" becomes int 10 when
 				// Value is null or int, and 10.0 when Value is double.
 				value = CoerceMaximum(value);
-				if (mMaximum == value)
+				if (object.Equals(mMaximum, value))
 					return;
 				mMaximum = value;
 				NotifyPropertyChanged("Maximum");
@@ -163,7 +163,7 @@ namespace Autodesk.Windows
 			set
 			{
 				value = CoerceMinimum(value);
-				if (mMinimum == value)
+				if (object.Equals(mMinimum, value))
 					return;
 				mMinimum = value;
 				NotifyPropertyChanged("Minimum");

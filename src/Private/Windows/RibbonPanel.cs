@@ -257,6 +257,8 @@ namespace Autodesk.Private.Windows
             {
                 case System.Collections.Specialized.NotifyCollectionChangedAction.Add:
                 case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
+                case System.Collections.Specialized.NotifyCollectionChangedAction.Replace:
+                case System.Collections.Specialized.NotifyCollectionChangedAction.Move:
                 case System.Collections.Specialized.NotifyCollectionChangedAction.Reset:
                     mbChildrenGenerated = false;
                     GenerateItems();
