@@ -137,7 +137,7 @@ namespace Autodesk.Internal.InfoCenter
         {
             get
             {
-                return mCADMgrCommCenterConfiguration.mEnableCADmgrChannel;
+                return mCADMgrCommCenterConfiguration != null && mCADMgrCommCenterConfiguration.mEnableCADmgrChannel;
             }
         }
 

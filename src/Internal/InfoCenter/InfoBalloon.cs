@@ -212,6 +212,7 @@ namespace Autodesk.Internal.InfoCenter
         protected override void OnMouseLeave(EventArgs e)
         {
             base.OnMouseLeave(e);
+            mContentFont.Dispose();
             mContentFont = new Font(SystemFonts.MenuFont.Name, 8, FontStyle.Regular);
             mContentColor = Color.Black;
            
@@ -285,6 +286,7 @@ namespace Autodesk.Internal.InfoCenter
             Rectangle rect = GetPageRect();
             rect.Width = Math.Max(RSSIconSize, (int)(g.MeasureString(info, mPageInfoFont).Width + 1));
             g.DrawString(info, mPageInfoFont, Brushes.Black, rect, txtFormat);
+            txtFormat.Dispose();
 
             Icon icon = null;
             if (mBalloonIdx == 1)
