@@ -125,6 +125,11 @@ namespace AlneRa.Tests
             {
                 filter.GetField("mFilt", Any).SetValue(null, false);
             }
+
+            // Unfiltered, the caller gets its own copy, which a poll refilling the full list leaves alone.
+            var unfiltered = (IEnumerable<ResultItem>)Internals.Call(filter, "FilterResults");
+            Internals.Call(all, "Clear");
+            Assert.Equal(3, unfiltered.Count());
         }
 
         // I15: the feed address typed in the add dialog is fetched, validated and taken with its title.

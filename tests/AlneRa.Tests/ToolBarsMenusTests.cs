@@ -34,6 +34,16 @@ namespace AlneRa.Tests
             Assert.True((bool)Internals.Get(mChanges[3], "IsReset"));
             Assert.Null(Internals.Get(mChanges[3], "ItemAdded"));
             Assert.Empty(items);
+
+            // Replacing an entry reports the old one removed, then the new one added; removing an
+            // entry that isn't there reports nothing.
+            items.Add("c");
+            mChanges.Clear();
+            items[0] = "d";
+            items.Remove("x");
+            Assert.Equal(2, mChanges.Count);
+            Assert.Equal("c", Internals.Get(mChanges[0], "ItemRemoved"));
+            Assert.Equal("d", Internals.Get(mChanges[1], "ItemAdded"));
         }
     }
 }
