@@ -209,7 +209,8 @@ namespace Autodesk.Internal.InfoCenter
             else if (mPaletteType == PaletteType.CommunicationCenter ||
                 mPaletteType == PaletteType.SubscriptionCenter)
             {
-                CommCenterResultFilter.mFullResults.Clear();
+                lock ("CommCenterResultFilter")
+                    CommCenterResultFilter.mFullResults.Clear();
                 mPalette.Clear();
                 foreach (SourceBase sb in SourceArray)
                 {

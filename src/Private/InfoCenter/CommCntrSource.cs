@@ -54,7 +54,8 @@ namespace Autodesk.Private.InfoCenter
 
             if ((mResults != null) && (newResults != null) )
             {
-                CommCenterResultFilter.mFullResults.Clear();
+                lock ("CommCenterResultFilter")
+                    CommCenterResultFilter.mFullResults.Clear();
                 CommCenterResultFilter.AddResults(newResults);
 
                 if (CommCenterResultFilter.FilterResults() == null)
@@ -116,11 +117,12 @@ namespace Autodesk.Private.InfoCenter
         {
             get
             {
-                return mCommCntr.CountryCode;
+                return mCommCntr == null ? null : mCommCntr.CountryCode;
             }
             set
             {
-                mCommCntr.CountryCode = value;
+                if (mCommCntr != null)
+                    mCommCntr.CountryCode = value;
             }
         }
 
@@ -142,7 +144,8 @@ namespace Autodesk.Private.InfoCenter
         /// <returns>True or False depending on success</returns>
         public bool GetChannels(out ConfigurationUnitCollection channelCollection)
         {
-            return mCommCntr.GetChannels(out channelCollection);
+            channelCollection = null;
+            return mCommCntr != null && mCommCntr.GetChannels(out channelCollection);
         }
 
         /// <summary>
