@@ -241,8 +241,8 @@ namespace Autodesk.Private.InfoCenter
 				}
 				if (importedRow.Tag.ToString() == SettingsPanel.FromSettingsDlgName)
 				{
-					mRemoveButton.Enabled = true;
-					mContextMenu.MenuItems[1].Enabled = true;
+					mRemoveButton.Enabled = mConfiguration.EnableCustomSearchLocations;
+					mContextMenu.MenuItems[1].Enabled = mConfiguration.EnableCustomSearchLocations;
 				}
 			}
 			else if (mSearchLocationGridView.SelectedRows.Count > 1)
@@ -576,7 +576,7 @@ namespace Autodesk.Private.InfoCenter
 		#endregion
 		void mSearchLocationGridView_KeyDown(object sender, KeyEventArgs e)
 		{
-			if (e.KeyCode == Keys.Delete)
+			if (e.KeyCode == Keys.Delete && mConfiguration != null && mConfiguration.EnableCustomSearchLocations)
 			{
 				RemoveSearch();
 				e.SuppressKeyPress = true;
@@ -603,7 +603,7 @@ namespace Autodesk.Private.InfoCenter
 				{
 					if (value < 0)
 					{
-						mSearchLocationGridView.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = 0;
+						mSearchLocationGridView.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = 1;
 					}
 					if (value > 20)
 					{

@@ -355,7 +355,7 @@ namespace Autodesk.Private.InfoCenter
 
 
                             // Items with a malformed link are still added, just without a Uri.
-                            if (Uri.IsWellFormedUriString(dl.link, UriKind.RelativeOrAbsolute))
+                            if (Uri.IsWellFormedUriString(dl.link, UriKind.Absolute))
                                 downloadItem.Uri = new Uri(dl.link);
                             else
                             {
