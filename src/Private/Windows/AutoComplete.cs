@@ -206,7 +206,7 @@ namespace Autodesk.Private.Windows
         private bool IsItemSelected(object item)
         {
             ListBoxItem listItem = this.mListBox.ItemContainerGenerator.ContainerFromItem(item) as ListBoxItem;
-            return listItem != null && listItem.IsTabStop;
+            return listItem != null && true.Equals(listItem.ReadLocalValue(Control.IsTabStopProperty));
         }
 
         private void SelectItem(object item)
