@@ -14,7 +14,7 @@ using Xunit;
 namespace AlneRa.Tests
 {
     // InfoCenter jobs that run without WPF (the string tables, icons and form layouts load through the
-    // test-only PresentationFramework stand-in in stubs/). Not here: the log (I18) and everything that writes to it
+    // test-only PresentationFramework stand-in in stubs/). Not here: the log and everything that writes to it
     // on its way (local search without its engine, the comm center without its server), because the
     // log finds its folder through PaletteMgr, a WPF class; the settings dialog itself, whose Comm
     // Center, RSS and channel panels carry a WPF tooltip; and the TaskDialog prompts.
@@ -31,7 +31,7 @@ namespace AlneRa.Tests
 
         static string NewKey() => @"Software\AlneRaTests\" + Guid.NewGuid().ToString("N");
 
-        // I7: a starred result is stored in the registry and found again, by value, after a reload.
+        // A starred result is stored in the registry and found again, by value, after a reload.
         [Fact]
         public void FavoriteIsStoredAndLoaded()
         {
@@ -55,7 +55,7 @@ namespace AlneRa.Tests
             Assert.True(fresh.IsFavorite);
         }
 
-        // I17: settings are saved under the profile key and the search locations in infocenter.xml,
+        // Settings are saved under the profile key and the search locations in infocenter.xml,
         // and read back by a new configuration; the CAD manager's machine-wide channel overrides
         // what the user entered.
         [Fact]
@@ -132,7 +132,7 @@ namespace AlneRa.Tests
             Assert.Equal(3, unfiltered.Count());
         }
 
-        // I15: the feed address typed in the add dialog is fetched, validated and taken with its title.
+        // The feed address typed in the add dialog is fetched, validated and taken with its title.
         [Fact]
         public void RssFeedIsValidatedAndAdded()
         {
@@ -175,7 +175,7 @@ namespace AlneRa.Tests
             }
         }
 
-        // I8: clicking a patch item writes the LiveUpdate pages that send the browser to the item's
+        // Clicking a patch item writes the LiveUpdate pages that send the browser to the item's
         // landing page. The COM server is absent, so the object is made without its constructor, which
         // only connects to it; the browser launch after the pages fails here and its log entry needs
         // WPF, which ends the click with TypeInitializationException under Mono.
@@ -198,7 +198,7 @@ namespace AlneRa.Tests
             Assert.Contains("src = 'LiveUpdate.htm'", File.ReadAllText(folder + "LiveUpdateFrame.htm", Encoding.Unicode));
         }
 
-        // I14: the balloon panel shows the configuration, and what the user changes there is saved with
+        // The balloon panel shows the configuration, and what the user changes there is saved with
         // it and read back by a new configuration.
         [Fact]
         public void SettingsChangedInPanelAreSavedAndReadBack()
@@ -226,7 +226,7 @@ namespace AlneRa.Tests
             Assert.Equal(9, Internals.Get(read, "DisplaySecond"));
         }
 
-        // I16: an existing help file typed in the add dialog is taken as the new search location.
+        // An existing help file typed in the add dialog is taken as the new search location.
         [Fact]
         public void SearchLocationIsAdded()
         {
@@ -239,8 +239,8 @@ namespace AlneRa.Tests
             Assert.Equal(new[] { file }, Internals.Get(dlg, "LocationNames"));
         }
 
-        // I12: a new-item balloon hangs its tab over the comm-center button of the toolbar it shares a
-        // right edge with; I6: a click on its text hands the item to its ResultClicked subscribers;
+        // A new-item balloon hangs its tab over the comm-center button of the toolbar it shares a
+        // right edge with; a click on its text hands the item to its ResultClicked subscribers;
         // clicking its close glyph hides it and tells the balloon manager.
         [Fact]
         public void NewItemBalloonPointsAtTheButtonOpensAndClosesOnClick()

@@ -6,7 +6,7 @@ namespace AlneRa.Tests
     {
         const string Filer = "Autodesk.Private.Windows.XmlFiler";
 
-        // R17: a layout written the way ToolBarSource.SaveState writes it (Content > Items with a
+        // A layout written the way ToolBarSource.SaveState writes it (Content > Items with a
         // Count and one node per cookie) is found again by name and by cookie after Save and Load,
         // and creating a node that exists moves to it instead of adding a second one.
         [Fact]

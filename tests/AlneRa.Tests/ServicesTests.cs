@@ -10,7 +10,7 @@ using Xunit;
 
 namespace AlneRa.Tests
 {
-    // The InfoCenter's online services (I3 search, I9 feeds, I10 subscription center, I11 expiry notice), each through
+    // The InfoCenter's online services (search, feeds, subscription center, expiry notice), each through
     // its source class against the local stand-in server (stubs/InfoCenterServices), started here in the test process.
     [Collection("InfoCenter")]
     public class ServicesTests
@@ -62,7 +62,7 @@ namespace AlneRa.Tests
         // there, and every error path writes to the log; so the tests drive the methods below them on the test
         // thread, each with the URL the code takes from its setting, on paths that write no log line.
 
-        // I3: the words go out in the source's request, the service searches its content, and the matches come back
+        // The words go out in the source's request, the service searches its content, and the matches come back
         // as web links of the online group, with the service's category and the icon of their content type. The client
         // info has no serial number, as the example host's, so its unreadable UPI does not stop the search.
         [Fact]
@@ -92,7 +92,7 @@ namespace AlneRa.Tests
             Internals.Call(source, "ParseSearchResponse", Internals.Get(response, "SearchResponse"));
         }
 
-        // I3 error paths: a request that carries the user's identity without a readable UPI gets error 101 and one
+        // Error paths: a request that carries the user's identity without a readable UPI gets error 101 and one
         // "unavailable" line. A service that cannot be reached fails the call; the source then holds the Error status
         // (set by SearchRequestCompleted, as Disabled is by InitSearchService for IC_DISABLE_ONLINESEARCH=1, both past
         // SetThreadCulture, so set here) and answers every query with one error line.
@@ -126,7 +126,7 @@ namespace AlneRa.Tests
                 + "</channel></rss>";
         }
 
-        // I9: a poll (what PollWorker runs once the connection check has passed) reads the served feed and announces the
+        // A poll (what PollWorker runs once the connection check has passed) reads the served feed and announces the
         // items published since the source last looked (the age filter is CommCenterFilterDropsOldResults). Not here: a
         // feed that cannot be read, whose path writes to the log and reads the wininet state.
         [Fact]
@@ -144,7 +144,7 @@ namespace AlneRa.Tests
             Assert.All(source.Results, r => Assert.Equal("Office news", r.Category));
         }
 
-        // I10: the benefits service answers that the user is not on subscription (status 0), so the subscription
+        // The benefits service answers that the user is not on subscription (status 0), so the subscription
         // center asks for no lessons (the service here has one to give) and shows no benefit links; status "active"
         // gives the lesson link of the course in progress. The proxy is made from the connector's URL, as
         // InitSubAwareSource does after SetThreadCulture, and the status call is the one that method makes.
@@ -179,7 +179,7 @@ namespace AlneRa.Tests
             }
         }
 
-        // I11: the end-date service answers that the user is not on subscription: no notice is due. A test's answer
+        // The end-date service answers that the user is not on subscription: no notice is due. A test's answer
         // with a notice follows the display rules: a new message type shows and restarts the count, the same type
         // shows until the count reaches the service's number of displays. SubStatusSource's poll handler needs
         // PaletteMgr (WPF), so this runs the proxy with the URL and request the poll sends, then the source's rule.

@@ -11,7 +11,7 @@ namespace AlneRa.Tests
 
         void Record(object sender, EventArgs args) { mChanges.Add(args); }
 
-        // R2 (gallery selection): the selected-item collection tells its listener which single item
+        // Gallery selection: the selected-item collection tells its listener which single item
         // was added or removed, and a clear comes as a reset with neither, so the gallery can
         // update only the containers concerned.
         [Fact]
