@@ -138,7 +138,7 @@ namespace Autodesk.Windows.ToolBars
                 throw new System.ArgumentNullException("source");
 
             if (null == control)
-                throw new System.ArgumentNullException("toolbcontrolarTrayControl");
+                throw new System.ArgumentNullException("control");
 
             ToolBarTrayControl traycontrol = control as ToolBarTrayControl;
             if (null == traycontrol)
