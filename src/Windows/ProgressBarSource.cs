@@ -34,8 +34,8 @@ namespace Autodesk.Windows
         public ProgressBarSource()
         {
             // The constructors chain so this body runs first. The current value takes the minimum
-            // as it stands here, before any minimum or maximum passed to a longer constructor is
-            // stored.
+            // as it stands here; the three-argument constructor later resets it to the minimum it
+            // is given.
             this.mdCurrentValue = this.mdMinimumValue;
 
             // The "as" cast gives null when a resource entry is missing or is not a string.

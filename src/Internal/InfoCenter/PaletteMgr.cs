@@ -2124,12 +2124,12 @@ namespace Autodesk.Internal.InfoCenter
 			bDisposed = true;
 		}
 		/// <summary>
-		/// Only clears the static instance and marks the object disposed; no managed cleanup
-		/// happens here.
+		/// Only clears the static instance, when it still refers to this object, and marks the
+		/// object disposed; no managed cleanup happens here.
 		/// </summary>
 		~PaletteMgr()
 		{
-			// ensure mManager is null so that a new instance runs the whole constructor
+			// clear mManager only if it is still this instance, so a newer live manager is kept
 			if (ReferenceEquals(mManager, this))
 				mManager = null;
 			bDisposed = true; //This line is added to ensure the dispose method is called once for PaletteMgr.

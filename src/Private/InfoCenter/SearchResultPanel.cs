@@ -588,7 +588,7 @@ namespace Autodesk.Private.InfoCenter
 			mNeedToUpdatePalette = true;
 		}
 		/// <summary>
-		/// validate the number of Search results to display between 0-20.
+		/// validate the number of Search results to display between 1-20.
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
