@@ -280,6 +280,15 @@ namespace Autodesk.Windows
 			if (null == dragTab)
 				throw new ArgumentNullException("dragTab");
 
+			// The tab is looked up before the drag is set up, so a tab that isn't found leaves
+			// nothing to undo.
+			mnDraggedTabIndex = Tabs.IndexOf(dragTab);
+			if (mnDraggedTabIndex < 0)
+			{
+				// for some reason, we couldn't find it.
+				return DragDropEffects.None;
+			}
+
 			mDragStartPoint = dragStartPoint;
 
 			GiveFeedbackEventHandler giveFeedbackHandler = new GiveFeedbackEventHandler(DragSource_GiveFeedback);
@@ -293,19 +302,6 @@ namespace Autodesk.Windows
 			RibbonControl.PanelDragDropState.Reset();
 
 			mDraggedTab = dragTab;
-			mnDraggedTabIndex = Tabs.IndexOf(dragTab);
-			if (mnDraggedTabIndex < 0)
-			{
-				// for some reason, we couldn't find it.
-				DestroyDragDropWindow();
-				GiveFeedback -= giveFeedbackHandler;
-				QueryContinueDrag -= queryContinueDragHandler;
-				IsDragging = false;
-				mDraggedTab = null;
-				mnDraggedTabIndex = -1;
-				ResetDragState();
-				return DragDropEffects.None;
-			}
 			mnLastInsertionIndex = mnDraggedTabIndex;
 
 			DataObject data = new DataObject(RibbonControl.DragFormatTab, dragTab, false);
