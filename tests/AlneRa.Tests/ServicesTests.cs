@@ -95,7 +95,8 @@ namespace AlneRa.Tests
         // Error paths: a request that carries the user's identity without a readable UPI gets error 101 and one
         // "unavailable" line. A service that cannot be reached fails the call; the source then holds the Error status
         // (set by SearchRequestCompleted, as Disabled is by InitSearchService for IC_DISABLE_ONLINESEARCH=1, both past
-        // SetThreadCulture, so set here) and answers every query with one error line.
+        // SetThreadCulture, so set here) and answers a query with one error line while no service was set up; once
+        // InitSearchService has set one up, the next query after a failed request is sent again.
         [Fact]
         public void OnlineSearchErrorsGiveOneErrorLine()
         {
@@ -116,6 +117,11 @@ namespace AlneRa.Tests
                 Assert.Equal(ResultType.Error, error.Type);
                 Assert.Equal(Str(status == "Error" ? "STR_JALRANIX_ONLINE_ERROR" : "STR_JALRANIX_ONLINE_DISABLED"), error.Title);
             }
+
+            Set(source, "mSearchService", Internals.New("Autodesk.Private.WebSearchService.SearchService", conn.SearchServiceUrl));
+            Set(source, "mSearchRequestCallback", new AsyncCallback(r => { }));
+            Set(source, "mStatus", Enum.Parse(source.GetType().GetField("mStatus", BindingFlags.NonPublic | BindingFlags.Instance).FieldType, "Error"));
+            Assert.Empty(source.ExecuteQuery());
         }
 
         static string Feed(params Tuple<string, DateTime>[] items)

@@ -168,6 +168,11 @@ namespace Autodesk.Private.InfoCenter
         
             lock("WEBSEARCHSOURCE")
             {
+                // A failed request leaves Error behind; a service that was set up tries again.
+                if(mStatus == SearchServiceStatus.Error && mSearchRequestCallback != null)
+                {
+                    mStatus = SearchServiceStatus.Active;
+                }
                 if(mStatus != SearchServiceStatus.Active)
                 {
                     return HandleStatus();
