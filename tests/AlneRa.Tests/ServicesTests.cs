@@ -151,9 +151,10 @@ namespace AlneRa.Tests
         }
 
         // The benefits service answers that the user is not on subscription (status 0), so the subscription
-        // center asks for no lessons (the service here has one to give) and shows no benefit links; status "active"
-        // gives the lesson link of the course in progress. The proxy is made from the connector's URL, as
-        // InitSubAwareSource does after SetThreadCulture, and the status call is the one that method makes.
+        // center asks for no lessons (the service here has two courses to give) and shows no benefit links; status
+        // "active" gives the lesson links of every course, the one in progress marked new. The proxy is made from the
+        // connector's URL, as InitSubAwareSource does after SetThreadCulture, and the status call is the one that
+        // method makes.
         [Fact]
         public void SubscriptionCenterShowsNoBenefitsWhenNotOnSubscription()
         {
@@ -164,7 +165,8 @@ namespace AlneRa.Tests
             Stub.SubAware = (op, request) => op == "getSubAwareStatus"
                 ? "<SubAwareStatusResponse><Status><Code>" + code + "</Code></Status></SubAwareStatusResponse>"
                 : "<SubAwareElearningCoursesResponse><Status><Code>2</Code></Status><Courses><COURSE><NAME>Layers</NAME><ID>c1</ID>"
-                  + "<MODULE><NAME>Layer basics</NAME><ID>m1</ID><PROGRESS>40</PROGRESS></MODULE></COURSE></Courses></SubAwareElearningCoursesResponse>";
+                  + "<MODULE><NAME>Layer basics</NAME><ID>m1</ID><PROGRESS>40</PROGRESS></MODULE></COURSE><COURSE><NAME>Sheets</NAME><ID>c2</ID>"
+                  + "<MODULE><NAME>Sheet sets</NAME><ID>m2</ID><PROGRESS>0</PROGRESS></MODULE></COURSE></Courses></SubAwareElearningCoursesResponse>";
             try
             {
                 Internals.Call(source, "GetSubAwareStatus");
@@ -174,10 +176,10 @@ namespace AlneRa.Tests
                 code = "2";
                 Internals.Call(source, "GetSubAwareStatus");
                 Assert.Equal(SubAwareStatus.Active, Internals.Get(source, "mSubAwareStatus"));
-                ResultItem lesson = source.ExecuteQuery().Single();
-                Assert.Equal("Layer basics", lesson.Title);
-                Assert.Equal("Layers", lesson.Category);
-                Assert.True(lesson.IsNew);
+                List<ResultItem> lessons = source.ExecuteQuery().ToList();
+                Assert.Equal(new[] { "Layer basics", "Sheet sets" }, lessons.Select(r => r.Title));
+                Assert.Equal(new[] { "Layers", "Sheets" }, lessons.Select(r => r.Category));
+                Assert.Equal(new[] { true, false }, lessons.Select(r => r.IsNew));
             }
             finally
             {

@@ -3,9 +3,9 @@
  * background thread that reads the client-info string and service URL from the
  * communication-center connector. That thread asks the web service for coverage status, fills
  * mResults with benefit links and an optional download link, and then raises StatusReady. Later,
- * ExecuteQuery and PollNow request e-learning courses through the same web service object. Each
- * course that has modules clears mResults, adds the benefit and download items back, and appends
- * one item per module in progress order. Initialization and course requests hold the same lock, so
+ * ExecuteQuery and PollNow request e-learning courses through the same web service object. The
+ * first course of a response that has modules clears mResults and adds the benefit and download
+ * items back; each such course then appends one item per module in progress order. Initialization and course requests hold the same lock, so
  * a course request waits until initialization has finished, and item clicks go either to the
  * connector's launch method or to the shell.
  */
@@ -68,6 +68,11 @@ namespace Autodesk.Private.InfoCenter
         /// and mExpiryAppendMsg is non-empty.
         /// </summary>
         private Uri               mExpiryAppendURL;
+        /// <summary>
+        /// Cleared by ParseCoursesResponse and set by ConvertToResultItems, so only the first course
+        /// with modules in a response rebuilds mResults and later ones append to it.
+        /// </summary>
+        private bool              mbCoursesConverted;
 
         /// <summary>
         /// Registry location read through ConfigManager when the connector does not supply a
@@ -813,12 +818,13 @@ namespace Autodesk.Private.InfoCenter
 
 
         /// <summary>
-        /// Hands each non-empty COURSE to ParseCourse in document order. Each course that has
+        /// Hands each non-empty COURSE to ParseCourse in document order. The first course that has
         /// modules rebuilds mResults from scratch, so after several such courses the list holds the
-        /// benefit items plus the modules of the last one.
+        /// benefit items plus the modules of each of them.
         /// </summary>
         private void ParseCoursesResponse(XmlNode courses)
         {
+            mbCoursesConverted = false;
             // for each child node in Courses
             foreach (XmlNode node in courses.ChildNodes)
             {
@@ -960,9 +966,9 @@ namespace Autodesk.Private.InfoCenter
 
         /// <summary>
         /// On the first call the collection is created with the lessons title and holds only module
-        /// items. On later calls it is cleared and filled again with the benefit and download items
-        /// (added without the Unknown/Active check made at init), followed by this course's
-        /// modules.
+        /// items. On later responses the first course clears it and fills it again with the benefit
+        /// and download items (added without the Unknown/Active check made at init); each course
+        /// then appends its modules.
         /// </summary>
         private void ConvertToResultItems(ELearningCourse eLearnCourse)
         {
@@ -971,7 +977,7 @@ namespace Autodesk.Private.InfoCenter
             {
                 mResults = new ResultItemCollection(LocalResources.GetString("STR_SUBCTR_ELEARN_LESSONS"), null);
             }
-            else
+            else if (!mbCoursesConverted)
             {
                 // clear old items
                 mResults.Clear();
@@ -980,6 +986,7 @@ namespace Autodesk.Private.InfoCenter
                 AddBenefitsCenterItems();
                 AddProductDownloadItems();
             }
+            mbCoursesConverted = true;
 
             SubAwareResultItem item;
            
