@@ -3736,7 +3736,7 @@ namespace Autodesk.Windows
                 int nItemCount = 0;
                 foreach (MenuBrowserMenuItem item in Menu.Items)
                 {
-                    if (!MenuBrowserMenu.GetIsFooterMenu(item) && !item.IsSeparator)
+                    if (!MenuBrowserMenu.GetIsFooterMenu(item))
                     {
                         nItemCount++;
                     }
