@@ -130,6 +130,15 @@ namespace AlneRa.Tests
             var unfiltered = (IEnumerable<ResultItem>)Internals.Call(filter, "FilterResults");
             Internals.Call(all, "Clear");
             Assert.Equal(3, unfiltered.Count());
+
+            // The comm-center server's OnState event reaches the manager's OnState handler, not OnDemandState's.
+            var sink = Internals.New("Autodesk.Private.WsCommCntrLib._ICommCntrManagerEvents_SinkHelper");
+            var raised = new List<string>();
+            sink.GetType().GetField("m_OnStateDelegate").SetValue(sink, (Autodesk.Private.WsCommCntrLib._ICommCntrManagerEvents_OnStateEventHandler)(() => raised.Add("OnState")));
+            ((Autodesk.Private.WsCommCntrLib._ICommCntrManagerEvents)sink).OnState();
+            Assert.Equal(new[] { "OnState" }, raised);
+            ((Autodesk.Private.WsCommCntrLib._ICommCntrManagerEvents)sink).OnDemandState();
+            Assert.Single(raised);
         }
 
         // The feed address typed in the add dialog is fetched, validated and taken with its title.

@@ -52,17 +52,17 @@ namespace Autodesk.Private.WsCommCntrLib
 
         void _ICommCntrManagerEvents.OnState()
         {
-            if (m_OnDemandStateDelegate != null)
+            if (m_OnStateDelegate != null)
             {
-                m_OnDemandStateDelegate();
+                m_OnStateDelegate();
             }
         }
 
         void _ICommCntrManagerEvents.OnDemandState()
         {
-            if (m_OnStateDelegate != null)
+            if (m_OnDemandStateDelegate != null)
             {
-                m_OnStateDelegate();
+                m_OnDemandStateDelegate();
             }
         }
 
