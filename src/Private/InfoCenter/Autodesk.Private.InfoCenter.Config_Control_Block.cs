@@ -89,7 +89,7 @@ namespace Autodesk.Private.InfoCenter
         /// Master_Doc
         /// </summary>
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst=255)]
-        public char Master_Doc;
+        public string Master_Doc;
         
         /// <summary>
         /// OCR_Precomp
