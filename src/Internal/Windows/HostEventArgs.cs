@@ -92,7 +92,7 @@ namespace Autodesk.Internal.Windows
         public bool StopIfHandled
         {
             get { return MBStopIfHandled; }
-            protected set { MBStopIfHandled = value; }
+            set { MBStopIfHandled = value; }
         }
     }
 }
