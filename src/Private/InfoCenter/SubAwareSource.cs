@@ -5,9 +5,10 @@
  * mResults with benefit links and an optional download link, and then raises StatusReady. Later,
  * ExecuteQuery and PollNow request e-learning courses through the same web service object. The
  * first course of a response that has modules clears mResults and adds the benefit and download
- * items back; each such course then appends one item per module in progress order. Initialization and course requests hold the same lock, so
- * a course request waits until initialization has finished, and item clicks go either to the
- * connector's launch method or to the shell.
+ * items back; each such course then appends one item per module in progress order.
+ * Initialization and course requests hold the same lock, so a course request waits until
+ * initialization has finished, and item clicks go either to the connector's launch method or to
+ * the shell.
  */
 using System;
 using System.Text;
